@@ -1,0 +1,637 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Diagnostics;
+
+using System.Security.Principal;
+
+using System.IO;
+
+using Aspose.Email.Outlook.Pst;
+
+using Microsoft.Identity.Client;
+
+using NReco.PdfGenerator;
+
+using Word = UseOffice.Word;
+using Excel = UseOffice.Excel;
+using PowerPoint = UseOffice.PowerPoint;
+
+using Aspose.Email.Outlook;
+using Aspose.Email;
+
+namespace PSTConverterWizard
+{
+    public partial class MainWindow : Form
+    {
+        /// <summary>
+        /// Each file in srcMboxFiles gets its own output folder that mirrors its place under
+        /// strSourceDirectory. That folder is built below the output path held in
+        /// cecd23e9a82b7912dee0795cce0178468.Text, and each file goes to ReadFolderStructure with
+        /// mode 16. A failure on one file is swallowed so the rest still run. Once the loop ends,
+        /// the summary, log, message boxes and explorer windows follow.
+        /// </summary>
+        private void Convert()
+        {
+            try
+            {
+                string strRelativePath = string.Empty;
+                // The relative part of each file path starts at lenSource + 1, so every entry in
+                // srcMboxFiles must begin with strSourceDirectory followed by one backslash. For
+                // example, source "C:\Mail" and file "C:\Mail\A\b.pst" give "A\b.pst".
+                int lenSource = strSourceDirectory.Length;
+
+                for (int index = 0; index < srcMboxFiles.Count; index++)
+                {
+                    try
+                    {
+                        // This flag is checked before each file, so once it is set no further file
+                        // is started. It also picks which closing message and log line are written
+                        // below.
+                        if (c0baff1649cc8e2de69aae48f62370d46)
+                        {
+                            break;
+                        }
+
+                        string strMboxFinalDest = string.Empty;
+
+                        // strMboxFinalDest is the file name without its folder and its last
+                        // extension, so "C:\Mail\A\b.pst" gives "b". It is not used further in
+                        // this method.
+                        int cstRememberIndex = this.srcMboxFiles[index].ToString().LastIndexOf('\\');
+
+                        if (cstRememberIndex != -1)
+                        {
+                            strMboxFinalDest = this.srcMboxFiles[index].ToString().Substring(cstRememberIndex + 1);
+                            cstRememberIndex = strMboxFinalDest.ToString().LastIndexOf('.');
+                            if (cstRememberIndex != -1)
+                                strMboxFinalDest = strMboxFinalDest.ToString().Substring(0, cstRememberIndex);
+                        }
+
+                        string strImediateDest = string.Empty;
+                        string strWholeSourceDest = string.Empty;
+
+                        // The output root is the output path plus the last segment of the source
+                        // folder, so "C:\Mail" written to "D:\Out" gives "D:\Out\Mail". If the
+                        // source has no backslash, files go straight into the output path.
+                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (cstRememberIndex != -1)
+                        {
+                            strWholeSourceDest = strSourceDirectory.ToString().Substring(cstRememberIndex + 1);
+                            strImediateDest = strWholeSourceDest;
+
+                            try
+                            {
+                                strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text + "\\" + strImediateDest;
+
+                                // The literal here is two backslashes and "aur", five characters
+                                // in all. When the joined path ends with it, every occurrence is
+                                // removed from the path, not just the final one.
+                                if (strImediateDest.Length > 5)
+                                {
+                                    string strLast = strImediateDest.Substring(strImediateDest.Length - 5, 5);
+                                    if (strLast == "\\\\aur")
+                                        strImediateDest = strImediateDest.Replace("\\\\aur", "");
+
+                                }
+
+                                if (!Directory.Exists(strImediateDest))
+                                {
+                                    DirectoryInfo terEnter = Directory.CreateDirectory(strImediateDest);
+                                }
+
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text;
+                        }
+
+                        string strFileStructure = string.Empty;
+
+                        bool blDBX = false;
+                        bool blNSF = false;
+                        bool blPRC = false;
+                        bool blOST = false;
+
+                        try
+                        {
+                            // Throws when a file path is not longer than the source folder plus
+                            // one character. The catch then leaves strFileStructure empty, so no
+                            // subfolders are made and the file is written into the root folder.
+                            strFileStructure = this.srcMboxFiles[index].ToString().Substring(lenSource + 1);
+
+                            string strValidationMbox = this.srcMboxFiles[index].ToString();
+
+                            // These extension checks lower-case the whole path first, so ".OST"
+                            // and ".ost" are treated alike.
+                            if (strValidationMbox.ToLower().EndsWith(".ost"))
+                                blOST = true;
+                            else if (strValidationMbox.ToLower().EndsWith(".nsf"))
+                                blNSF = true;
+                            else if (strValidationMbox.ToLower().EndsWith(".dbx", StringComparison.CurrentCulture))
+                            {
+                                string strMailPath = strValidationMbox;
+                                // CheckFileRawLevel receives the four flags by ref and may change
+                                // any of them. Only the first one set, in the order OST, NSF, PRC,
+                                // DBX, decides the name chosen below.
+                                CheckFileRawLevel("", strMailPath, ref blOST, ref blNSF, ref blPRC, ref blDBX);
+
+
+
+                                // For a .dbx file, the file name in the relative path is swapped
+                                // for a fixed oP name that depends on the detected flag, and the
+                                // subfolders are kept. "A\x.dbx" becomes "A\" plus that name. If
+                                // no flag is set, only "A" is kept.
+                                cstRememberIndex = strFileStructure.LastIndexOf('\\');
+                                if (cstRememberIndex != -1)
+                                {
+                                    strFileStructure = strFileStructure.Substring(0, cstRememberIndex);
+
+
+                                    if (blOST)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSTOP;
+                                    else if (blNSF)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSNLP;
+                                    else if (blPRC)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSPLP;
+                                    else if (blDBX)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSDLP;
+
+                                }
+                                else
+                                {
+                                    if (blOST)
+                                        strFileStructure = oP.msgSTOP;
+                                    else if (blNSF)
+                                        strFileStructure = oP.msgSNLP;
+                                    else if (blPRC)
+                                        strFileStructure = oP.msgSPLP;
+                                    else if (blDBX)
+                                        strFileStructure = oP.msgSDLP;
+                                }
+                            }
+                        }
+                        catch { }
+
+                        try
+                        {
+                            // This runs only for relative paths longer than four characters. If
+                            // the last four characters are ".pst" in any case, every occurrence of
+                            // oP.msgPST in the whole path is removed.
+                            if (strFileStructure.Length > 4)
+                            {
+                                string strLast = strFileStructure.Substring(strFileStructure.Length - 4, 4);
+                                if (strLast.IndexOf(".pst", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                                    strFileStructure = strFileStructure.Replace(oP.msgPST, "");
+
+                                // Strips this export prefix wherever it appears, so such folder
+                                // and file names are mapped without it.
+                                strFileStructure = strFileStructure.Replace("Office 365 Backup - ", "");
+                            }
+                        }
+                        catch
+                        {
+                            strFileStructure = string.Empty;
+                        }
+
+                        // This peels the relative path one backslash at a time. Each leading
+                        // segment becomes a subfolder under strImediateDest, which grows as it
+                        // goes. "A\B\c.eml" creates "A", then "A\B", and then "A\B\c.eml" as a
+                        // folder.
+                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (cstRememberIndex != -1)
+                        {
+                            do
+                            {
+                                cstRememberIndex = strFileStructure.IndexOf('\\');
+                                if (cstRememberIndex != -1)
+                                {
+                                    string cstFinalMail = strFileStructure.Substring(0, cstRememberIndex);
+
+                                    // CreateDirectory also accepts existing folders, so both
+                                    // branches leave the path extended by one segment. Only the
+                                    // first creates the folder.
+                                    if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                    {
+                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                        DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                    }
+                                    else
+                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                    strFileStructure = strFileStructure.Remove(0, cstRememberIndex + 1);
+                                }
+                                else
+                                {
+                                    // The last segment becomes a folder only when it ends in one
+                                    // of these mailbox extensions, or when the OST, NSF or DBX
+                                    // flag is set. Otherwise the file is written into its parent
+                                    // folder.
+                                    if (strFileStructure.ToLower().EndsWith(".pst")
+                                        || strFileStructure.ToLower().EndsWith(".eml")
+                                        || strFileStructure.ToLower().EndsWith(".emlx")
+                                        || strFileStructure.ToLower().EndsWith(".msg")
+                                        || strFileStructure.ToLower().EndsWith(".ost", StringComparison.CurrentCulture)
+                                        || strFileStructure.ToLower().EndsWith(".mbx", StringComparison.CurrentCulture)
+                                        || strFileStructure.ToLower().EndsWith(".mbox")
+                                        || strFileStructure.ToLower().EndsWith(".nsf")
+                                        || strFileStructure.ToLower().EndsWith(".dbx")
+                                        || strFileStructure.ToLower().EndsWith(".practit")
+                                        || strFileStructure.ToLower().EndsWith(".oft")
+                                        || blOST || blNSF || blDBX)
+                                    {
+                                        string cstFinalMail = strFileStructure;
+
+                                        if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                        {
+                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                            DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                        }
+                                        else
+                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                    }
+                                }
+                            }
+                            while (cstRememberIndex != -1);
+                        }
+
+                        // The target folder must exist before this call. Each step above that
+                        // creates it sits in its own try, so a failure there still reaches this
+                        // call with whatever path was built.
+                        ReadFolderStructure(index, 16, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
+                    }
+                    catch
+                    {
+
+                    }
+                }
+
+                string msgDone = string.Empty;
+                // oP.ssADV is added only when the loop was not stopped by the flag. The output
+                // path is then appended to the message.
+                if (c0baff1649cc8e2de69aae48f62370d46)
+                    msgDone = oP.msgDone;
+                else
+                    msgDone = oP.msgDone + oP.ssADV;
+
+                msgDone += oP.msgSBUP + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+
+                // Log writing errors are ignored so the closing message is still shown.
+                try
+                {
+                    string resultText = oP.strResulFile + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    WriteToLog(resultText);
+
+                    if (c0baff1649cc8e2de69aae48f62370d46)
+                        WriteToLog(oP.ssLOGCREA);
+                    else
+                        WriteToLog(oP.ssLOGERR);
+
+
+                }
+                catch
+                {
+
+                }
+
+                string temp = cecd23e9a82b7912dee0795cce0178468.Text;
+                setLogAnomalyFile();
+
+                DialogResult result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+
+                // The second message box always shows an empty text, since both branches set the
+                // same value.
+                if (c66159d337f915f908b284ca957e33b9e)
+                {
+                    if (blFullTrialSaving)
+                        msgDone = "";
+                    else
+                        msgDone = "";
+
+                    result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                }
+
+                // This path is joined with a forward slash. It is opened through explorer only if
+                // that file exists.
+                string individualSS = strInstallationPath + @"/SSInstall.exe";
+
+                if (File.Exists(individualSS))
+                {
+                    Process.Start("explorer.exe", individualSS);
+                }
+                // The output folder is opened only if it exists, and the value is read before the
+                // dialogs are shown.
+                if (Directory.Exists(temp))
+                {
+                    Process explorerProcess = Process.Start("explorer.exe", temp);
+                }
+
+                try
+                {
+                    // Opening the result file uses the shell's default handler. Any failure, such
+                    // as the file being absent, is ignored.
+                    Process css = System.Diagnostics.Process.Start(GetResultFilePath(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+
+                }
+                catch
+                {
+
+                }
+
+            }
+            catch (Exception e)
+            {
+                DialogResult result = System.Windows.Forms.MessageBox.Show(e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Same steps as Convert, except ReadFolderStructure is called with mode 17 inside its own
+        /// try. The same path rules and examples apply.
+        /// </summary>
+        private void ConvertPec2SM()
+        {
+            try
+            {
+                string strRelativePath = string.Empty;
+                int lenSource = strSourceDirectory.Length;
+
+                for (int index = 0; index < srcMboxFiles.Count; index++)
+                {
+                    try
+                    {
+                        // Checked before each file. Once set, the remaining files are skipped.
+                        if (c0baff1649cc8e2de69aae48f62370d46)
+                        {
+                            break;
+                        }
+
+                        string strMboxFinalDest = string.Empty;
+
+                        int cstRememberIndex = this.srcMboxFiles[index].ToString().LastIndexOf('\\');
+
+                        if (cstRememberIndex != -1)
+                        {
+                            strMboxFinalDest = this.srcMboxFiles[index].ToString().Substring(cstRememberIndex + 1);
+                            cstRememberIndex = strMboxFinalDest.ToString().LastIndexOf('.');
+                            if (cstRememberIndex != -1)
+                                strMboxFinalDest = strMboxFinalDest.ToString().Substring(0, cstRememberIndex);
+                        }
+
+                        string strImediateDest = string.Empty;
+                        string strWholeSourceDest = string.Empty;
+
+                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (cstRememberIndex != -1)
+                        {
+                            strWholeSourceDest = strSourceDirectory.ToString().Substring(cstRememberIndex + 1);
+                            strImediateDest = strWholeSourceDest;
+
+                            try
+                            {
+                                strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text + "\\" + strImediateDest;
+
+                                if (strImediateDest.Length > 5)
+                                {
+                                    string strLast = strImediateDest.Substring(strImediateDest.Length - 5, 5);
+                                    if (strLast == "\\\\aur")
+                                        strImediateDest = strImediateDest.Replace("\\\\aur", "");
+
+                                }
+
+                                if (!Directory.Exists(strImediateDest))
+                                {
+                                    DirectoryInfo terEnter = Directory.CreateDirectory(strImediateDest);
+                                }
+
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text;
+                        }
+
+                        string strFileStructure = string.Empty;
+
+                        bool blDBX = false;
+                        bool blNSF = false;
+                        bool blPRC = false;
+                        bool blOST = false;
+
+                        try
+                        {
+                            // Throws when a file path is not longer than the source folder plus
+                            // one character. The file then lands in the root folder.
+                            strFileStructure = this.srcMboxFiles[index].ToString().Substring(lenSource + 1);
+
+                            string strValidationMbox = this.srcMboxFiles[index].ToString();
+
+                            if (strValidationMbox.ToLower().EndsWith(".ost"))
+                                blOST = true;
+                            else if (strValidationMbox.ToLower().EndsWith(".nsf"))
+                                blNSF = true;
+                            else if (strValidationMbox.ToLower().EndsWith(".dbx", StringComparison.CurrentCulture))
+                            {
+                                string strMailPath = strValidationMbox;
+                                // The flags may be changed by ref here. OST wins over NSF, NSF
+                                // over PRC, and PRC over DBX.
+                                CheckFileRawLevel("", strMailPath, ref blOST, ref blNSF, ref blPRC, ref blDBX);
+
+                                cstRememberIndex = strFileStructure.LastIndexOf('\\');
+                                if (cstRememberIndex != -1)
+                                {
+                                    strFileStructure = strFileStructure.Substring(0, cstRememberIndex);
+
+
+                                    if (blOST)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSTOP;
+                                    else if (blNSF)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSNLP;
+                                    else if (blPRC)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSPLP;
+                                    else if (blDBX)
+                                        strFileStructure = strFileStructure + "\\" + oP.msgSDLP;
+
+                                }
+                                else
+                                {
+                                    if (blOST)
+                                        strFileStructure = oP.msgSTOP;
+                                    else if (blNSF)
+                                        strFileStructure = oP.msgSNLP;
+                                    else if (blPRC)
+                                        strFileStructure = oP.msgSPLP;
+                                    else if (blDBX)
+                                        strFileStructure = oP.msgSDLP;
+                                }
+                            }
+                        }
+                        catch { }
+
+                        try
+                        {
+                            // If the last four characters are ".pst" in any case, every occurrence
+                            // of oP.msgPST in the path is removed. The export prefix is stripped
+                            // as well.
+                            if (strFileStructure.Length > 4)
+                            {
+                                string strLast = strFileStructure.Substring(strFileStructure.Length - 4, 4);
+                                if (strLast.IndexOf(".pst", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                                    strFileStructure = strFileStructure.Replace(oP.msgPST, "");
+
+                                strFileStructure = strFileStructure.Replace("Office 365 Backup - ", "");
+                            }
+                        }
+                        catch
+                        {
+                            strFileStructure = string.Empty;
+                        }
+
+                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (cstRememberIndex != -1)
+                        {
+                            do
+                            {
+                                // Each leading segment becomes a nested output subfolder, and a
+                                // last segment with a mailbox extension becomes a folder too.
+                                cstRememberIndex = strFileStructure.IndexOf('\\');
+                                if (cstRememberIndex != -1)
+                                {
+                                    string cstFinalMail = strFileStructure.Substring(0, cstRememberIndex);
+
+                                    if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                    {
+                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                        DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                    }
+                                    else
+                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                    strFileStructure = strFileStructure.Remove(0, cstRememberIndex + 1);
+                                }
+                                else
+                                {
+                                    if (strFileStructure.ToLower().EndsWith(".pst")
+                                        || strFileStructure.ToLower().EndsWith(".eml")
+                                        || strFileStructure.ToLower().EndsWith(".emlx")
+                                        || strFileStructure.ToLower().EndsWith(".msg")
+                                        || strFileStructure.ToLower().EndsWith(".ost", StringComparison.CurrentCulture)
+                                        || strFileStructure.ToLower().EndsWith(".mbx", StringComparison.CurrentCulture)
+                                        || strFileStructure.ToLower().EndsWith(".mbox")
+                                        || strFileStructure.ToLower().EndsWith(".nsf")
+                                        || strFileStructure.ToLower().EndsWith(".dbx")
+                                        || strFileStructure.ToLower().EndsWith(".practit")
+                                        || strFileStructure.ToLower().EndsWith(".oft")
+                                        || blOST || blNSF || blDBX)
+                                    {
+                                        string cstFinalMail = strFileStructure;
+
+                                        if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                        {
+                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+
+                                            DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                        }
+                                        else
+                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                    }
+                                }
+                            }
+                            while (cstRememberIndex != -1);
+                        }
+
+                        try
+                        {
+                            // A failure for one file is caught here, so the loop moves on to the
+                            // next file.
+                            ReadFolderStructure(index, 17, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
+
+                        }
+                        catch
+                        {
+
+                        }
+                    }
+                    catch
+                    {
+
+                    }
+                }
+
+                string msgDone = string.Empty;
+                // oP.ssADV is appended only when the run was not stopped by the flag.
+                if (c0baff1649cc8e2de69aae48f62370d46)
+                    msgDone = oP.msgDone;
+                else
+                    msgDone = oP.msgDone + oP.ssADV;
+
+                msgDone += oP.msgSBUP + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+
+                try
+                {
+                    string resultText = oP.strResulFile + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    WriteToLog(resultText);
+
+                    if (c0baff1649cc8e2de69aae48f62370d46)
+                        WriteToLog(oP.ssLOGCREA);
+                    else
+                        WriteToLog(oP.ssLOGERR);
+
+
+                }
+                catch
+                {
+
+                }
+                string temp = cecd23e9a82b7912dee0795cce0178468.Text;
+                setLogAnomalyFile();
+
+                DialogResult result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+
+                // Both branches set an empty text, so the second box shows no text.
+                if (c66159d337f915f908b284ca957e33b9e)
+                {
+                    if (blFullTrialSaving)
+                        msgDone = "";
+                    else
+                        msgDone = "";
+
+                    result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                }
+
+                string individualSS = strInstallationPath + @"/SSInstall.exe";
+
+                if (File.Exists(individualSS))
+                {
+                    Process explorerProcess = Process.Start("explorer.exe", individualSS);
+                }
+                // The output folder opens only if it exists.
+                if (Directory.Exists(temp))
+                {
+                    Process explorerProcess = Process.Start("explorer.exe", temp);
+                }
+
+                try
+                {
+                    Process css = System.Diagnostics.Process.Start(GetResultFilePath(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+
+                }
+                catch
+                {
+
+                }
+
+            }
+            catch (Exception e)
+            {
+                DialogResult result = System.Windows.Forms.MessageBox.Show(e.Message);
+            }
+        }
+    }
+}
