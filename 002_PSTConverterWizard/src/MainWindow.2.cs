@@ -18,7 +18,7 @@ namespace PSTConverterWizard
         {
             try
             {
-                string strTopFolderFullNameWithFolders = cmbFolderList.Text.ToString();
+                string strTopFolderFullNameWithFolders = cbxMain.Text.ToString();
                 
                 string rr = string.Empty;
                 // The top-level folder name is the combo text, an underscore and the last segment
@@ -33,25 +33,25 @@ namespace PSTConverterWizard
                 
                 strTopFolderFullNameWithFolders = strTopFolderFullNameWithFolders + ""+"_" + rr;
 
-                strTopLevelFolderName = strTopFolderFullNameWithFolders;
+                m_strRequestedExportFolder = strTopFolderFullNameWithFolders;
 
                 int nSourceLen = strSourceDirectory.Length;
 
                 // Without the hierarchy option, one root folder is prepared once for the whole run
                 // in the mailbox already resolved. With delegate access the mailbox root itself is
                 // used and no new folder is created.
-                if (!chkFolderHierarchy.Checked)
+                if (!chkMailbox.Checked)
                 {
                     IEWSClient ewsClient = Client;
-                    string strRootDirectoryUri = objEWSUserExchangeMailboxInfo.RootUri;
+                    string strRootDirectoryUri = objMailboxInfo.RootUri;
 
-                    if (chkUsingDelegrateAccess.Checked)
+                    if (chkMigrateAccounts.Checked)
                     {
-                        objEWSRootDirectoryExchangeFolderInfo = ewsClient.GetFolderInfo(strRootDirectoryUri);
+                        sourceFolderItem = ewsClient.GetFolderInfo(strRootDirectoryUri);
                     }
                     else
                     {
-                        objEWSRootDirectoryExchangeFolderInfo = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
+                        sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
                     }
                 }
 
@@ -62,9 +62,9 @@ namespace PSTConverterWizard
                 // starting with strSourceDirectory followed by a separator.
                 for (int nFileIndex = 0; nFileIndex < srcMboxFiles.Count; nFileIndex++)
                 {                   
-                    if (chkFolderHierarchy.Checked)
+                    if (chkMailbox.Checked)
                     {
-                        if (blMapFoldersToUsers)
+                        if (blnMapSourceToMailboxes)
                         {
                             try
                             {
@@ -87,18 +87,18 @@ namespace PSTConverterWizard
                                     continue;
                                 }
 
-                                // users and usersfolders are parallel lists, so index lp links a
+                                // lstDestinationMailboxes and lstSourceFolders are parallel lists, so index lp links a
                                 // source folder to its mailbox. The match ignores case, and the
                                 // first match wins.
-                                for (int lp = 0; lp < usersfolders.Count; lp++)
+                                for (int lp = 0; lp < lstSourceFolders.Count; lp++)
                                 {
                                     try
                                     {
-                                        string stcnN = usersfolders[lp];
+                                        string stcnN = lstSourceFolders[lp];
 
                                         if (sscnO.ToLower().Equals(stcnN.ToLower()))
                                         {
-                                            slocNamess = users[lp];
+                                            slocNamess = lstDestinationMailboxes[lp];
                                             break;
                                         }
                                     }
@@ -124,7 +124,7 @@ namespace PSTConverterWizard
                                     {
 
                                     }
-                                    objEWSUserExchangeMailboxInfo = Client.GetMailboxInfo(slocNamess);
+                                    objMailboxInfo = Client.GetMailboxInfo(slocNamess);
 
                                     string locUserSMTPid = slocNamess;
 
@@ -139,10 +139,10 @@ namespace PSTConverterWizard
                                             {
                                                 string StrLog = string.Empty;
                                                 StrLog = mig072 + m4165 + sscnO;
-                                                LogThis(StrLog);
+                                                WriteToLog(StrLog);
 
                                                 StrLog = mig073 + m4165 + locUserSMTPid;
-                                                LogThis(StrLog);
+                                                WriteToLog(StrLog);
                                             }
                                             catch { }
                                         }
@@ -156,21 +156,21 @@ namespace PSTConverterWizard
                                 }
 
                                 IEWSClient ewsClient = Client;
-                                string strRootDirectoryUri = objEWSUserExchangeMailboxInfo.RootUri;
+                                string strRootDirectoryUri = objMailboxInfo.RootUri;
 
-                                if (chkUsingDelegrateAccess.Checked)
+                                if (chkMigrateAccounts.Checked)
                                 {
-                                    objEWSRootDirectoryExchangeFolderInfo = ewsClient.GetFolderInfo(strRootDirectoryUri);
+                                    sourceFolderItem = ewsClient.GetFolderInfo(strRootDirectoryUri);
                                 }
                                 else
                                 {
                                     // This runs for every file of a user. Looking the folder up
                                     // first keeps the top-level folder from being created again;
                                     // it is created only when the out value comes back null.
-                                    bool blFolderStat = ewsClient.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out objEWSRootDirectoryExchangeFolderInfo);
-                                    if (objEWSRootDirectoryExchangeFolderInfo == null)
+                                    bool blFolderStat = ewsClient.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
+                                    if (sourceFolderItem == null)
                                     {                                              
-                                        objEWSRootDirectoryExchangeFolderInfo = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
+                                        sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
                                     }
                                 }
                             }
@@ -182,7 +182,7 @@ namespace PSTConverterWizard
                     {    
                         // break ends the whole file loop, not only this file. The summary below
                         // still runs.
-                        if (blOffice365OffRadioChecked)
+                        if (blStopJob)
                         {
                             break;
                         }
@@ -278,7 +278,7 @@ namespace PSTConverterWizard
 
                                     string strTranslatedSegment = string.Empty;
 
-                                    if (chkTranslateFolderNames.Checked)
+                                    if (chkFixSplFolders.Checked)
                                     { 
                                         strTranslatedSegment = TranslateFolderName(ref strSegment);
                                     }
@@ -291,11 +291,11 @@ namespace PSTConverterWizard
                                     // Because the joined path is still empty at that point, no
                                     // leading separator appears. For example, "alice\Inbox\x"
                                     // builds "Inbox".
-                                    if (nodCount == 0 && chkUsingDelegrateAccess.Checked)
+                                    if (nodCount == 0 && chkMigrateAccounts.Checked)
                                     {
                                         strSegment = string.Empty;
                                     }
-                                    else if (nodCount == 1 && chkUsingDelegrateAccess.Checked)
+                                    else if (nodCount == 1 && chkMigrateAccounts.Checked)
                                     {
                                         if (strSegment == m822)
                                         {
@@ -373,7 +373,7 @@ namespace PSTConverterWizard
 
                             // With delegate access, items go into the mailbox's own well-known
                             // folders instead of under a new top-level folder.
-                            if (chkUsingDelegrateAccess.Checked)
+                            if (chkMigrateAccounts.Checked)
                             {
                                 string sLocDeletedItemsName = sDeletedItemsFolderName;
                                 string sLocInboxName = sInboxFolderName;
@@ -386,7 +386,7 @@ namespace PSTConverterWizard
                                 // Translation may change these local names. The standard-folder
                                 // checks just below use the untranslated fields; the subfolder
                                 // checks further down use the local names.
-                                if (chkTranslateFolderNames.Checked)
+                                if (chkFixSplFolders.Checked)
                                 {
                                     TranslateDefaultFolderNames(ref sLocDeletedItemsName, ref sLocInboxName, ref sLocOutboxName, ref sLocDraftsName, ref sLocSentItemsName, ref sLocCalendarSuffix, ref sLocMailSuffix);
                                 }
@@ -398,25 +398,25 @@ namespace PSTConverterWizard
                                     // lowercased before EndsWith, so the name fields are compared
                                     // against lowercase text.
                                     if (strWholeStartingParentPath.ToLower().EndsWith(".nrt"))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.NotesUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.NotesUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(".ja2"))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.TasksUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.TasksUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sInboxFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.InboxUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.InboxUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sDeletedItemsFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.DeletedItemsUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.DeletedItemsUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sDraftsFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.DraftsUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.DraftsUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sSentItemsFolderName) || strWholeStartingParentPath.ToLower().EndsWith(sSentMailFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.SentItemsUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.SentItemsUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sOutboxFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.OutboxUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.OutboxUri);
                                     else if (strWholeStartingParentPath.ToLower().EndsWith(sJournalFolderName))
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.JournalUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.JournalUri);
                                     else if (blFolderIsDate)
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.CalendarUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.CalendarUri);
                                     else if (blFolderIsEmail)
-                                        objTargetFolderInfo = Client.GetFolderInfo(objEWSUserExchangeMailboxInfo.ContactsUri);
+                                        objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.ContactsUri);
                                     else if (strUserInformationBoxx.IndexOf(m5620, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         // The marker text and the fixed count of characters
@@ -436,9 +436,9 @@ namespace PSTConverterWizard
                                         // Each standard-folder branch finds or creates the
                                         // subfolder under that standard folder. A path that
                                         // already exists is reused rather than duplicated.
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.NotesUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.NotesUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.NotesUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.NotesUri, slknamkd);
                                     }
                                     else if (strUserInformationBoxx.IndexOf(sTasksFolderMarker, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -452,9 +452,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.TasksUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.TasksUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.TasksUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.TasksUri, slknamkd);
                                     }
                                     else if ((strUserInformationBoxx.IndexOf(m5622, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocInboxName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
@@ -475,9 +475,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.InboxUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.InboxUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.InboxUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.InboxUri, slknamkd);
                                     }
                                     else if ((strUserInformationBoxx.IndexOf(sDeletedFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocDeletedItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
@@ -497,9 +497,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.DeletedItemsUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.DeletedItemsUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.DeletedItemsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DeletedItemsUri, slknamkd);
                                     }
                                     else if ((strUserInformationBoxx.IndexOf(m5627, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocDraftsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
@@ -518,9 +518,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.DraftsUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.DraftsUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.DraftsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DraftsUri, slknamkd);
                                     }
                                     else if ((strUserInformationBoxx.IndexOf(m5629, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sSentFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocSentItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
@@ -548,9 +548,9 @@ namespace PSTConverterWizard
 
                                         // The return value is not needed; a null out value alone
                                         // decides whether the folder is created.
-                                        Client.FolderExists(objEWSUserExchangeMailboxInfo.SentItemsUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.SentItemsUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.SentItemsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.SentItemsUri, slknamkd);
                                     }
                                     else if (strUserInformationBoxx.IndexOf(m5631, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -564,9 +564,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.OutboxUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.OutboxUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.OutboxUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.OutboxUri, slknamkd);
                                     }
                                     else if (strUserInformationBoxx.IndexOf(m5633, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -580,9 +580,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.JournalUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.JournalUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.JournalUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JournalUri, slknamkd);
                                     }
                                     else if (strUserInformationBoxx.IndexOf(m5635, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
@@ -595,9 +595,9 @@ namespace PSTConverterWizard
 
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.JunkeMailsUri, slknamkd, out objTargetFolderInfo);
+                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.JunkeMailsUri, slknamkd, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.JunkeMailsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JunkeMailsUri, slknamkd);
                                     }
                                     else
                                     {
@@ -607,15 +607,15 @@ namespace PSTConverterWizard
                                         string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
                                         try
                                         {
-                                            Client.FolderExists(objEWSUserExchangeMailboxInfo.RootUri, slknamkd, out objTargetFolderInfo);
+                                            Client.FolderExists(objMailboxInfo.RootUri, slknamkd, out objTargetFolderInfo);
                                             if (objTargetFolderInfo == null)
-                                                objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.RootUri, slknamkd);
+                                                objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, slknamkd);
                                         }
                                         catch (Exception)
                                         {
-                                            bool blFolderStat = Client.FolderExists(objEWSUserExchangeMailboxInfo.RootUri, m5637, out objTargetFolderInfo);
+                                            bool blFolderStat = Client.FolderExists(objMailboxInfo.RootUri, m5637, out objTargetFolderInfo);
                                             if (objTargetFolderInfo == null)
-                                                objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.RootUri, m5637);
+                                                objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, m5637);
                                         }
                                     }
                                 }
@@ -629,7 +629,7 @@ namespace PSTConverterWizard
                                 if (blFolderIsEmail)
                                 {
                                     string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = strTopLevelFolderName + "/" + slknamkd;
+                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
                                     strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
 
                                     // With slash separation off, the whole path including its
@@ -638,31 +638,31 @@ namespace PSTConverterWizard
                                     // separation.
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFContact);
+                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFContact);
                                     
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (blFolderIsDate)
                                 {
                                     string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = strTopLevelFolderName + "/" + slknamkd;
+                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
                                     strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
 
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFAppointment);
+                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFAppointment);
 
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
                                     string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = strTopLevelFolderName + "/" + slknamkd;
+                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
                                     strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
 
                                     // Here slash separation stays on, so the path creates nested
                                     // folders under the root.
-                                    objTargetFolderInfo = Client.CreateFolder(objEWSUserExchangeMailboxInfo.RootUri, strPathWithEmailHIerarchy);
+                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strPathWithEmailHIerarchy);
                                 }
                             }
                         }
@@ -680,16 +680,16 @@ namespace PSTConverterWizard
 
                 string prgsOText;
 
-                if (blOffice365OffRadioChecked)
+                if (blStopJob)
                     prgsOText = m678;
                 else
                     prgsOText = m677;
 
-                string txtDestFolderPath = cmbFolderList.Text.Trim();
+                string txtDestFolderPath = cbxMain.Text.Trim();
 
                 // With delegate access no destination folder name is reported, because items went
                 // into the mailbox's own folders.
-                if (chkUsingDelegrateAccess.Checked)
+                if (chkMigrateAccounts.Checked)
                     txtDestFolderPath = string.Empty;
 
                 // The message shown to the user ends with the same destination line that is
@@ -699,29 +699,29 @@ namespace PSTConverterWizard
                 try
                 {        
                     string str333 = mig076 + m4186 + txtDestFolderPath;
-                    LogThis(str333);
+                    WriteToLog(str333);
 
-                    if (blOffice365OffRadioChecked)
+                    if (blStopJob)
                     {
-                        LogThis(mig077);
+                        WriteToLog(mig077);
                     }
                     else
                     {
-                        LogThis(mig078);
+                        WriteToLog(mig078);
                     }
                 }
                 catch { }
 
                 // Cleanup runs before the dialogs, so the work is finished while the message boxes
                 // wait for the user.
-                Cleanup2();
+                OnConversionCompleted();
 
                 System.Windows.Forms.DialogResult result;
 
-                result = TopMostMessageBox.Show(prgsOText, sMessageBoxTitle);
+                result = TopMostMessageBox.Show(prgsOText, strTitle);
 
                 // The report message depends on whether the run was a full or a trial save.
-                if (blchkCreateReportEmail)
+                if (blnTrialMode)
                 {
                     string mulippm;
                     if (blFullTrialSaving)
@@ -729,7 +729,7 @@ namespace PSTConverterWizard
                     else
                         mulippm = sTrialReportMessage;
 
-                    result = TopMostMessageBox.Show(mulippm, sMessageBoxTitle);
+                    result = TopMostMessageBox.Show(mulippm, strTitle);
                 }
 
                 string e = strInstallationPath + mig080;
@@ -745,7 +745,7 @@ namespace PSTConverterWizard
                 // Any failure outside the per-file handlers ends the run. The exception message is
                 // shown and cleanup still runs.
                 DialogResult resultt = MessageBox.Show(e.Message);
-                Cleanup2();
+                OnConversionCompleted();
             }
         }
         }

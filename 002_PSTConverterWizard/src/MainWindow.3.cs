@@ -143,9 +143,9 @@ namespace PSTConverterWizard
                                                 {
                                                     string ss = string.Empty;
                                                     ss = UmtKit.m_Unicode.GetStr(24477) + UmtKit.m_Unicode.GetStr(17146) + curCmprsMboxFilePath;
-                                                    TextItInTheConsole(ss);
+                                                    WriteToLog(ss);
                                                     ss = UmtKit.m_Unicode.GetStr(26533) + UmtKit.m_Unicode.GetStr(17146) + newMailBox;
-                                                    TextItInTheConsole(ss);
+                                                    WriteToLog(ss);
                                                 }
                                                 catch { }
                                             }
@@ -187,7 +187,7 @@ namespace PSTConverterWizard
                     {
                         // Cancellation is checked once per file. A file already being copied
                         // finishes before the loop stops.
-                        if (blnConversionCancelled == true)
+                        if (blStopJob == true)
                         {
                             break;
                         }
@@ -287,7 +287,7 @@ namespace PSTConverterWizard
                                     {
                                         // A non-empty result replaces the segment. An empty result
                                         // keeps the segment as it is.
-                                        bailoutFunctionName = ReplaceHexadecimalSymbols(ref folderNameN);
+                                        bailoutFunctionName = TranslateFolderName(ref folderNameN);
                                     }
                                     if (bailoutFunctionName.Length > 0)
                                         folderNameN = bailoutFunctionName;
@@ -396,7 +396,7 @@ namespace PSTConverterWizard
                                     // Localized names are used only for the "<name>\\" prefix
                                     // checks below. The fixed-key checks still use the unlocalized
                                     // strings.
-                                    LocalizeSpecialFolderNames(ref deletedItemsName, ref inboxName, ref outboxName, ref draftsName, ref sentItemsName, ref calendarName, ref contactsName);
+                                    TranslateDefaultFolderNames(ref deletedItemsName, ref inboxName, ref outboxName, ref draftsName, ref sentItemsName, ref calendarName, ref contactsName);
                                 }
 
                                 try
@@ -664,7 +664,7 @@ namespace PSTConverterWizard
                 }
 
                 string strSummary;
-                if (blnConversionCancelled == true)
+                if (blStopJob == true)
                 {
                     strSummary = UmtKit.m_Unicode.GetStr(23572);
                 }
@@ -684,14 +684,14 @@ namespace PSTConverterWizard
                 try
                 {
                     string strSuccessLogDate = UmtKit.m_Unicode.GetStr(26720) + strSelectedFolder;
-                    TextItInTheConsole(strSuccessLogDate);
-                    if (blnConversionCancelled == true)
+                    WriteToLog(strSuccessLogDate);
+                    if (blStopJob == true)
                     {
-                        TextItInTheConsole(UmtKit.m_Unicode.GetStr(23786));
+                        WriteToLog(UmtKit.m_Unicode.GetStr(23786));
                     }
                     else
                     {
-                        TextItInTheConsole(UmtKit.m_Unicode.GetStr(23841));
+                        WriteToLog(UmtKit.m_Unicode.GetStr(23841));
                     }
                 }
                 catch
@@ -701,8 +701,8 @@ namespace PSTConverterWizard
 
                 // Controls are enabled before the modal summary, so the form can be used again
                 // once it closes.
-                EnableControls();
-                DialogResult dlgRes = TopMostMessageBox.Show(strSummary, strProductName);
+                OnConversionCompleted();
+                DialogResult dlgRes = TopMostMessageBox.Show(strSummary, strTitle);
 
                 if (blnTrialMode == true)
                 {
@@ -711,7 +711,7 @@ namespace PSTConverterWizard
                     else
                         strSummary = UmtKit.m_Unicode.GetStr(24166);
 
-                    TopMostMessageBox.Show(strSummary, strProductName);
+                    TopMostMessageBox.Show(strSummary, strTitle);
                 }
                 string strInstallationFileName = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
                 if (File.Exists(strInstallationFileName))
@@ -724,7 +724,7 @@ namespace PSTConverterWizard
             catch (Exception ex)
             {
                 DialogResult res = MessageBox.Show(ex.Message);
-                EnableControls();
+                OnConversionCompleted();
             }
         }
     }

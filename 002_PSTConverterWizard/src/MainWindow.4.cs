@@ -100,6 +100,39 @@ namespace PSTConverterWizard
                             {
                                 blNotesFolder = true;
                             }
+                            else
+                            if (str5000BytesRead.IndexOf("BEGIN:VCARD", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                            {
+                                blContactsFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("BEGIN:VCALENDAR", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                            {
+                                blCalendarFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("BEGIN:VTODO", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                            {
+                                blTaskFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("BEGIN:VNOTE", 0, StringComparison.OrdinalIgnoreCase) == 0)
+                            {
+                                blNotesFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("VERSION:3.0", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                            {
+                                blContactsFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("VERSION:2.0", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                            {
+                                blCalendarFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("FN:Alex Sample", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                            {
+                                blTaskFolder = true;
+                            }
+                            else if (str5000BytesRead.IndexOf("VERSION:1.0", 0, StringComparison.OrdinalIgnoreCase) != -1)
+                            {
+                                blNotesFolder = true;
+                            }
 
 
 

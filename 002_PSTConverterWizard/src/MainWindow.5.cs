@@ -7,17 +7,11 @@ using System.Security.Principal;
 
 using System.IO;
 
-using Aspose.Email.Outlook.Pst;
 
 using Microsoft.Identity.Client;
 
-using NReco.PdfGenerator;
 
-using Word = UseOffice.Word;
-using Excel = UseOffice.Excel;
-using PowerPoint = UseOffice.PowerPoint;
 
-using Aspose.Email.Outlook;
 using Aspose.Email;
 
 namespace PSTConverterWizard
@@ -27,11 +21,11 @@ namespace PSTConverterWizard
         /// <summary>
         /// Each file in srcMboxFiles gets its own output folder that mirrors its place under
         /// strSourceDirectory. That folder is built below the output path held in
-        /// cecd23e9a82b7912dee0795cce0178468.Text, and each file goes to ReadFolderStructure with
+        /// txtOutputFolder.Text, and each file goes to ReadFolderStructure with
         /// mode 16. A failure on one file is swallowed so the rest still run. Once the loop ends,
         /// the summary, log, message boxes and explorer windows follow.
         /// </summary>
-        private void Convert()
+        private void ConvertFiles()
         {
             try
             {
@@ -48,7 +42,7 @@ namespace PSTConverterWizard
                         // This flag is checked before each file, so once it is set no further file
                         // is started. It also picks which closing message and log line are written
                         // below.
-                        if (c0baff1649cc8e2de69aae48f62370d46)
+                        if (blStopJob)
                         {
                             break;
                         }
@@ -82,7 +76,7 @@ namespace PSTConverterWizard
 
                             try
                             {
-                                strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text + "\\" + strImediateDest;
+                                strImediateDest = txtOutputFolder.Text + "\\" + strImediateDest;
 
                                 // The literal here is two backslashes and "aur", five characters
                                 // in all. When the joined path ends with it, every occurrence is
@@ -105,7 +99,7 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text;
+                            strImediateDest = txtOutputFolder.Text;
                         }
 
                         string strFileStructure = string.Empty;
@@ -273,20 +267,20 @@ namespace PSTConverterWizard
                 string msgDone = string.Empty;
                 // oP.ssADV is added only when the loop was not stopped by the flag. The output
                 // path is then appended to the message.
-                if (c0baff1649cc8e2de69aae48f62370d46)
+                if (blStopJob)
                     msgDone = oP.msgDone;
                 else
                     msgDone = oP.msgDone + oP.ssADV;
 
-                msgDone += oP.msgSBUP + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                msgDone += oP.msgSBUP + txtOutputFolder.Text.Trim();
 
                 // Log writing errors are ignored so the closing message is still shown.
                 try
                 {
-                    string resultText = oP.strResulFile + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    string resultText = oP.strResulFile + txtOutputFolder.Text.Trim();
                     WriteToLog(resultText);
 
-                    if (c0baff1649cc8e2de69aae48f62370d46)
+                    if (blStopJob)
                         WriteToLog(oP.ssLOGCREA);
                     else
                         WriteToLog(oP.ssLOGERR);
@@ -298,21 +292,21 @@ namespace PSTConverterWizard
 
                 }
 
-                string temp = cecd23e9a82b7912dee0795cce0178468.Text;
-                setLogAnomalyFile();
+                string temp = txtOutputFolder.Text;
+                OnConversionCompleted();
 
-                DialogResult result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                DialogResult result = TopMostMessageBox.Show(msgDone, strTitle);
 
                 // The second message box always shows an empty text, since both branches set the
                 // same value.
-                if (c66159d337f915f908b284ca957e33b9e)
+                if (blnTrialMode)
                 {
                     if (blFullTrialSaving)
                         msgDone = "";
                     else
                         msgDone = "";
 
-                    result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                    result = TopMostMessageBox.Show(msgDone, strTitle);
                 }
 
                 // This path is joined with a forward slash. It is opened through explorer only if
@@ -334,7 +328,7 @@ namespace PSTConverterWizard
                 {
                     // Opening the result file uses the shell's default handler. Any failure, such
                     // as the file being absent, is ignored.
-                    Process css = System.Diagnostics.Process.Start(GetResultFilePath(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+                    Process css = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 
                 }
                 catch
@@ -350,7 +344,7 @@ namespace PSTConverterWizard
         }
 
         /// <summary>
-        /// Same steps as Convert, except ReadFolderStructure is called with mode 17 inside its own
+        /// Same steps as ConvertFiles, except ReadFolderStructure is called with mode 17 inside its own
         /// try. The same path rules and examples apply.
         /// </summary>
         private void ConvertPec2SM()
@@ -365,7 +359,7 @@ namespace PSTConverterWizard
                     try
                     {
                         // Checked before each file. Once set, the remaining files are skipped.
-                        if (c0baff1649cc8e2de69aae48f62370d46)
+                        if (blStopJob)
                         {
                             break;
                         }
@@ -393,7 +387,7 @@ namespace PSTConverterWizard
 
                             try
                             {
-                                strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text + "\\" + strImediateDest;
+                                strImediateDest = txtOutputFolder.Text + "\\" + strImediateDest;
 
                                 if (strImediateDest.Length > 5)
                                 {
@@ -413,7 +407,7 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            strImediateDest = cecd23e9a82b7912dee0795cce0178468.Text;
+                            strImediateDest = txtOutputFolder.Text;
                         }
 
                         string strFileStructure = string.Empty;
@@ -566,19 +560,19 @@ namespace PSTConverterWizard
 
                 string msgDone = string.Empty;
                 // oP.ssADV is appended only when the run was not stopped by the flag.
-                if (c0baff1649cc8e2de69aae48f62370d46)
+                if (blStopJob)
                     msgDone = oP.msgDone;
                 else
                     msgDone = oP.msgDone + oP.ssADV;
 
-                msgDone += oP.msgSBUP + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                msgDone += oP.msgSBUP + txtOutputFolder.Text.Trim();
 
                 try
                 {
-                    string resultText = oP.strResulFile + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    string resultText = oP.strResulFile + txtOutputFolder.Text.Trim();
                     WriteToLog(resultText);
 
-                    if (c0baff1649cc8e2de69aae48f62370d46)
+                    if (blStopJob)
                         WriteToLog(oP.ssLOGCREA);
                     else
                         WriteToLog(oP.ssLOGERR);
@@ -589,20 +583,20 @@ namespace PSTConverterWizard
                 {
 
                 }
-                string temp = cecd23e9a82b7912dee0795cce0178468.Text;
-                setLogAnomalyFile();
+                string temp = txtOutputFolder.Text;
+                OnConversionCompleted();
 
-                DialogResult result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                DialogResult result = TopMostMessageBox.Show(msgDone, strTitle);
 
                 // Both branches set an empty text, so the second box shows no text.
-                if (c66159d337f915f908b284ca957e33b9e)
+                if (blnTrialMode)
                 {
                     if (blFullTrialSaving)
                         msgDone = "";
                     else
                         msgDone = "";
 
-                    result = TopMostMessageBox.Show(msgDone, c856d0dea434c3c454ce1960c410c9991);
+                    result = TopMostMessageBox.Show(msgDone, strTitle);
                 }
 
                 string individualSS = strInstallationPath + @"/SSInstall.exe";
@@ -619,7 +613,7 @@ namespace PSTConverterWizard
 
                 try
                 {
-                    Process css = System.Diagnostics.Process.Start(GetResultFilePath(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+                    Process css = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 
                 }
                 catch

@@ -27,7 +27,7 @@ namespace PSTConverterWizard
                     {
                         // This flag is checked before each file, so setting it stops the run
                         // between files, not in the middle of one.
-                        if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                        if (this.blStopJob == true)
                             break;
 
                         string strFolderName = "";
@@ -57,7 +57,7 @@ namespace PSTConverterWizard
                             try
                             {
                                 //Adding source folder name to destination path.
-                                strDestinationFolder = this.cecd23e9a82b7912dee0795cce0178468.Text + '\\' + strDestinationFolder;
+                                strDestinationFolder = this.txtOutputFolder.Text + '\\' + strDestinationFolder;
                                 if (strDestinationFolder.Length > 5)
                                 {
                                     String lastFiveChars = strDestinationFolder.Substring(strDestinationFolder.Length - 5, 5);
@@ -76,7 +76,7 @@ namespace PSTConverterWizard
                             }
                         }
                         else
-                            strDestinationFolder = this.cecd23e9a82b7912dee0795cce0178468.Text;
+                            strDestinationFolder = this.txtOutputFolder.Text;
 
                         string strSubFolder = "";
                         bool blIsInbox = false;
@@ -234,29 +234,29 @@ namespace PSTConverterWizard
                 }
 
                 // Both branches give the same heading, so the wording does not depend on the flag.
-                if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                if (this.blStopJob == true)
                     strSrcMsg = "Messages Conversion from Source File to File System" + Environment.NewLine;
                 else
                     strSrcMsg = "Messages Conversion from Source File to File System" + Environment.NewLine;
 
                 strSrcMsg += " Successfully completed." + Environment.NewLine +
-                " Created EML file can be found at" + " - " + "'" + this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                " Created EML file can be found at" + " - " + "'" + this.txtOutputFolder.Text.Trim();
 
                 try
                 {
                     // The output location is recorded with a "\ProjectDir\" prefix, followed by an
                     // extension list chosen by the same flag that stops the loop.
-                    string strSourceParentFile = @"\ProjectDir\" + this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
-                    SaveStringToFile(strSourceParentFile);
-                    if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                    string strSourceParentFile = @"\ProjectDir\" + this.txtOutputFolder.Text.Trim();
+                    WriteToLog(strSourceParentFile);
+                    if (this.blStopJob == true)
                     {
                         string[] apprs = { ".exe" };
-                        SaveStringToFile(string.Concat(apprs));
+                        WriteToLog(string.Concat(apprs));
                     }
                     else
                     {
                         string[] apprs = { ".pst", ".ost" };
-                        SaveStringToFile(string.Concat(apprs));
+                        WriteToLog(string.Concat(apprs));
                     }
                 }
                 catch
@@ -265,20 +265,20 @@ namespace PSTConverterWizard
 
                 // The output path is read before OnConversionCompleted runs, and that value is the
                 // one opened in Explorer below.
-                string strOutDir = this.cecd23e9a82b7912dee0795cce0178468.Text;
+                string strOutDir = this.txtOutputFolder.Text;
                 OnConversionCompleted();
 
-                MainWindow.TopMostMessageBox.Show(strSrcMsg, this.c856d0dea434c3c454ce1960c410c9991);
+                MainWindow.TopMostMessageBox.Show(strSrcMsg, this.strTitle);
 
                 // The trial notice is shown only after the completion message has been dismissed.
                 // blFullTrialSaving picks between the 100-message and 10-message wording.
-                if (this.c66159d337f915f908b284ca957e33b9e == true)
+                if (this.blnTrialMode == true)
                 {
                     if (blFullTrialSaving == true)
                         strSrcMsg = "User can save maximum " + "100" + " Messages in this Trial Version of the Product.";
                     else
                         strSrcMsg = "User can convert maximum " + "10" + " Messages to PST/OST in this Demo Version of the Product";
-                    DialogResult dia1 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(strSrcMsg, this.c856d0dea434c3c454ce1960c410c9991);
+                    DialogResult dia1 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(strSrcMsg, this.strTitle);
                 }
 
                 // This runs only if the file exists in the installation folder, and it is opened
@@ -297,7 +297,7 @@ namespace PSTConverterWizard
                 }
                 try
                 {
-                    string FilePath = this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    string FilePath = this.txtOutputFolder.Text.Trim();
                     // Errors from resolving or opening the parent folder are ignored.
                     System.Diagnostics.Process.Start(GetParentFolder(FilePath));
                 }
@@ -328,7 +328,7 @@ namespace PSTConverterWizard
                     try
                     {
                         // The stop flag is checked between files only.
-                        if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                        if (this.blStopJob == true)
                             break;
 
                         string strFolderName = "";
@@ -355,7 +355,7 @@ namespace PSTConverterWizard
                             try
                             {
                                 //Adding source folder name to destination path.
-                                strDestinationFolder = this.cecd23e9a82b7912dee0795cce0178468.Text + '\\' + strDestinationFolder;
+                                strDestinationFolder = this.txtOutputFolder.Text + '\\' + strDestinationFolder;
                                 if (strDestinationFolder.Length > 5)
                                 {
                                     String lastFiveChars = strDestinationFolder.Substring(strDestinationFolder.Length - 5, 5);
@@ -372,7 +372,7 @@ namespace PSTConverterWizard
                             }
                         }
                         else
-                            strDestinationFolder = this.cecd23e9a82b7912dee0795cce0178468.Text;
+                            strDestinationFolder = this.txtOutputFolder.Text;
 
                         string strSubFolder = "";
                         bool blIsInbox = false;
@@ -510,49 +510,49 @@ namespace PSTConverterWizard
                     }
                 }
 
-                if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                if (this.blStopJob == true)
                     strSrcMsg = "Messages Conversion from Source File to Mbox" + Environment.NewLine;
                 else
                     strSrcMsg = "Messages Conversion from Source File to Mbox" + Environment.NewLine;
 
                 strSrcMsg += " Successfully completed." + Environment.NewLine +
-                " Created Mbox file can be found at" + " - " + "'" + this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                " Created Mbox file can be found at" + " - " + "'" + this.txtOutputFolder.Text.Trim();
 
                 try
                 {
                     // The output location is recorded with a "\ProjectDir\" prefix, followed by a
                     // flag-dependent extension list.
-                    string strSourceParentFile = @"\ProjectDir\" + this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
-                    SaveStringToFile(strSourceParentFile);
-                    if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                    string strSourceParentFile = @"\ProjectDir\" + this.txtOutputFolder.Text.Trim();
+                    WriteToLog(strSourceParentFile);
+                    if (this.blStopJob == true)
                     {
                         string[] apprs = { ".exe" };
-                        SaveStringToFile(string.Concat(apprs));
+                        WriteToLog(string.Concat(apprs));
                     }
                     else
                     {
                         string[] apprs = { ".pst", ".ost" };
-                        SaveStringToFile(string.Concat(apprs));
+                        WriteToLog(string.Concat(apprs));
                     }
                 }
                 catch
                 {
                 }
 
-                string strOutDir = this.cecd23e9a82b7912dee0795cce0178468.Text;
+                string strOutDir = this.txtOutputFolder.Text;
                 OnConversionCompleted();
 
-                MainWindow.TopMostMessageBox.Show(strSrcMsg, this.c856d0dea434c3c454ce1960c410c9991);
+                MainWindow.TopMostMessageBox.Show(strSrcMsg, this.strTitle);
 
                 // The trial notice follows the completion message, and blFullTrialSaving selects
                 // the 100-message or 10-message text.
-                if (this.c66159d337f915f908b284ca957e33b9e == true)
+                if (this.blnTrialMode == true)
                 {
                     if (blFullTrialSaving == true)
                         strSrcMsg = "User can save maximum " + "100" + " Messages in this Trial Version of the Product.";
                     else
                         strSrcMsg = "User can convert maximum " + "10" + " Messages to PST/OST in this Demo Version of the Product";
-                    DialogResult dia1 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(strSrcMsg, this.c856d0dea434c3c454ce1960c410c9991);
+                    DialogResult dia1 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(strSrcMsg, this.strTitle);
                 }
 
                 string alaunchPath = this.strInstallationPath + @"\PDFPatch.exe";
@@ -568,7 +568,7 @@ namespace PSTConverterWizard
 
                 try
                 {
-                    string FilePath = this.cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+                    string FilePath = this.txtOutputFolder.Text.Trim();
                     System.Diagnostics.Process.Start(GetParentFolder(FilePath));
                 }
                 catch

@@ -32,7 +32,7 @@ namespace PSTConverterWizard
 					{
 						// This flag is checked before every file, so once it is set no further
 						// files are processed. The same flag later picks the final message.
-						if (c0baff1649cc8e2de69aae48f62370d46)
+						if (blStopJob)
 						{
 							break;
 						}
@@ -68,11 +68,11 @@ namespace PSTConverterWizard
 								// The first suffix that matches wins. For the third suffix the
 								// extension alone is not enough, so CheckFileRawLevel sets the
 								// flags by passing them by ref.
-								if (strSrcFileName.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7608)))
+								if (strSrcFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7608)))
 									blPST = true;
-								else if (strSrcFileName.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7639)))
+								else if (strSrcFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7639)))
 									blMbox = true;
-								else if (strSrcFileName.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23315), System.StringComparison.CurrentCulture))
+								else if (strSrcFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23315), System.StringComparison.CurrentCulture))
 								{
 									string dominoFilePath = strSrcFileName;
 									// The ref flags are filled by position. Here they go in the
@@ -89,9 +89,9 @@ namespace PSTConverterWizard
 								// set a flag even after the check above has set another. If both
 								// blPST and blMbox end up true, blPST wins at the branch below.
 								string Esrc = srcMboxFileName;
-								if (Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23491)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23508)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23529)))
+								if (Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
 									blMbox = true;
-								else if (Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23337)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23354)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23373)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23412)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23453)) || Esrc.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23472)))
+								else if (Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
 									blPST = true;
 							}
 							catch { }
@@ -119,7 +119,7 @@ namespace PSTConverterWizard
 										// All PST-type files share one fixed folder under the
 										// output folder. Their source subfolders are not rebuilt
 										// here.
-										TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text + '\\' + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49329);
+										TargetFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49329);
 
 										if (!System.IO.Directory.Exists(TargetFolder))
 										{
@@ -143,9 +143,9 @@ namespace PSTConverterWizard
                                             if (strLastFolder.Length > 4)
                                             {
                                                 string ext = strLastFolder.Substring(strLastFolder.Length - 4, 4);
-                                                if (ext.IndexOf(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
-                                                    strLastFolder = strLastFolder.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), "");
-                                                strLastFolder = strLastFolder.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23326), "");
+                                                if (ext.IndexOf(UmtKit.m_Unicode.GetStr(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
+                                                    strLastFolder = strLastFolder.Replace(UmtKit.m_Unicode.GetStr(7565), "");
+                                                strLastFolder = strLastFolder.Replace(UmtKit.m_Unicode.GetStr(23326), "");
                                             }
 
                                         }
@@ -170,10 +170,10 @@ namespace PSTConverterWizard
 
                                         string strLastFolderName = strLastFolder;
 
-										TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49366);
+										TargetFolder = txtOutputFolder.Text + UmtKit.m_Unicode.GetStr(49366);
 										// CreateDirectory builds any missing levels of the nested
 										// relative part in one call.
-										TargetFolder = TargetFolder + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + strLastFolderName;
+										TargetFolder = TargetFolder + UmtKit.m_Unicode.GetStr(7075) + strLastFolderName;
 
 										if (!System.IO.Directory.Exists(TargetFolder))
                                         {
@@ -182,7 +182,7 @@ namespace PSTConverterWizard
                                     }
                                     else
                                     {
-										TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text + '\\' + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49385) + TargetFolder;
+										TargetFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49385) + TargetFolder;
 										if (!System.IO.Directory.Exists(TargetFolder))
                                             System.IO.Directory.CreateDirectory(TargetFolder);
                                     }
@@ -191,7 +191,7 @@ namespace PSTConverterWizard
 							}
 							else
 							{
-								TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text;
+								TargetFolder = txtOutputFolder.Text;
 							}
 
 							//now that we know the Support Folder
@@ -209,9 +209,9 @@ namespace PSTConverterWizard
                                     if (completePath.Length > 4)
                                     {
                                         string ext = completePath.Substring(completePath.Length - 4, 4);
-                                        if (ext.IndexOf(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
-                                            completePath = completePath.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), "");
-                                        completePath = completePath.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23326), "");
+                                        if (ext.IndexOf(UmtKit.m_Unicode.GetStr(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
+                                            completePath = completePath.Replace(UmtKit.m_Unicode.GetStr(7565), "");
+                                        completePath = completePath.Replace(UmtKit.m_Unicode.GetStr(23326), "");
                                     }
                                 }
                                 catch
@@ -247,27 +247,27 @@ namespace PSTConverterWizard
                                         else
                                         {
                                             // check if completePath contains extension if yes then lets continue
-                                            if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23337)))
+                                            if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23354)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23373)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23412)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23453)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23472)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23491)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23508)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23529)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23550)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550)))
                                                 completePath = completePath;
-                                            else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23561)))
+                                            else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561)))
                                                 completePath = completePath;
                                             else
                                                 completePath = "";
@@ -305,8 +305,8 @@ namespace PSTConverterWizard
 					// This call with -3 comes before the move and the call with -2 comes before
 					// the delete. Keep that order if these steps are rearranged.
 					cdb83adfb061a716b06cf7486de3a46dd(-3);
-					string tempSourceFolder = cecd23e9a82b7912dee0795cce0178468.Text + '\\' + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49448);
-					string tempDestinationFolder = cecd23e9a82b7912dee0795cce0178468.Text + '\\' + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49517);
+					string tempSourceFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49448);
+					string tempDestinationFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49517);
 					FMove(tempSourceFolder, tempDestinationFolder);
 				}
 				catch { }
@@ -317,10 +317,10 @@ namespace PSTConverterWizard
 					DateTime dt = DateTime.Now;
 					// The log file name is built from the current date in this format, so only the
 					// log matching today's name is moved.
-					string strToday = dt.ToString(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(5669));
-					string completelogfile = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49580) + strToday + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49629);
-					string destinationlogfile = cecd23e9a82b7912dee0795cce0178468.Text.ToString() + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + completelogfile;
-					c5940714748dc308eb1586e69ebdf2d1d(cecd23e9a82b7912dee0795cce0178468.Text.ToString(), destinationlogfile);
+					string strToday = dt.ToString(UmtKit.m_Unicode.GetStr(5669));
+					string completelogfile = UmtKit.m_Unicode.GetStr(49580) + strToday + UmtKit.m_Unicode.GetStr(49629);
+					string destinationlogfile = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + completelogfile;
+					c5940714748dc308eb1586e69ebdf2d1d(txtOutputFolder.Text.ToString(), destinationlogfile);
 				}
 				catch
 				{ }
@@ -328,7 +328,7 @@ namespace PSTConverterWizard
 				//removed temp folder copies
 				try
 				{
-					string tempsourcefolder = cecd23e9a82b7912dee0795cce0178468.Text.ToString() + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(49638);
+					string tempsourcefolder = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(49638);
 					cdb83adfb061a716b06cf7486de3a46dd(-2);
 					// This is a recursive delete of the temporary copies. A failure is ignored and
 					// leaves the copies in place.
@@ -340,64 +340,64 @@ namespace PSTConverterWizard
 
 				// The stop flag decides which of the two messages the user sees. The output path
 				// is appended to either one.
-				if (c0baff1649cc8e2de69aae48f62370d46)
-					tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23572);
+				if (blStopJob)
+					tempMessageString = UmtKit.m_Unicode.GetStr(23572);
                 else
-					tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23611);
+					tempMessageString = UmtKit.m_Unicode.GetStr(23611);
 
-				tempMessageString += A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23680) + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+				tempMessageString += UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
 
 				try
 				{
 					// The output path is passed first, then a line that depends on whether
 					// processing was stopped.
-					string strFileName = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23747) + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
-                    c0a9d5b80375d38acd01b4723dc0d784e(strFileName);
+					string strFileName = UmtKit.m_Unicode.GetStr(23747) + txtOutputFolder.Text.Trim();
+                    WriteToLog(strFileName);
 
-					if (c0baff1649cc8e2de69aae48f62370d46)
+					if (blStopJob)
 					{
 						string[] ne = new string[1];
-						ne[0] = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23786);
-						c0a9d5b80375d38acd01b4723dc0d784e(string.Concat(ne));
+						ne[0] = UmtKit.m_Unicode.GetStr(23786);
+						WriteToLog(string.Concat(ne));
 					}
 					else
 					{
 						string[] strAppending = new string[1];
-						strAppending[0] = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23841);
-						c0a9d5b80375d38acd01b4723dc0d784e(string.Concat(strAppending));
+						strAppending[0] = UmtKit.m_Unicode.GetStr(23841);
+						WriteToLog(string.Concat(strAppending));
 					}
 				}
 				catch { }
 
 				// The output path is read before the call below and used afterwards to open the
 				// folder.
-				string tsstSourceFolder = cecd23e9a82b7912dee0795cce0178468.Text;
-				c320ff56265b9ce636520089e2fbd2af8();
+				string tsstSourceFolder = txtOutputFolder.Text;
+				OnConversionCompleted();
 
-				MainWindow.TopMostMessageBox.Show(tempMessageString, this.c856d0dea434c3c454ce1960c410c9991);
+				MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 
 				// This second dialog appears only when this flag is set. blFullTrialSaving then
 				// chooses its text.
-				if (c66159d337f915f908b284ca957e33b9e)
+				if (blnTrialMode)
 				{
 					if (blFullTrialSaving)
-						tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23926);
+						tempMessageString = UmtKit.m_Unicode.GetStr(23926);
 					else
-						tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24166);
+						tempMessageString = UmtKit.m_Unicode.GetStr(24166);
 
-					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.c856d0dea434c3c454ce1960c410c9991);
+					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 				}
 
-				string strFileNameForExecutableExcel = strInstallationPath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(4823);
+				string strFileNameForExecutableExcel = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
 				// The installed file is opened only if it exists, so a missing file is skipped
 				// without error. This start is not inside a try, so a failure here goes to the
 				// outer handler.
 				if (File.Exists(strFileNameForExecutableExcel))
-					System.Diagnostics.Process.Start(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24452), strFileNameForExecutableExcel);
+					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strFileNameForExecutableExcel);
 
 				if (Directory.Exists(tsstSourceFolder))
 				{
-					Process process = System.Diagnostics.Process.Start(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24452), tsstSourceFolder);
+					Process process = System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), tsstSourceFolder);
 				}
 
 				//Start Opening folders
@@ -405,7 +405,7 @@ namespace PSTConverterWizard
 				{
 					// The argument for this start is derived from the output path. Any failure is
 					// ignored.
-					Process process = System.Diagnostics.Process.Start(ce979486176815e4090b20ebae35b6118(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+					Process process = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{ }
@@ -435,7 +435,7 @@ namespace PSTConverterWizard
 				{
 					try
 					{
-						if (c0baff1649cc8e2de69aae48f62370d46)
+						if (blStopJob)
 						{
 							break;
 						}
@@ -469,16 +469,16 @@ namespace PSTConverterWizard
 								TargetFolder = satTargetFolder;
 								try
 								{
-									TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text + '\\' + TargetFolder;
+									TargetFolder = txtOutputFolder.Text + '\\' + TargetFolder;
 									// The guard keeps the five-character Substring in range. When
 									// the tail matches, Replace removes that text from the whole
 									// target path.
 									if (TargetFolder.Length > 5)
 									{
 										string ext = TargetFolder.Substring(TargetFolder.Length - 5, 5);
-										if (ext == A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23304))
+										if (ext == UmtKit.m_Unicode.GetStr(23304))
 										{
-											TargetFolder = TargetFolder.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23304), "");
+											TargetFolder = TargetFolder.Replace(UmtKit.m_Unicode.GetStr(23304), "");
 										}
 									}
 									if (!System.IO.Directory.Exists(TargetFolder))
@@ -490,7 +490,7 @@ namespace PSTConverterWizard
 							}
 							else
 							{
-								TargetFolder = cecd23e9a82b7912dee0795cce0178468.Text;
+								TargetFolder = txtOutputFolder.Text;
 							}
 
 							//now that we know the Support Folder
@@ -509,11 +509,11 @@ namespace PSTConverterWizard
 
 								// The flags are set by suffix in this order: the first suffix sets
 								// blMbx and the second sets blPst.
-								if (srcFileExtensionCheck.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7608)))
+								if (srcFileExtensionCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7608)))
 									blMbx = true;
-								else if (srcFileExtensionCheck.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7639)))
+								else if (srcFileExtensionCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7639)))
 									blPst = true;
-								else if (srcFileExtensionCheck.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23315), System.StringComparison.CurrentCulture))
+								else if (srcFileExtensionCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23315), System.StringComparison.CurrentCulture))
 								{
 									// The flags go in here in the order Mbx, Pst, Nsf, Eml, and
 									// each result lands in the local at that position.
@@ -527,26 +527,26 @@ namespace PSTConverterWizard
 									{
 										completePath = completePath.Substring(0, temp_position);
 										if (blMbx == true)
-											completePath = completePath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7486);
+											completePath = completePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7486);
 										else if (blPst == true)
-											completePath = completePath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7503);
+											completePath = completePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7503);
 										else if (blNsf == true)
-											completePath = completePath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7531);
+											completePath = completePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7531);
 										else if (blEml == true)
-											completePath = completePath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7075) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7520);
+											completePath = completePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7520);
 									}
 									else
 									{
 										// A file directly in the source folder has no folder part,
 										// so only the fixed name remains.
 										if (blMbx == true)
-											completePath = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7486);
+											completePath = UmtKit.m_Unicode.GetStr(7486);
 										else if (blPst == true)
-											completePath = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7503);
+											completePath = UmtKit.m_Unicode.GetStr(7503);
 										else if (blNsf == true)
-											completePath = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7531);
+											completePath = UmtKit.m_Unicode.GetStr(7531);
 										else if (blEml == true)
-											completePath = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7520);
+											completePath = UmtKit.m_Unicode.GetStr(7520);
 									}
 
 								}
@@ -560,9 +560,9 @@ namespace PSTConverterWizard
 								if ((completePath.Length > 4))
 								{
 									string ext = completePath.Substring(completePath.Length - 4, 4);
-									if (ext.IndexOf(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
-										completePath = completePath.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(7565), "");
-									completePath = completePath.Replace(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23326), "");
+									if (ext.IndexOf(UmtKit.m_Unicode.GetStr(7565), 0, StringComparison.OrdinalIgnoreCase) != -1)
+										completePath = completePath.Replace(UmtKit.m_Unicode.GetStr(7565), "");
+									completePath = completePath.Replace(UmtKit.m_Unicode.GetStr(23326), "");
 								}
 							}
 							catch
@@ -597,27 +597,27 @@ namespace PSTConverterWizard
 									{
 
 										// check if completePath contains extension if yes then lets continue
-										if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23337)))
+										if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23354)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23373)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23412)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23453)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23472)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23491)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23508)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23529)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23550)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550)))
 											completePath = completePath;
-										else if (completePath.ToLower().EndsWith(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23561)))
+										else if (completePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561)))
 											completePath = completePath;
 										else if (blMbx)
 											completePath = completePath;
@@ -659,58 +659,58 @@ namespace PSTConverterWizard
 
 				// The message is built in one step here, with the same parts as in the other
 				// method.
-				if (c0baff1649cc8e2de69aae48f62370d46)
-					tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23572) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23680) + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+				if (blStopJob)
+					tempMessageString = UmtKit.m_Unicode.GetStr(23572) + UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
 				else
-					tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23611) + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23680) + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
+					tempMessageString = UmtKit.m_Unicode.GetStr(23611) + UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
 
 
 				try
 				{
-					string strFileName = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23747) + cecd23e9a82b7912dee0795cce0178468.Text.Trim();
-					c0a9d5b80375d38acd01b4723dc0d784e(strFileName);
+					string strFileName = UmtKit.m_Unicode.GetStr(23747) + txtOutputFolder.Text.Trim();
+					WriteToLog(strFileName);
 
-					if (c0baff1649cc8e2de69aae48f62370d46)
+					if (blStopJob)
 					{
-						c0a9d5b80375d38acd01b4723dc0d784e(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23786));
+						WriteToLog(UmtKit.m_Unicode.GetStr(23786));
 					}
 					else
 					{
-						c0a9d5b80375d38acd01b4723dc0d784e(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23841));
+						WriteToLog(UmtKit.m_Unicode.GetStr(23841));
 					}
 				}
 				catch { }
 
-				string tsstSourceFolder = cecd23e9a82b7912dee0795cce0178468.Text;
+				string tsstSourceFolder = txtOutputFolder.Text;
 
-				c320ff56265b9ce636520089e2fbd2af8();
+				OnConversionCompleted();
 
-				MainWindow.TopMostMessageBox.Show(tempMessageString, this.c856d0dea434c3c454ce1960c410c9991);
+				MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 
-				if (c66159d337f915f908b284ca957e33b9e)
+				if (blnTrialMode)
 				{
 
 					if (blFullTrialSaving)
-						tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(23926);
+						tempMessageString = UmtKit.m_Unicode.GetStr(23926);
 					else
-						tempMessageString = A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24166);
+						tempMessageString = UmtKit.m_Unicode.GetStr(24166);
 
-					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.c856d0dea434c3c454ce1960c410c9991);
+					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 				}
 
-				string strFileNameForExecutableExcel = strInstallationPath + A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(4823);
+				string strFileNameForExecutableExcel = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
 				if (File.Exists(strFileNameForExecutableExcel))
-					System.Diagnostics.Process.Start(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24452), strFileNameForExecutableExcel);
+					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strFileNameForExecutableExcel);
 
 				if (Directory.Exists(tsstSourceFolder))
 				{
-					Process process = System.Diagnostics.Process.Start(A.c68d289ceca64fbdb1f58efec49ba9436.ccc1a2337c03a16ffa9e56c86ca7c85ff(24452), tsstSourceFolder);
+					Process process = System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), tsstSourceFolder);
 				}
 
 				//Start Opening folders
 				try
 				{
-					Process process = System.Diagnostics.Process.Start(ce979486176815e4090b20ebae35b6118(cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+					Process process = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{ }

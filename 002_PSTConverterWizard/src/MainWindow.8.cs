@@ -20,7 +20,7 @@ namespace PSTConverterWizard
 					{
 						// When this flag is set, the remaining files are skipped and the run goes
 						// straight to the completion steps.
-						if (this.c0baff1649cc8e2de69aae48f62370d46)
+						if (this.blStopJob)
 						{
 							break;
 						}
@@ -48,7 +48,7 @@ namespace PSTConverterWizard
 							text3 = text4;
 							try
 							{
-								text3 = this.cecd23e9a82b7912dee0795cce0178468.Text + "\\" + text3;
+								text3 = this.txtOutputFolder.Text + "\\" + text3;
 								if (text3.Length > 5)
 								{
 									string strB = text3.Substring(text3.Length - 5, 5);
@@ -68,7 +68,7 @@ namespace PSTConverterWizard
 						}
 						else
 						{
-							text3 = this.cecd23e9a82b7912dee0795cce0178468.Text;
+							text3 = this.txtOutputFolder.Text;
 						}
 						string text5 = string.Empty;
 						bool blNSF = false;
@@ -210,7 +210,7 @@ namespace PSTConverterWizard
 					}
 				}
 				string str3;
-				if (this.c0baff1649cc8e2de69aae48f62370d46)
+				if (this.blStopJob)
 				{
 					str3 = "Conversion Completed Successfully!!";
 				}
@@ -218,18 +218,18 @@ namespace PSTConverterWizard
 				{
 					str3 = "Migration Completed Successfully!!";
 				}
-				str3 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.cecd23e9a82b7912dee0795cce0178468.Text.Trim());
+				str3 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
 				try
 				{
-					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.cecd23e9a82b7912dee0795cce0178468.Text.Trim());
-					WriteLog(strContent);
-					if (this.c0baff1649cc8e2de69aae48f62370d46)
+					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
+					WriteToLog(strContent);
+					if (this.blStopJob)
 					{
-						WriteLog("\r\n" + Environment.NewLine + "Please check log file for more details about conversion process.");
+						WriteToLog("\r\n" + Environment.NewLine + "Please check log file for more details about conversion process.");
 					}
 					else
 					{
-						WriteLog(Environment.NewLine + "Please check log file for more details about migration process.");
+						WriteToLog(Environment.NewLine + "Please check log file for more details about migration process.");
 					}
 				}
 				catch
@@ -237,12 +237,12 @@ namespace PSTConverterWizard
 				}
 				// The destination path is read before RestoreControls, and it is later opened in
 				// Explorer.
-				string text7 = this.cecd23e9a82b7912dee0795cce0178468.Text;
-				RestoreControls();
-				DialogResult dialogResult = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str3, this.c856d0dea434c3c454ce1960c410c9991);
+				string text7 = this.txtOutputFolder.Text;
+				OnConversionCompleted();
+				DialogResult dialogResult = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str3, this.strTitle);
 				// The demo notice is shown only after the completion message, and it picks one of
 				// two links by blFullTrialSaving.
-				if (this.c66159d337f915f908b284ca957e33b9e)
+				if (this.blnTrialMode)
 				{
 					string text8;
 					if (!this.blFullTrialSaving)
@@ -254,7 +254,7 @@ namespace PSTConverterWizard
 						text8 = "www.mailtools.example/Support/Upgrade-Demo-Limit";
 					}
 					str3 = "Perform migration in Demo version is possible up to limited number of items only. To migrate all items,please purchase the full version of software." + Environment.NewLine + "Buy this software " + text8;
-					DialogResult dialogResult2 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str3, this.c856d0dea434c3c454ce1960c410c9991);
+					DialogResult dialogResult2 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str3, this.strTitle);
 				}
 				// The log is opened only if it exists in the installation folder.
 				string path = this.strInstallationPath + "\\log.txt";
@@ -269,7 +269,7 @@ namespace PSTConverterWizard
 				try
 				{
 					// A failure to open the report is ignored.
-					Process.Start(GetReportFilePath(this.cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+					Process.Start(GetParentFolder(this.txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{
@@ -288,8 +288,8 @@ namespace PSTConverterWizard
 			{
 				try
 				{
-					this.cb897fa48cb2ff44889fa4dd8235eee2c = new UseOffice();
-					this.cb897fa48cb2ff44889fa4dd8235eee2c.Serial = "YOUR-SERIAL-KEY";
+					this.objWordHelper = new UseOffice();
+					this.objWordHelper.Serial = "YOUR-SERIAL-KEY";
 				}
 				catch
 				{
@@ -298,11 +298,11 @@ namespace PSTConverterWizard
 				{
 					// A return value of 4 ends the whole run before any file is read. Other
 					// values, and exceptions, let the run continue.
-					int num = this.cb897fa48cb2ff44889fa4dd8235eee2c.InitWord();
+					int num = this.objWordHelper.InitWord();
 					if (num == 4)
 					{
 						string text = "please install microsoft word and try again";
-						DialogResult dialogResult = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(text, this.c856d0dea434c3c454ce1960c410c9991);
+						DialogResult dialogResult = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(text, this.strTitle);
 						return;
 					}
 				}
@@ -317,7 +317,7 @@ namespace PSTConverterWizard
 					{
 						// When this flag is set, the remaining files are skipped and the run goes
 						// straight to the completion steps.
-						if (this.c0baff1649cc8e2de69aae48f62370d46)
+						if (this.blStopJob)
 						{
 							break;
 						}
@@ -345,7 +345,7 @@ namespace PSTConverterWizard
 							text3 = text4;
 							try
 							{
-								text3 = this.cecd23e9a82b7912dee0795cce0178468.Text + "\\" + text3;
+								text3 = this.txtOutputFolder.Text + "\\" + text3;
 								if (text3.Length > 5)
 								{
 									string strB = text3.Substring(text3.Length - 5, 5);
@@ -365,7 +365,7 @@ namespace PSTConverterWizard
 						}
 						else
 						{
-							text3 = this.cecd23e9a82b7912dee0795cce0178468.Text;
+							text3 = this.txtOutputFolder.Text;
 						}
 						string text5 = string.Empty;
 						bool blNSF = false;
@@ -507,13 +507,13 @@ namespace PSTConverterWizard
 				{
 					// Word is closed once, after the loop, and this also happens after an early
 					// break.
-					this.cb897fa48cb2ff44889fa4dd8235eee2c.CloseWord();
+					this.objWordHelper.CloseWord();
 				}
 				catch
 				{
 				}
 				string str4;
-				if (this.c0baff1649cc8e2de69aae48f62370d46)
+				if (this.blStopJob)
 				{
 					str4 = "Conversion Completed Successfully!!";
 				}
@@ -521,18 +521,18 @@ namespace PSTConverterWizard
 				{
 					str4 = "Migration Completed Successfully!!";
 				}
-				str4 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.cecd23e9a82b7912dee0795cce0178468.Text.Trim());
+				str4 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
 				try
 				{
-					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.cecd23e9a82b7912dee0795cce0178468.Text.Trim());
-					WriteLog(strContent);
-					if (this.c0baff1649cc8e2de69aae48f62370d46)
+					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
+					WriteToLog(strContent);
+					if (this.blStopJob)
 					{
-						WriteLog("\r\n" + Environment.NewLine + "Please check log file for more details about conversion process.");
+						WriteToLog("\r\n" + Environment.NewLine + "Please check log file for more details about conversion process.");
 					}
 					else
 					{
-						WriteLog(Environment.NewLine + "Please check log file for more details about migration process.");
+						WriteToLog(Environment.NewLine + "Please check log file for more details about migration process.");
 					}
 				}
 				catch
@@ -540,10 +540,10 @@ namespace PSTConverterWizard
 				}
 				// The destination path is read before RestoreControls, and it is later opened in
 				// Explorer.
-				string text7 = this.cecd23e9a82b7912dee0795cce0178468.Text;
-				RestoreControls();
-				DialogResult dialogResult2 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str4, this.c856d0dea434c3c454ce1960c410c9991);
-				if (this.c66159d337f915f908b284ca957e33b9e)
+				string text7 = this.txtOutputFolder.Text;
+				OnConversionCompleted();
+				DialogResult dialogResult2 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str4, this.strTitle);
+				if (this.blnTrialMode)
 				{
 					string text8;
 					if (!this.blFullTrialSaving)
@@ -555,7 +555,7 @@ namespace PSTConverterWizard
 						text8 = "www.mailtools.example/Support/Upgrade-Demo-Limit";
 					}
 					str4 = "Perform migration in Demo version is possible up to limited number of items only. To migrate all items,please purchase the full version of software." + Environment.NewLine + "Buy this software " + text8;
-					DialogResult dialogResult3 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str4, this.c856d0dea434c3c454ce1960c410c9991);
+					DialogResult dialogResult3 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(str4, this.strTitle);
 				}
 				// The log is opened only if it exists in the installation folder.
 				string text9 = this.strInstallationPath + "\\log.txt";
@@ -569,7 +569,7 @@ namespace PSTConverterWizard
 				}
 				try
 				{
-					Process process = Process.Start(GetReportFilePath(this.cecd23e9a82b7912dee0795cce0178468.Text.Trim()));
+					Process process = Process.Start(GetParentFolder(this.txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{

@@ -3,18 +3,13 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.Diagnostics;
 using System.Resources;
-using Outlook=Microsoft.Office.Interop.Outlook;
 using System.IO;
 
 using System.Security.Cryptography.X509Certificates;
 
 
-using Microsoft.Exchange.WebServices.Data;
-using Microsoft.Office.Interop.Outlook;
 using Microsoft.Win32;
-using ChilkatX509_W6432;
 using Microsoft.Identity.Client;
-using Interop.Domino;
 
 
 namespace PSTConverterWizard
@@ -75,7 +70,7 @@ namespace PSTConverterWizard
 						// With the public folder option set, the loop exits on the first pass and
 						// no file is converted, yet the completion message and cleanup below still
 						// run.
-						if (blPublicFolderOption==true)
+						if (blStopJob==true)
 						{
 							break;
 						}
@@ -293,7 +288,7 @@ namespace PSTConverterWizard
 				{
 				}
 
-				if(blPublicFolderOption==true)
+				if(blStopJob==true)
 					strTemp = SmarterMailMigrator_64.strTEXT_4;
 				else
 					strTemp = SmarterMailMigrator_64.strTEXT_5;
@@ -306,7 +301,7 @@ namespace PSTConverterWizard
 					// Temporary folders are removed only after Word is closed, so no open file
 					// holds them.
 					DeleteFolder(safePath);
-					if(blPublicFolderOption==true)
+					if(blStopJob==true)
 					{
 						string[] logfilename = { SmarterMailMigrator_64.strTEXT_8 };
 						DeleteFolder(string.Concat(logfilename));
@@ -322,11 +317,11 @@ namespace PSTConverterWizard
 				}
 
 				string outpath = txtOutputFolder.Text;
-				DisableProgress();
+				OnConversionCompleted();
 				// The summary is shown after the progress display is turned off; the extra notice
-				// follows only when blPublicFoldersDiscoverPST is set.
+				// follows only when blnTrialMode is set.
 				TopMostMessageBox.Show(strTemp, strTitle);
-				if (blPublicFoldersDiscoverPST == true)
+				if (blnTrialMode == true)
 				{
 					if (blFullTrialSaving == true)
 						strTemp = SmarterMailMigrator_64.strTEXT_10;
@@ -351,7 +346,7 @@ namespace PSTConverterWizard
 				//open output direcory after operation
 				try
 				{
-					Process proc = Process.Start(FindProperArchiveDirectory(txtOutputFolder.Text.Trim()));
+					Process proc = Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{
@@ -406,7 +401,7 @@ namespace PSTConverterWizard
 				{
 					try
 					{
-						if (blPublicFolderOption==true)
+						if (blStopJob==true)
 						{
 							break;
 						}
@@ -596,7 +591,7 @@ namespace PSTConverterWizard
 				{
 				}
 			
-				if(blPublicFolderOption==true)
+				if(blStopJob==true)
 					strTemp = SmarterMailMigrator_64.strTEXT_4;
 				else
 					strTemp = SmarterMailMigrator_64.strTEXT_5;
@@ -607,7 +602,7 @@ namespace PSTConverterWizard
 				{
 					string safePath = SmarterMailMigrator_64.strTEXT_7 + txtOutputFolder.Text.Trim();
 					DeleteFolder(safePath);
-					if(blPublicFolderOption==true)
+					if(blStopJob==true)
 					{
 						string[] x = { SmarterMailMigrator_64.strTEXT_8 };
 						DeleteFolder(string.Concat(x));
@@ -623,9 +618,9 @@ namespace PSTConverterWizard
 				}
 
 				string outpath = txtOutputFolder.Text;
-				DisableProgress();
+				OnConversionCompleted();
 				TopMostMessageBox.Show(strTemp, strTitle);
-				if (blPublicFoldersDiscoverPST == true)
+				if (blnTrialMode == true)
 				{
 					if (blFullTrialSaving == true)
 						strTemp = SmarterMailMigrator_64.strTEXT_10;
@@ -647,7 +642,7 @@ namespace PSTConverterWizard
 				//open output direcory after operation
 				try
 				{
-					Process.Start(FindProperArchiveDirectory(txtOutputFolder.Text.Trim()));
+					Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{

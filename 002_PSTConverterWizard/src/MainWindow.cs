@@ -32,7 +32,7 @@ namespace PSTConverterWizard
                     if (thdProcess.IsAlive) thdProcess.Suspend();
                 }
                 string strMsg = strMessages[3640];
-                DialogResult result = MessageBox.Show(strMsg, migrationReport, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DialogResult result = MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                 if (thdProcess != null)
                 {
@@ -43,7 +43,7 @@ namespace PSTConverterWizard
             {
                 string strMsg1 = strMessages[6676];
                 MessageBoxButtons buttons = MessageBoxButtons.YesNo;
-                DialogResult result = MessageBox.Show(strMsg1, migrationReport, buttons, MessageBoxIcon.Question);
+                DialogResult result = MessageBox.Show(strMsg1, strTitle, buttons, MessageBoxIcon.Question);
                 if (result == DialogResult.Yes)
                 {
                     fileCount--;
@@ -70,7 +70,7 @@ namespace PSTConverterWizard
 
             tvNewTreeView.Nodes.Add(tmpNode); // Add this one to main node
 
-            object objInvoke = this.Invoke(new MethodInvoker(() => tvFolderStructure.Nodes.Add(tvNewTreeView)));
+            object objInvoke = this.Invoke(new MethodInvoker(() => treeView1.Nodes.Add(tvNewTreeView)));
         }
 
         private List<string> CheckNodeStructure(TreeNodeCollection Nodes)

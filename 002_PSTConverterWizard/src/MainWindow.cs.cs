@@ -54,7 +54,7 @@ namespace PSTConverterWizard
                             // This check runs once per line, so setting the flag stops the read at
                             // the next line. The reader is then closed and blEOF is set as if the
                             // file had ended.
-                            if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                            if (this.blStopJob == true)
                             {
                                 break;
                             }
@@ -410,7 +410,7 @@ namespace PSTConverterWizard
 
                             strVobjectData = strVobjectData.Replace(Environment.NewLine, "");
 
-                            if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                            if (this.blStopJob == true)
                             {
                                 break;
                             }
@@ -712,7 +712,7 @@ namespace PSTConverterWizard
                         {
                             strVobjectData = strVobjectData.Replace(Environment.NewLine, "");
 
-                            if (this.c0baff1649cc8e2de69aae48f62370d46 == true)
+                            if (this.blStopJob == true)
                             {
                                 break;
                             }
