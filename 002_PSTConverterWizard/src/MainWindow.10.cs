@@ -379,7 +379,7 @@ namespace PSTConverterWizard
                             }
 
                             treeView1.Invoke(new Add(Add1), new object[] { ImageBufferOld, strFolder, 19, 20 });
-                            ImageBufferOld.Tag = strFolder;
+                            ImageBuffer.Tag = strFolder;
 
                             intFileName = intFileName + 1;
                         }

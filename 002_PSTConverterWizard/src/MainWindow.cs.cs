@@ -464,14 +464,13 @@ namespace PSTConverterWizard
                             // END:VCALENDAR
                             try
                             {
-                                // The whole line must equal "END:VC" (ignoring case) to close an
-                                // entry, so a line reading "END:VCALENDAR" does not match this
-                                // test.
-                                if (String.Equals(strVobjectData, "END:VC", StringComparison.CurrentCultureIgnoreCase) == true)
+                                // A line starting with "END:VC" (ignoring case), such as
+                                // "END:VCALENDAR", closes an entry.
+                                if (strVobjectData.StartsWith("END:VC", StringComparison.CurrentCultureIgnoreCase) == true)
                                 {
                                     blIsCalendarItem = true;
 
-                                    // objDate and objRevDate come from the DSTART and DTEND rows.
+                                    // objDate and objRevDate come from the DTSTART and DTEND rows.
                                     // Either one stays DateTime.Today if its row was absent or
                                     // failed to parse.
                                     objTask = new MapiTask(strVCalSummary, string.Empty, objDate, objRevDate);
@@ -494,7 +493,7 @@ namespace PSTConverterWizard
                                 // is the agent, which becomes the task owner.
                                 string[][] ctArray = {
                                                        new[] {"NAME\x003a","CALSCALE\x003a"},
-                                                       new[] {"DSTART","DSTART\x003a"},
+                                                       new[] {"DTSTART","DTSTART\x003a"},
                                                        new[] {"DTEND","DTEND\x003a"},
                                                        new[] {"SUMMARY:","BEGIN:VC"},
                                                        new[] {"AGENT:",""}
@@ -509,7 +508,7 @@ namespace PSTConverterWizard
                                         string strKey = ctArray[i][0];
                                         string strAltKey = ctArray[i][1];
 
-                                        // Rows 1 and 2 match on "DSTART" or "DTEND" without a
+                                        // Rows 1 and 2 match on "DTSTART" or "DTEND" without a
                                         // colon. The first Replace removes only the bare key, and
                                         // the second string is then a no-op.
                                         if (strVobjectData.IndexOf(strKey, 0) == 0)
