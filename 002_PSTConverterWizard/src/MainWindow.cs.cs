@@ -496,7 +496,7 @@ namespace PSTConverterWizard
                                                        new[] {"DTSTART","DTSTART\x003a"},
                                                        new[] {"DTEND","DTEND\x003a"},
                                                        new[] {"SUMMARY:","BEGIN:VC"},
-                                                       new[] {"AGENT:",""}
+                                                       new[] {"AGENT:","AGENT:"}
                                                      };
 
                                 int iLength = 5;
