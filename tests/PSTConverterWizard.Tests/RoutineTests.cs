@@ -75,10 +75,7 @@ namespace PSTConverterWizard.Tests
             using (var h = new WindowHarness())
             {
                 h.Prepare(h.AddMbox("a.mbox", 1), h.AddMbox("b.mbox", 1));
-                h.OnUi(() => h.Control<ListBox>("lstConversion").SelectedItem = "DoConversion1");
-                h.OnUi(() => h.Call("btnConvert_Click", 1));
-                var routine = (Thread)h.Get("thdProcess");
-                h.OnWorker(() => routine.Join());
+                h.Convert("DoConversion1", 1);
                 Assert.Null(h.Get("thdProcess"));
                 Assert.Equal(new[] { "Mail/a.mbox" }, h.FilesBelow("out"));
                 Assert.True(h.OnUi(() => h.Control<Button>("btnConvert").Enabled));

@@ -18,6 +18,7 @@ namespace PSTConverterWizard.Tests
         public readonly MainWindow Window;
         public readonly List<string> MessageBoxTitles = new List<string>();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "pstcw-" + Guid.NewGuid().ToString("N"));
+        readonly string startDirectory = Directory.GetCurrentDirectory();
 
         public WindowHarness()
         {
@@ -85,6 +86,16 @@ namespace PSTConverterWizard.Tests
         }
 
         public void RunRoutine(string name) { OnWorker(() => Call(name)); }
+
+        /// <summary>Chooses the routine in the list and starts it with Convert's second step, as btnStop_Click does, then waits for it.</summary>
+        public void Convert(string routine, int fileCount)
+        {
+            OnUi(() => Control<ListBox>("lstConversion").SelectedItem = routine);
+            OnUi(() => Call("btnConvert_Click", fileCount));
+            var thread = (Thread)Get("thdProcess");
+            if (thread != null)
+                OnWorker(() => thread.Join());
+        }
 
         public T OnUi<T>(Func<T> func) { return OnUiHost(func); }
 
@@ -154,6 +165,7 @@ namespace PSTConverterWizard.Tests
         public void Dispose()
         {
             try { OnUi(() => Window.Dispose()); } catch { }
+            Directory.SetCurrentDirectory(startDirectory);
             try { Directory.Delete(Folder, true); } catch { }
         }
     }
