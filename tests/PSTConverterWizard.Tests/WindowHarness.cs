@@ -12,7 +12,7 @@ namespace PSTConverterWizard.Tests
     /// <summary>The program's window on a UI thread of its own, driven as the program and its user drive it.</summary>
     public sealed class WindowHarness : IDisposable
     {
-        static Form uiHost;
+        static Control uiHost;
         static readonly object uiLock = new object();
 
         public readonly MainWindow Window;
@@ -24,15 +24,16 @@ namespace PSTConverterWizard.Tests
         {
             lock (uiLock)
             {
-                if (uiHost == null)
+                if (uiHost == null || uiHost.IsDisposed)
                 {
                     var ready = new ManualResetEventSlim();
+                    // The UI thread invokes through a hidden control: no form of the tests is there to own a message box.
                     var thread = new Thread(() =>
                     {
-                        uiHost = new Form();
-                        uiHost.Load += (s, e) => ready.Set();
-                        uiHost.ShowInTaskbar = false;
-                        Application.Run(uiHost);
+                        uiHost = new Control();
+                        uiHost.CreateControl();
+                        ready.Set();
+                        Application.Run();
                     });
                     thread.SetApartmentState(ApartmentState.STA);
                     thread.IsBackground = true;
