@@ -112,11 +112,7 @@ namespace PSTConverterWizard
                         }
                         else if (nMode == 7 || nMode == 8 || nMode == 20)
                         {
-                            string strHtml = objMessage.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(objMessage.Body ?? string.Empty) + "</pre>";
-                            string strHtmlFile = Path.GetTempFileName();
-                            File.WriteAllText(strHtmlFile, strHtml);
-                            objWordHelper.ConvertFile(strHtmlFile, strTarget + ".doc", SautinSoft.UseOffice.eDirection.HTML_to_DOC);
-                            File.Delete(strHtmlFile);
+                            ConvertHtmlToWord(objMessage.HtmlBody ?? "<pre>" + WebUtility.HtmlEncode(objMessage.Body ?? string.Empty) + "</pre>", strTarget + ".doc");
                         }
                         else
                             objMessage.Save(strTarget + ".eml");
@@ -170,16 +166,22 @@ namespace PSTConverterWizard
                 foreach (string strLine in File.ReadAllLines(strSpoolPath))
                     sbHtml.Append("<p>" + WebUtility.HtmlEncode(strLine) + "</p>");
                 sbHtml.Append("</body></html>");
-                string strHtmlFile = Path.GetTempFileName();
-                File.WriteAllText(strHtmlFile, sbHtml.ToString());
-                int iResult = objWordHelper.ConvertFile(strHtmlFile, Path.ChangeExtension(strSpoolPath, ".doc"), SautinSoft.UseOffice.eDirection.HTML_to_DOC);
-                File.Delete(strHtmlFile);
-                return iResult == 0;
+                return ConvertHtmlToWord(sbHtml.ToString(), Path.ChangeExtension(strSpoolPath, ".doc")) == 0;
             }
             catch
             {
                 return false;
             }
+        }
+
+        /// <summary>Converts the HTML into a Word document through objWordHelper; 0 on success.</summary>
+        private int ConvertHtmlToWord(string strHtml, string strDocPath)
+        {
+            string strHtmlFile = Path.GetTempFileName();
+            File.WriteAllText(strHtmlFile, strHtml);
+            int iResult = objWordHelper.ConvertFile(strHtmlFile, strDocPath, SautinSoft.UseOffice.eDirection.HTML_to_DOC);
+            File.Delete(strHtmlFile);
+            return iResult;
         }
     }
 }
