@@ -38,8 +38,9 @@ namespace PSTConverterWizard
         /// <summary>Runs the chosen routine on the first iFileCount source files, on a background thread.</summary>
         private void btnConvert_Click(int iFileCount)
         {
-            if (iFileCount < srcMboxFiles.Count)
-                srcMboxFiles.RemoveRange(Math.Max(iFileCount, 0), srcMboxFiles.Count - Math.Max(iFileCount, 0));
+            int nKeep = Math.Max(iFileCount, 0);
+            if (nKeep < srcMboxFiles.Count)
+                srcMboxFiles.RemoveRange(nKeep, srcMboxFiles.Count - nKeep);
             ThreadStart routine = conversionRoutines[lstConversion.SelectedIndex];
             if (routine.Method.Name == "ConvertLotusToOffice365" || routine.Method.Name == "CreateMboxStructure")
             {

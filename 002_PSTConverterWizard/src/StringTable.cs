@@ -1,5 +1,3 @@
-using System;
-
 namespace PSTConverterWizard
 {
     // The product's string table is not in this source. So that the code builds, every accessor and
