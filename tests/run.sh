@@ -6,12 +6,18 @@ dotnet build tests/PSTConverterWizard.Tests/PSTConverterWizard.Tests.csproj -nol
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe) || exit 1
 export MONO_IOMAP=all PATH="$PWD/stubs/bin:$PATH"
 log=$(mktemp)
-for attempt in 1 2; do
-    xvfb-run -a mono "$runner" tests/PSTConverterWizard.Tests/bin/Debug/net48/PSTConverterWizard.Tests.dll -parallel none -noshadow 2>&1 | tee "$log"
-    status=${PIPESTATUS[0]}
-    # Mono's WinForms under Xvfb now and then dies in native code before the summary; that run is made again once.
-    grep -q "TEST EXECUTION SUMMARY" "$log" && break
-    echo "The test runner ended without its summary (exit $status); running the tests again."
+for attempt in 1 2 3; do
+    # Mono's WinForms under Xvfb now and then dies in native code, or hangs in its crash reporter past SIGTERM:
+    # each run is bounded, its process group (runner, Xvfb, mono) killed after it, and a run without its summary made again.
+    timeout -k 10 300 xvfb-run -a mono "$runner" tests/PSTConverterWizard.Tests/bin/Debug/net48/PSTConverterWizard.Tests.dll -parallel none -noshadow >"$log" 2>&1 &
+    run=$!
+    tail -n +1 -f --pid=$run "$log" &
+    wait $run
+    status=$?
+    kill -KILL -- -$run 2>/dev/null
+    wait
+    [ $status -ne 124 ] && [ $status -ne 137 ] && grep -q "TEST EXECUTION SUMMARY" "$log" && break
+    echo "Run $attempt of 3 of the test runner died or hit the 300 s bound (exit $status)."
 done
 summary=$(grep -o "Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*" "$log" | tail -n 1)
 rm -f "$log"

@@ -81,5 +81,21 @@ namespace PSTConverterWizard.Tests
                 Assert.True(h.OnUi(() => h.Control<Button>("btnConvert").Enabled));
             }
         }
+
+        [Fact]
+        public void StopWithNoJobRunningConvertsAgainWithOneFileFewerWhenAnsweredYes()
+        {
+            using (var h = new WindowHarness())
+            {
+                h.Prepare(h.AddMbox("a.mbox", 1), h.AddMbox("b.mbox", 1));
+                h.Set("fileCount", 2);
+                h.OnUi(() => h.Control<ListBox>("lstConversion").SelectedItem = "DoConversion1");
+                h.Answer = DialogResult.Yes;
+                h.OnWorker(() => h.OnUi(() => h.Control<Button>("btnStop").PerformClick()));
+                h.WaitForJob();
+                Assert.Equal(1, h.Get("fileCount"));
+                Assert.Equal(new[] { "Mail/a.mbox" }, h.FilesBelow("out"));
+            }
+        }
     }
 }

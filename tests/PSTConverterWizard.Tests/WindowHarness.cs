@@ -93,6 +93,12 @@ namespace PSTConverterWizard.Tests
         {
             OnUi(() => Control<ListBox>("lstConversion").SelectedItem = routine);
             OnUi(() => Call("btnConvert_Click", fileCount));
+            WaitForJob();
+        }
+
+        /// <summary>Waits for the routine that Convert started on thdProcess.</summary>
+        public void WaitForJob()
+        {
             var thread = (Thread)Get("thdProcess");
             if (thread != null)
                 OnWorker(() => thread.Join());
@@ -144,7 +150,10 @@ namespace PSTConverterWizard.Tests
                 throw failure;
         }
 
-        /// <summary>Presses OK on each message box that is up.</summary>
+        /// <summary>The button the user presses on a message box that has it; other boxes are closed.</summary>
+        public DialogResult Answer = DialogResult.None;
+
+        /// <summary>Answers each message box that is up.</summary>
         public void CloseMessageBoxes()
         {
             Form[] forms;
@@ -158,7 +167,11 @@ namespace PSTConverterWizard.Tests
                         if (form.IsDisposed || !form.Visible)
                             return;
                         MessageBoxTitles.Add(form.Text);
-                        form.Close();
+                        Button button = form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == Answer.ToString());
+                        if (button != null)
+                            button.PerformClick();
+                        else
+                            form.Close();
                     }));
             }
         }
