@@ -221,8 +221,18 @@ namespace PSTConverterWizard
 
                     // This searches the whole subtree, so one .ntf file at any depth is enough to
                     // make the folder count.
-                    string[] subFiles = Directory.GetFiles(strSubFolder, "*.ntf", SearchOption.AllDirectories);
+                    string[] subFiles = new string[0];
                     bool blFoundNTFs = false;
+                    try
+                    {
+                        subFiles = Directory.GetFiles(strSubFolder, "*.ntf", SearchOption.AllDirectories);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        // A folder below cannot be read, so this one is walked level by level,
+                        // which passes over the folders that cannot be read and keeps their siblings.
+                        blFoundNTFs = true;
+                    }
                     foreach (string file in subFiles)
                     {
                         if (file.ToLower().EndsWith(".ntf") == true)
@@ -434,13 +444,13 @@ namespace PSTConverterWizard
                     {
                         nodes[nodes.Count - 1].ImageIndex = 2;
                     }
-                    else if (value.ToLower().Trim().Contains(@"log.ntf") == true)
-                    {
-                        nodes[nodes.Count - 1].ImageIndex = 14;
-                    }
                     else if (value.ToLower().Trim().Contains(@"dpdlog.ntf") == true)
                     {
                         nodes[nodes.Count - 1].ImageIndex = 17;
+                    }
+                    else if (value.ToLower().Trim().Contains(@"log.ntf") == true)
+                    {
+                        nodes[nodes.Count - 1].ImageIndex = 14;
                     }
                     else if (value.ToLower().Trim().Contains(@"notes certifier") == true)
                     {

@@ -51,7 +51,9 @@ namespace PSTConverterWizard
                     }
                     else
                     {
-                        sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
+                        ewsClient.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
+                        if (sourceFolderItem == null)
+                            sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
                     }
                 }
 
@@ -204,7 +206,7 @@ namespace PSTConverterWizard
 
                             string strCheck=srcMboxFiles[nFileIndex].ToString();
 
-                            if (strCheck.ToLower().EndsWith(".nsf"))
+                            if (strCheck.ToLower().EndsWith("personal.nsf"))
                                 blFolderIsEmail = true;
                             else if (strCheck.ToLower().EndsWith("names.nsf"))
                                 blFolderIsDate = true;
@@ -358,7 +360,7 @@ namespace PSTConverterWizard
                         strCurrentParentFolderPath = strWholeStartingParentPath;
                         // This starts as an empty object rather than null, so ReadFolderStructure
                         // still gets a value when every lookup below fails and its exception is
-                        // swallowed.
+                        // caught.
                         ExchangeFolderInfo objTargetFolderInfo = new ExchangeFolderInfo();
                         strCurrentFolderPath = strWholeStartingParentPath;
                         strCurrentSourceUserFolder = sLocCurrentsourceUserFolder;
@@ -638,7 +640,9 @@ namespace PSTConverterWizard
                                     // separation.
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFContact);
+                                    Client.FolderExists(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    if (objTargetFolderInfo == null)
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFContact);
                                     
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
@@ -650,7 +654,9 @@ namespace PSTConverterWizard
 
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFAppointment);
+                                    Client.FolderExists(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    if (objTargetFolderInfo == null)
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFAppointment);
 
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
@@ -662,19 +668,28 @@ namespace PSTConverterWizard
 
                                     // Here slash separation stays on, so the path creates nested
                                     // folders under the root.
-                                    objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strPathWithEmailHIerarchy);
+                                    Client.FolderExists(objMailboxInfo.RootUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    if (objTargetFolderInfo == null)
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strPathWithEmailHIerarchy);
                                 }
                             }
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            // A call that fails leaves slash separation on for the next file.
+                            Client.UseSlashAsFolderSeparator = true;
+                            WriteToLog(srcMboxFiles[nFileIndex] + ": " + ex.Message);
+                        }
 
                         // The copy runs even when resolving the target failed, in which case it
-                        // receives the empty default folder object.
+                        // receives the empty default folder object, logs the file as skipped and
+                        // counts it as failed.
                         ReadFolderStructure(nFileIndex, 11, null, null, null, strWholeStartingParentPath,
                                 srcMboxFiles[nFileIndex].ToString(), string.Empty, null, null, null, objTargetFolderInfo);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ReportFailedFile(srcMboxFiles[nFileIndex] + ": " + ex.Message);
                     }
                 }
 
@@ -695,6 +710,7 @@ namespace PSTConverterWizard
                 // The message shown to the user ends with the same destination line that is
                 // written to the log.
                 prgsOText = prgsOText + System.Environment.NewLine + mig076 + m4186 + txtDestFolderPath;
+                prgsOText += FailedFilesNotice();
 
                 try
                 {        

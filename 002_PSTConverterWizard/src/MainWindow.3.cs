@@ -49,7 +49,9 @@ namespace PSTConverterWizard
                     }
                     else
                     {
-                        sourceFolderItem = Client.CreateFolder(objMailboxInfo.RootUri, strFolderName);
+                        Client.FolderExists(objMailboxInfo.RootUri, strFolderName, out sourceFolderItem);
+                        if (sourceFolderItem == null)
+                            sourceFolderItem = Client.CreateFolder(objMailboxInfo.RootUri, strFolderName);
                     }
                 }
 
@@ -619,13 +621,13 @@ namespace PSTConverterWizard
                                     tempFolderName = tempFolderName.Replace(UmtKit.m_Unicode.GetStr(7565), "");
 
                                     // Slash separators are turned off only for this call and
-                                    // turned back on afterwards. If CreateFolder throws, the flag
-                                    // stays false for the rest of the run.
+                                    // turned back on afterwards, or by the catch below when a
+                                    // call throws.
                                     Client.UseSlashAsFolderSeparator = false;
-                                    // Here CreateFolder is called without FolderExists, unlike the
-                                    // account branch, so the result for an existing name depends
-                                    // on the server.
-                                    parentFolder = Client.CreateFolder(objMailboxInfo.ContactsUri, tempFolderName, ExchangeFolderType.Contact);
+                                    // As in the account branch, a folder that exists is reused.
+                                    Client.FolderExists(objMailboxInfo.ContactsUri, tempFolderName, out parentFolder);
+                                    if (parentFolder == null)
+                                        parentFolder = Client.CreateFolder(objMailboxInfo.ContactsUri, tempFolderName, ExchangeFolderType.Contact);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (isCalendarRecord == true)
@@ -636,7 +638,9 @@ namespace PSTConverterWizard
                                     tempFolderName = tempFolderName.Replace(UmtKit.m_Unicode.GetStr(7565), "");
 
                                     Client.UseSlashAsFolderSeparator = false;
-                                    parentFolder = Client.CreateFolder(objMailboxInfo.CalendarUri, tempFolderName, ExchangeFolderType.Appointment);
+                                    Client.FolderExists(objMailboxInfo.CalendarUri, tempFolderName, out parentFolder);
+                                    if (parentFolder == null)
+                                        parentFolder = Client.CreateFolder(objMailboxInfo.CalendarUri, tempFolderName, ExchangeFolderType.Appointment);
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
@@ -646,21 +650,29 @@ namespace PSTConverterWizard
                                     tempFolderName = m_strRequestedExportFolder + UmtKit.m_Unicode.GetStr(20644) + tempFolderName;
                                     tempFolderName = tempFolderName.Replace(UmtKit.m_Unicode.GetStr(7565), "");
 
-                                    parentFolder = Client.CreateFolder(objMailboxInfo.RootUri, tempFolderName);
+                                    Client.FolderExists(objMailboxInfo.RootUri, tempFolderName, out parentFolder);
+                                    if (parentFolder == null)
+                                        parentFolder = Client.CreateFolder(objMailboxInfo.RootUri, tempFolderName);
                                 }
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            // A call that fails leaves slash separation on for the next file.
+                            Client.UseSlashAsFolderSeparator = true;
+                            WriteToLog(srcMboxFiles[i] + ": " + ex.Message);
                         }
 
                         // The copy runs even when folder creation failed, with parentFolder still
-                        // holding the empty placeholder or a null from FolderExists.
+                        // holding the empty placeholder or a null from FolderExists. It then logs
+                        // the file as skipped and counts it as failed.
                         ReadFolderStructure(i, 23, null, null, null, fFolderName, srcMboxFiles[i].ToString(), "", null, null, null, parentFolder);
                     }
 
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
+                    }
                 }
 
                 string strSummary;
@@ -681,6 +693,7 @@ namespace PSTConverterWizard
                 }
 
                 strSummary = strSummary + UmtKit.m_Unicode.GetStr(26584) + strSelectedFolder;
+                strSummary += FailedFilesNotice();
                 try
                 {
                     string strSuccessLogDate = UmtKit.m_Unicode.GetStr(26720) + strSelectedFolder;

@@ -24,7 +24,8 @@ namespace PSTConverterWizard
         public void CheckFileRawLevel(string strFolderPath, string fileName, ref bool blContactsFolder, ref bool blCalendarFolder, ref bool blNotesFolder, ref bool blTaskFolder)
         {
             // Any failure, such as a missing or locked file, is swallowed here and leaves the
-            // flags untouched.
+            // flags untouched. The file is closed in every case.
+            System.IO.FileStream fs = null;
             try
             {
                 {
@@ -33,7 +34,7 @@ namespace PSTConverterWizard
                         // instead of reading whole mail- read some 5000 bytes only - for better performance
 
                         byte[] bytesFile = null;
-                        System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(fs);
 
                         long byteLength = new System.IO.FileInfo(fileName).Length;
@@ -153,6 +154,11 @@ namespace PSTConverterWizard
             catch
             {
 
+            }
+            finally
+            {
+                if (fs != null)
+                    fs.Close();
             }
         }
     }

@@ -22,7 +22,7 @@ namespace PSTConverterWizard
         /// Each file in srcMboxFiles gets its own output folder that mirrors its place under
         /// strSourceDirectory. That folder is built below the output path held in
         /// txtOutputFolder.Text, and each file goes to ReadFolderStructure with
-        /// mode 16. A failure on one file is swallowed so the rest still run. Once the loop ends,
+        /// mode 16. A failure on one file is logged and counted so the rest still run. Once the loop ends,
         /// the summary, log, message boxes and explorer windows follow.
         /// </summary>
         private void ConvertFiles()
@@ -258,9 +258,9 @@ namespace PSTConverterWizard
                         // call with whatever path was built.
                         ReadFolderStructure(index, 16, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        ReportFailedFile(srcMboxFiles[index] + ": " + ex.Message);
                     }
                 }
 
@@ -273,6 +273,7 @@ namespace PSTConverterWizard
                     msgDone = oP.msgDone + oP.ssADV;
 
                 msgDone += oP.msgSBUP + txtOutputFolder.Text.Trim();
+                msgDone += FailedFilesNotice();
 
                 // Log writing errors are ignored so the closing message is still shown.
                 try
@@ -547,14 +548,14 @@ namespace PSTConverterWizard
                             ReadFolderStructure(index, 17, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
 
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            ReportFailedFile(srcMboxFiles[index] + ": " + ex.Message);
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        ReportFailedFile(srcMboxFiles[index] + ": " + ex.Message);
                     }
                 }
 
@@ -566,6 +567,7 @@ namespace PSTConverterWizard
                     msgDone = oP.msgDone + oP.ssADV;
 
                 msgDone += oP.msgSBUP + txtOutputFolder.Text.Trim();
+                msgDone += FailedFilesNotice();
 
                 try
                 {

@@ -58,10 +58,10 @@ namespace PSTConverterWizard
                             {
                                 //Adding source folder name to destination path.
                                 strDestinationFolder = this.txtOutputFolder.Text + '\\' + strDestinationFolder;
-                                if (strDestinationFolder.Length > 5)
+                                if (strDestinationFolder.Length > 7)
                                 {
-                                    String lastFiveChars = strDestinationFolder.Substring(strDestinationFolder.Length - 5, 5);
-                                    if (lastFiveChars == ".client")
+                                    String lastSevenChars = strDestinationFolder.Substring(strDestinationFolder.Length - 7, 7);
+                                    if (lastSevenChars == ".client")
                                         strDestinationFolder = strDestinationFolder.Replace(".client", "");
                                 }
                                 // Failures while building or creating the root are ignored. The
@@ -198,16 +198,16 @@ namespace PSTConverterWizard
                                     // is not part of this test, so drafts count here only by name.
                                     // Any other leaf adds no folder, and its messages go to the
                                     // parent path built so far.
-                                    if (!(strSubFolder.ToLower().EndsWith("inbox.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("trash.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("deleteditems.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("deleted items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent_.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent_items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("draft.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("drafts.mbox") == false &&
+                                    if (!(strSubFolder.ToLower().EndsWith("inbox") == false &&
+                                       strSubFolder.ToLower().EndsWith("trash") == false &&
+                                       strSubFolder.ToLower().EndsWith("deleteditems") == false &&
+                                       strSubFolder.ToLower().EndsWith("deleted items") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent_") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent_items") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent items") == false &&
+                                       strSubFolder.ToLower().EndsWith("draft") == false &&
+                                       strSubFolder.ToLower().EndsWith("drafts") == false &&
                                        blIsInbox == false && blIsDeleteditems == false && blIsSent == false))
                                     {
                                         strChildDestinationFolder = strSubFolder;
@@ -228,8 +228,9 @@ namespace PSTConverterWizard
                         // the mbox variant passes 19.
                         ReadFolderStructure(i, 18, null, null, null, strDestinationFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -241,6 +242,7 @@ namespace PSTConverterWizard
 
                 strSrcMsg += " Successfully completed." + Environment.NewLine +
                 " Created EML file can be found at" + " - " + "'" + this.txtOutputFolder.Text.Trim();
+                strSrcMsg += FailedFilesNotice();
 
                 try
                 {
@@ -356,10 +358,10 @@ namespace PSTConverterWizard
                             {
                                 //Adding source folder name to destination path.
                                 strDestinationFolder = this.txtOutputFolder.Text + '\\' + strDestinationFolder;
-                                if (strDestinationFolder.Length > 5)
+                                if (strDestinationFolder.Length > 7)
                                 {
-                                    String lastFiveChars = strDestinationFolder.Substring(strDestinationFolder.Length - 5, 5);
-                                    if (lastFiveChars == ".client")
+                                    String lastSevenChars = strDestinationFolder.Substring(strDestinationFolder.Length - 7, 7);
+                                    if (lastSevenChars == ".client")
                                         strDestinationFolder = strDestinationFolder.Replace(".client", "");
                                 }
                                 if (Directory.Exists(strDestinationFolder) == false)
@@ -476,16 +478,16 @@ namespace PSTConverterWizard
                                     // The leaf folder is created only for the inbox, deleted-items
                                     // or sent flags or a listed special name. Drafts count here
                                     // only by name.
-                                    if (!(strSubFolder.ToLower().EndsWith("inbox.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("trash.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("deleteditems.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("deleted items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent_.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent_items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("sent items.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("draft.mbox") == false &&
-                                       strSubFolder.ToLower().EndsWith("drafts.mbox") == false &&
+                                    if (!(strSubFolder.ToLower().EndsWith("inbox") == false &&
+                                       strSubFolder.ToLower().EndsWith("trash") == false &&
+                                       strSubFolder.ToLower().EndsWith("deleteditems") == false &&
+                                       strSubFolder.ToLower().EndsWith("deleted items") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent_") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent_items") == false &&
+                                       strSubFolder.ToLower().EndsWith("sent items") == false &&
+                                       strSubFolder.ToLower().EndsWith("draft") == false &&
+                                       strSubFolder.ToLower().EndsWith("drafts") == false &&
                                        blIsInbox == false && blIsDeleteditems == false && blIsSent == false))
                                     {
                                         strChildDestinationFolder = strSubFolder;
@@ -505,8 +507,9 @@ namespace PSTConverterWizard
                         // Mode 19 is passed here, while the file-system variant passes 18.
                         ReadFolderStructure(i, 19, null, null, null, strDestinationFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
                     }
                 }
 
@@ -517,6 +520,7 @@ namespace PSTConverterWizard
 
                 strSrcMsg += " Successfully completed." + Environment.NewLine +
                 " Created Mbox file can be found at" + " - " + "'" + this.txtOutputFolder.Text.Trim();
+                strSrcMsg += FailedFilesNotice();
 
                 try
                 {

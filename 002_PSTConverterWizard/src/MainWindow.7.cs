@@ -294,8 +294,9 @@ namespace PSTConverterWizard
 							ReadFolderStructure(i, 22, null, null, null, TargetFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
 						}
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 
@@ -346,6 +347,7 @@ namespace PSTConverterWizard
 					tempMessageString = UmtKit.m_Unicode.GetStr(23611);
 
 				tempMessageString += UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
+				tempMessageString += FailedFilesNotice();
 
 				try
 				{
@@ -649,8 +651,9 @@ namespace PSTConverterWizard
 							ReadFolderStructure(i, 2, null, null, null, TargetFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
 						}
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 
@@ -663,6 +666,7 @@ namespace PSTConverterWizard
 					tempMessageString = UmtKit.m_Unicode.GetStr(23572) + UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
 				else
 					tempMessageString = UmtKit.m_Unicode.GetStr(23611) + UmtKit.m_Unicode.GetStr(23680) + txtOutputFolder.Text.Trim();
+				tempMessageString += FailedFilesNotice();
 
 
 				try

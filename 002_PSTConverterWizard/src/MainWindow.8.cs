@@ -13,7 +13,7 @@ namespace PSTConverterWizard
 			try
 			{
 				string text = string.Empty;
-				int length = this.strSourceDirectory.Length;
+				int length = this.strSourceDirectory.TrimEnd('\\').Length;
 				for (int i = 0; i < this.srcMboxFiles.Count; i++)
 				{
 					try
@@ -51,7 +51,7 @@ namespace PSTConverterWizard
 								text3 = this.txtOutputFolder.Text + "\\" + text3;
 								if (text3.Length > 5)
 								{
-									string strB = text3.Substring(text3.Length - 5, 5);
+									string strB = text3.Substring(text3.Length - 4, 4);
 									if (strB == ".pst")
 									{
 										text3 = text3.Replace(".pst", "");
@@ -202,11 +202,12 @@ namespace PSTConverterWizard
 							}
 						}
 						// Mode 6 is passed here and mode 7 in the Word variant. An exception for
-						// one file is swallowed, and the loop moves on to the next file.
+						// one file is logged and counted, and the loop moves on to the next file.
 						this.ReadFolderStructure(i, 6, null, null, null, text3, (string)this.srcMboxFiles[i], "", null, null, null, null);
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 				string str3;
@@ -219,6 +220,7 @@ namespace PSTConverterWizard
 					str3 = "Migration Completed Successfully!!";
 				}
 				str3 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
+				str3 += FailedFilesNotice();
 				try
 				{
 					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
@@ -310,7 +312,7 @@ namespace PSTConverterWizard
 				{
 				}
 				string str = string.Empty;
-				int length = this.strSourceDirectory.Length;
+				int length = this.strSourceDirectory.TrimEnd('\\').Length;
 				for (int i = 0; i < this.srcMboxFiles.Count; i++)
 				{
 					try
@@ -348,7 +350,7 @@ namespace PSTConverterWizard
 								text3 = this.txtOutputFolder.Text + "\\" + text3;
 								if (text3.Length > 5)
 								{
-									string strB = text3.Substring(text3.Length - 5, 5);
+									string strB = text3.Substring(text3.Length - 4, 4);
 									if (strB == ".pst")
 									{
 										text3 = text3.Replace(".pst", "");
@@ -495,12 +497,13 @@ namespace PSTConverterWizard
 								}
 							}
 						}
-						// Mode 7 is passed here. An exception for one file is swallowed, and the
-						// loop moves on to the next file.
+						// Mode 7 is passed here. An exception for one file is logged and counted,
+						// and the loop moves on to the next file.
 						this.ReadFolderStructure(i, 7, null, null, null, text3, (string)this.srcMboxFiles[i], "", null, null, null, null);
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 				try
@@ -522,6 +525,7 @@ namespace PSTConverterWizard
 					str4 = "Migration Completed Successfully!!";
 				}
 				str4 += string.Format("{0}Converted mails are saved at: {0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());
+				str4 += FailedFilesNotice();
 				try
 				{
 					string strContent = string.Format("Converted mails are saved at:{0}{1}", Environment.NewLine, this.txtOutputFolder.Text.Trim());

@@ -19,8 +19,8 @@ namespace PSTConverterWizard
 		/// <summary>
 		/// Converts every file in srcMboxFiles in archive mode (ReadFolderStructure mode 8),
 		/// recreating its folder layout under txtOutputFolder, then clears temporary folders,
-		/// reports the result and opens the output. Every step swallows its own exceptions, so one
-		/// bad file never stops the rest.
+		/// reports the result and opens the output. Every step catches its own exceptions, so one
+		/// bad file never stops the rest; a file that fails is logged and counted.
 		/// </summary>
 		private void ArchiveFolderData()
 		{
@@ -99,14 +99,13 @@ namespace PSTConverterWizard
 							try
 							{
 								safeOutputDir = txtOutputFolder.Text + '\\' + safeOutputDir;
-								// Only a match in the last five characters triggers the Replace,
-								// but Replace then removes that text everywhere in the path, not
-								// just at the end.
+								// A match in the last five characters is cut from the end of
+								// the path.
 								if (safeOutputDir.Length > 5)
 								{
 									string tempStr = safeOutputDir.Substring(safeOutputDir.Length - 5, 5);
 									if (tempStr == SmarterMailMigrator_64.strTEXT_2)
-										safeOutputDir = safeOutputDir.Replace(SmarterMailMigrator_64.strTEXT_2, "");
+										safeOutputDir = safeOutputDir.Substring(0, safeOutputDir.Length - 5);
 								}
 								if (!Directory.Exists(safeOutputDir))
 									objDirInfo = Directory.CreateDirectory(safeOutputDir);
@@ -200,7 +199,7 @@ namespace PSTConverterWizard
 								string tempStr;
 								tempStr = safePath.Substring(safePath.Length - 4, 4);
 								if(tempStr.IndexOf(".pst", 0, StringComparison.OrdinalIgnoreCase) != -1)
-									safePath = safePath.Replace(".pst", "");
+									safePath = System.Text.RegularExpressions.Regex.Replace(safePath, @"\.pst", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 								safePath = safePath.Replace(".tmp", "");	
 							}
 						}
@@ -273,8 +272,9 @@ namespace PSTConverterWizard
 						// exist before ReadFolderStructure writes into it.
 						ReadFolderStructure(i, 8, null, null, null, safeOutputDir, srcMboxFiles[i].ToString(), "", null, null, null, null);
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 
@@ -294,6 +294,7 @@ namespace PSTConverterWizard
 					strTemp = SmarterMailMigrator_64.strTEXT_5;
 
 				strTemp = strTemp + SmarterMailMigrator_64.strTEXT_6 + txtOutputFolder.Text.Trim();
+				strTemp += FailedFilesNotice();
             
 				try
 				{
@@ -432,7 +433,7 @@ namespace PSTConverterWizard
 								{
 									string tempStr = safeOutputDir.Substring(safeOutputDir.Length - 5, 5);
 									if (tempStr == SmarterMailMigrator_64.strTEXT_2)
-										safeOutputDir = safeOutputDir.Replace(SmarterMailMigrator_64.strTEXT_2, "");
+										safeOutputDir = safeOutputDir.Substring(0, safeOutputDir.Length - 5);
 								}
 								if (!Directory.Exists(safeOutputDir))
 									objDirInfo = Directory.CreateDirectory(safeOutputDir);
@@ -514,7 +515,7 @@ namespace PSTConverterWizard
 								string tempStr;
 								tempStr = safePath.Substring(safePath.Length - 4, 4);
 								if(tempStr.IndexOf(".pst", 0, StringComparison.OrdinalIgnoreCase) != -1)
-									safePath = safePath.Replace(".pst", "");
+									safePath = System.Text.RegularExpressions.Regex.Replace(safePath, @"\.pst", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 								safePath = safePath.Replace(".tmp", "");	
 							}
 						}
@@ -578,8 +579,9 @@ namespace PSTConverterWizard
 						ReadFolderStructure(i, 20, null, null, null, safeOutputDir, srcMboxFiles[i].ToString(), "", null, null, null, null);
 	
 					}
-					catch
+					catch (Exception ex)
 					{
+						ReportFailedFile(srcMboxFiles[i] + ": " + ex.Message);
 					}
 				}
 
@@ -597,6 +599,7 @@ namespace PSTConverterWizard
 					strTemp = SmarterMailMigrator_64.strTEXT_5;
 
 				strTemp = strTemp + SmarterMailMigrator_64.strTEXT_6 + txtOutputFolder.Text.Trim();
+				strTemp += FailedFilesNotice();
 
 				try
 				{

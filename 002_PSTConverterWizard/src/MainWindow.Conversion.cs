@@ -56,6 +56,7 @@ namespace PSTConverterWizard
                     return;
                 }
             }
+            nFailedFiles = 0;
             btnConvert.Enabled = false;
             lstConversion.Enabled = false;
             thdProcess = new Thread(routine) { IsBackground = true };
@@ -132,10 +133,7 @@ namespace PSTConverterWizard
             }
             catch (Exception ex)
             {
-                string strError = strSourceFile + ": skipped after " + nWritten + " messages, " + ex.Message;
-                WriteToLog(strError);
-                if (strSpoolPath.Length > 0)
-                    File.AppendAllText(strSpoolPath, strError + Environment.NewLine);
+                ReportFailedFile(strSourceFile + ": skipped after " + nWritten + " messages, " + ex.Message);
             }
         }
 

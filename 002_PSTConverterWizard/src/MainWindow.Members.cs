@@ -18,6 +18,7 @@ namespace PSTConverterWizard
         List<string> tvFileArray = new List<string>();
         Thread thdProcess;
         int fileCount;
+        int nFailedFiles;
         bool boolUSB = false;
         bool blFullTrialSaving = false;
         // No licence exists in this source, so the product runs as its trial; nothing sets this false.
@@ -98,6 +99,21 @@ namespace PSTConverterWizard
         private void WriteToLog(string strLine)
         {
             File.AppendAllText(strInstallationPath + "\\log.txt", strLine + Environment.NewLine);
+        }
+
+        /// <summary>Counts a source file that could not be converted and records why in the log and this run's error log.</summary>
+        private void ReportFailedFile(string strError)
+        {
+            nFailedFiles++;
+            WriteToLog(strError);
+            if (strSpoolPath.Length > 0)
+                File.AppendAllText(strSpoolPath, strError + Environment.NewLine);
+        }
+
+        /// <summary>The line a summary ends with when source files of this run could not be converted.</summary>
+        private string FailedFilesNotice()
+        {
+            return nFailedFiles == 0 ? string.Empty : Environment.NewLine + nFailedFiles + " source files could not be converted, see the log.";
         }
 
         /// <summary>Creates this run's error log and shows the viewer that Done opens it with.</summary>

@@ -110,10 +110,13 @@ namespace Aspose.Email.Clients.Exchange.WebService
             return Path.Combine(parentUri, folderName.Replace("/", "%2F"));
         }
 
-        /// <summary>Creates the folder; one that exists already is handed back as it is.</summary>
+        /// <summary>Creates the folder; like the server, it refuses a folder that exists already.</summary>
         public ExchangeFolderInfo CreateFolder(string parentUri, string folderName)
         {
-            return GetFolderInfo(FolderPath(parentUri, folderName));
+            string path = FolderPath(parentUri, folderName);
+            if (Directory.Exists(path))
+                throw new InvalidOperationException("A folder with the same name already exists: " + path);
+            return GetFolderInfo(path);
         }
 
         public ExchangeFolderInfo CreateFolder(string parentUri, string folderName, ExchangeFolderType folderType)

@@ -32,15 +32,34 @@ namespace PSTConverterWizard.Tests
             }
         }
 
-        [Fact]
-        public void SecondRunReusesTheFolderThatExists()
+        [Theory]
+        [InlineData("CreateMboxStructure", "Target20644Mail20644/", "Target20644Mail20644sub/")]
+        [InlineData("ConvertLotusToOffice365", "Contacts/Target_Mail%2Fx.nsf/", "Target_Mail/sub/")]
+        public void SecondRunReusesTheFoldersThatExist(string routine, string first, string second)
         {
             using (var h = Mailbox())
             {
-                h.Convert("CreateMboxStructure", 1);
-                h.Convert("CreateMboxStructure", 1);
-                string folder = "ExchangeStore/user@example.com/Target20644Mail20644sub/";
-                Assert.Equal(new[] { 1, 2, 3, 4 }.Select(n => folder + n + ".eml"), h.FilesBelow("").Where(f => f.StartsWith("ExchangeStore")));
+                // The .nsf file's folder is made with slash separation off; the mbox file's folder after it with it on.
+                h.Prepare(h.AddMbox("x.nsf", 1), h.SourceDir + "\\sub\\box.mbox");
+                h.Convert(routine, 2);
+                h.Convert(routine, 2);
+                string mailbox = "ExchangeStore/user@example.com/";
+                Assert.Equal(new[] { first + "1.eml", first + "2.eml", second + "1.eml", second + "2.eml", second + "3.eml", second + "4.eml" }
+                    .Select(f => mailbox + f).OrderBy(f => f), h.FilesBelow("").Where(f => f.StartsWith("ExchangeStore")));
+            }
+        }
+
+        [Fact]
+        public void NsfFileThatTheRawCheckFindsACalendarInGoesToTheCalendar()
+        {
+            using (var h = Mailbox())
+            {
+                string file = Path.Combine(h.Folder, "Mail", "sub", "cal.nsf");
+                File.WriteAllText(file, "X-EWS-CalendarItem: 1\r\nFrom: a@example.com\r\nSubject: Meeting\r\n\r\nAgenda\r\n");
+                h.Prepare(h.SourceDir + "\\sub\\cal.nsf");
+                h.Convert("ConvertLotusToOffice365", 1);
+                Assert.Equal(new[] { "ExchangeStore/user@example.com/Calendar/Target_Mail%2Fsub%2FsCalendarFolderName/1.eml" },
+                    h.FilesBelow("").Where(f => f.StartsWith("ExchangeStore")));
             }
         }
 

@@ -58,14 +58,25 @@ namespace PSTConverterWizard.Tests
         }
 
         [Fact]
-        public void UnreadableSourceFileIsLoggedAndSkipped()
+        public void FileThatFailsIsLoggedAndCountedInTheSummary()
         {
             using (var h = new WindowHarness())
             {
                 h.Prepare(h.SourceDir + "\\missing.mbox", h.AddMbox("good.mbox", 2));
-                h.RunRoutine("MigrateSourceFiles");
+                h.Convert("MigrateSourceFiles", 2);
                 Assert.Equal(new[] { "Mail/good 1.eml", "Mail/good 2.eml" }, h.FilesBelow("out"));
                 Assert.Contains("missing.mbox: skipped", File.ReadAllText(Path.Combine(h.Folder, "log.txt")));
+                Assert.Contains(h.MessageBoxTexts, text => text.EndsWith("1 source files could not be converted, see the log."));
+
+                // A file where the folder the routine makes for it must go fails in the routine itself.
+                h.MessageBoxTexts.Clear();
+                Directory.Delete(Path.Combine(h.Folder, "out"), true);
+                h.Prepare(h.AddMbox("sub\\box.mbox", 1));
+                Directory.CreateDirectory(Path.Combine(h.Folder, "out", "Mail"));
+                File.WriteAllText(Path.Combine(h.Folder, "out", "Mail", "sub"), "");
+                h.Convert("StartConversion", 1);
+                Assert.Contains("box.mbox: ", File.ReadAllText(Path.Combine(h.Folder, "log.txt")));
+                Assert.Contains(h.MessageBoxTexts, text => text.EndsWith("1 source files could not be converted, see the log."));
             }
         }
 

@@ -17,6 +17,7 @@ namespace PSTConverterWizard.Tests
 
         public readonly MainWindow Window;
         public readonly List<string> MessageBoxTitles = new List<string>();
+        public readonly List<string> MessageBoxTexts = new List<string>();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "pstcw-" + Guid.NewGuid().ToString("N"));
         readonly string startDirectory = Directory.GetCurrentDirectory();
 
@@ -167,6 +168,7 @@ namespace PSTConverterWizard.Tests
                         if (form.IsDisposed || !form.Visible)
                             return;
                         MessageBoxTitles.Add(form.Text);
+                        MessageBoxTexts.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
                         Button button = form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == Answer.ToString());
                         if (button != null)
                             button.PerformClick();
