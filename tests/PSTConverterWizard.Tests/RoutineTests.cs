@@ -68,7 +68,7 @@ namespace PSTConverterWizard.Tests
                 Assert.Contains("missing.mbox: skipped", File.ReadAllText(Path.Combine(h.Folder, "log.txt")));
                 Assert.Contains(h.MessageBoxTexts, text => text.EndsWith("1 source files could not be converted, see the log."));
 
-                // A file where the folder the routine makes for it must go fails in the routine itself.
+                // A file stands where StartConversion must make the subfolder, so the routine's own code fails.
                 h.MessageBoxTexts.Clear();
                 Directory.Delete(Path.Combine(h.Folder, "out"), true);
                 h.Prepare(h.AddMbox("sub\\box.mbox", 1));
