@@ -44,7 +44,7 @@ namespace PSTConverterWizard.Tests
         {
             using (var h = new WindowHarness())
             {
-                // A 002 marker is tested before the 001 markers, and BEGIN markers count only at offset 0.
+                // The x-ews markers are tested before the BEGIN markers, and BEGIN markers count only at offset 0.
                 Assert.Equal(new[] { false, false, false, true }, RawLevelFlags(h, "x-ews-taskitem:\r\nBEGIN:VCARD"));
                 Assert.Equal(new[] { false, false, false, false }, RawLevelFlags(h, " BEGIN:VCARD"));
                 Assert.Equal(new[] { false, false, false, false }, RawLevelFlags(h, new string('a', 5000) + "VERSION:3.0"));
