@@ -163,7 +163,7 @@ namespace PSTConverterWizard
         }
 
         /// <summary>Copies the program's log into strFile.</summary>
-        private void c5940714748dc308eb1586e69ebdf2d1d(string strFolder, string strFile)
+        private void CopyLogFile(string strFolder, string strFile)
         {
             string strLog = strInstallationPath + "\\log.txt";
             if (File.Exists(strLog))
@@ -171,13 +171,13 @@ namespace PSTConverterWizard
         }
 
         /// <summary>Shows the step number of the job.</summary>
-        private void cdb83adfb061a716b06cf7486de3a46dd(int iStep)
+        private void ShowJobStep(int iStep)
         {
             lblJobDescription.Invoke(new MethodInvoker(() => lblJobDescription.Text = iStep.ToString()));
         }
 
         /// <summary>Unfolds folded lines: a line break followed by a space or a tab joins the next line to this one.</summary>
-        private void c268e27032fec047188f2ba7c4e4ba70c(ref string strText)
+        private void UnfoldLines(ref string strText)
         {
             strText = strText.Replace("\r\n ", "").Replace("\r\n\t", "").Replace("\n ", "").Replace("\n\t", "");
         }

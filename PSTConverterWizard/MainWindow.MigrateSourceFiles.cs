@@ -305,7 +305,7 @@ namespace PSTConverterWizard
 				{
 					// This call with -3 comes before the move and the call with -2 comes before
 					// the delete. Keep that order if these steps are rearranged.
-					cdb83adfb061a716b06cf7486de3a46dd(-3);
+					ShowJobStep(-3);
 					string tempSourceFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49448);
 					string tempDestinationFolder = txtOutputFolder.Text + '\\' + UmtKit.m_Unicode.GetStr(49517);
 					FMove(tempSourceFolder, tempDestinationFolder);
@@ -321,7 +321,7 @@ namespace PSTConverterWizard
 					string strToday = dt.ToString(UmtKit.m_Unicode.GetStr(5669));
 					string completelogfile = UmtKit.m_Unicode.GetStr(49580) + strToday + UmtKit.m_Unicode.GetStr(49629);
 					string destinationlogfile = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + completelogfile;
-					c5940714748dc308eb1586e69ebdf2d1d(txtOutputFolder.Text.ToString(), destinationlogfile);
+					CopyLogFile(txtOutputFolder.Text.ToString(), destinationlogfile);
 				}
 				catch
 				{ }
@@ -330,7 +330,7 @@ namespace PSTConverterWizard
 				try
 				{
 					string tempsourcefolder = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(49638);
-					cdb83adfb061a716b06cf7486de3a46dd(-2);
+					ShowJobStep(-2);
 					// This is a recursive delete of the temporary copies. A failure is ignored and
 					// leaves the copies in place.
 					System.IO.Directory.Delete(tempsourcefolder, true);

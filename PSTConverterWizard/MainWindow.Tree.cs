@@ -11,7 +11,7 @@ namespace PSTConverterWizard
     public partial class MainWindow : Form
     {
         public string strSourceDirectory;
-        TreeNode ImageBuffer;
+        TreeNode tnLastAdded;
 
         private Button cmdSelectPST;
         private TextBox txtPSTFileName;
@@ -36,7 +36,7 @@ namespace PSTConverterWizard
                 {
                     // This goes up one directory level, for example "C:\a\b" becomes "C:\a". A
                     // path with no backslash is used as it is.
-                    int intSlash = strSourceDirectory.ToString().LastIndexOf('\\');
+                    int intSlash = strSourceDirectory.LastIndexOf('\\');
                     if (intSlash != -1)
                     {
                         txtPSTFileName.Text = strSourceDirectory.Substring(0, intSlash);
@@ -71,30 +71,30 @@ namespace PSTConverterWizard
                 Process processCommonErrorLog = Process.Start(lblCommonErrorLogger.Text, "\"" + strSpoolPath + "\"");
                 processCommonErrorLog.WaitForExit();
 
-                bool b22 = CreateExcel();
-                bool b23 = CreateWord();
+                CreateExcel();
+                CreateWord();
             }
         }
 
         private void cmdDisplayErrorLog_Click(System.Object sender, System.EventArgs e)
         {
-            Process p2 = Process.Start(new ProcessStartInfo("https://docs.vendor.example/projects/database-export/database-export-final-documentation-2019/"));
+            Process.Start(new ProcessStartInfo("https://docs.vendor.example/projects/database-export/database-export-final-documentation-2019/"));
         }
 
-        public void Add1(System.Windows.Forms.TreeNode treeNodes, string strSource, int iImage, int yImage)
+        public void AddTreeNode(System.Windows.Forms.TreeNode treeNodes, string strSource, int iImage, int yImage)
         {
-            // Add1 is called through treeView1.Invoke, so it runs on the tree's UI thread. Invoke
-            // waits for it to finish, which means callers can read ImageBuffer right after the
-            // call and get the node that was just added.
+            // AddTreeNode is called through treeView1.Invoke, so it runs on the tree's UI thread.
+            // Invoke waits for it to finish, which means callers can read tnLastAdded right after
+            // the call and get the node that was just added.
             lblJobDescription.Text = strSource + " AdminFolders=";
 
             // The first node ever added becomes the root, and treeNodes is ignored in that case.
             // That is why FillTree can pass null for the machine node.
             if (treeView1.Nodes.Count == 0)
             {
-                ImageBuffer = treeView1.Nodes.Add(strSource, strSource, iImage, yImage);
+                tnLastAdded = treeView1.Nodes.Add(strSource, strSource, iImage, yImage);
                 treeView1.SelectedNode = treeView1.Nodes[0];
-                bool b1 = treeView1.Focus();
+                treeView1.Focus();
             }
             else      
             {
@@ -104,16 +104,16 @@ namespace PSTConverterWizard
                     // always get image 22, whatever image the caller asked for.
                     if (treeNodes.Level == 1)
                     {
-                        ImageBuffer = treeNodes.Nodes.Add(strSource, strSource, 22, 22);
+                        tnLastAdded = treeNodes.Nodes.Add(strSource, strSource, 22, 22);
                     }
                     else
                     {
-                        ImageBuffer = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+                        tnLastAdded = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
                     }
                 }
                 else
                 {
-                    ImageBuffer = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+                    tnLastAdded = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
                 }
             }
         }
@@ -143,18 +143,18 @@ namespace PSTConverterWizard
                             string strExt = strFileName.Substring(strFileName.Length - 4, 4);
                             if (strExt.IndexOf(".ntf", 0, StringComparison.OrdinalIgnoreCase) != -1)
                                 strFileName = strFileName.Replace(".ntf", "");
-                            treeView1.Invoke(new Add(Add1), new object[] { parentNode, strFileName, 3, 3 });
-                            // ImageBuffer was set by Add1 during the synchronous Invoke, so this
-                            // tags the node that was just added.
-                            ImageBuffer.Tag = strFileName;
+                            treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, strFileName, 3, 3 });
+                            // tnLastAdded was set by AddTreeNode during the synchronous Invoke, so
+                            // this tags the node that was just added.
+                            tnLastAdded.Tag = strFileName;
                         }
                         else if (strFileName.ToLower().EndsWith("mail.ntf", StringComparison.CurrentCulture) == true)
                         {
                             string strExt = strFileName.Substring(strFileName.Length - 4, 4);
                             if (strExt.IndexOf(".ntf", 0, StringComparison.OrdinalIgnoreCase) != -1)
                                 strFileName = strFileName.Replace(".ntf", "");
-                            treeView1.Invoke(new Add(Add1), new object[] { parentNode, strFileName, 2, 2 });
-                            ImageBuffer.Tag = strFileName;
+                            treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, strFileName, 2, 2 });
+                            tnLastAdded.Tag = strFileName;
                         }
                         else if (strFileName.ToLower().EndsWith(".ntf", StringComparison.CurrentCulture) == true)
                         {
@@ -173,23 +173,23 @@ namespace PSTConverterWizard
                             // used, so a file adds at most one node.
                             if (blOnlyDisplayMailNSFs == true)
                             {
-                                treeView1.Invoke(new Add(Add1), new object[] { parentNode, "Personal Account", 2, 2 });
-                                ImageBuffer.Tag = strFileName;
+                                treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, "Personal Account", 2, 2 });
+                                tnLastAdded.Tag = strFileName;
                             }
                             else if (blOnlyDisplayPersonalNSFs == true)
                             {
-                                treeView1.Invoke(new Add(Add1), new object[] { parentNode, "Personal Account", 3, 3 });
-                                ImageBuffer.Tag = strFileName;
+                                treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, "Personal Account", 3, 3 });
+                                tnLastAdded.Tag = strFileName;
                             }
                             else if (blOnlyDisplayUserOfflinePersonalAndMailNSFs == true)
                             {
-                                treeView1.Invoke(new Add(Add1), new object[] { parentNode, "Local Account", 18, 18 });
-                                ImageBuffer.Tag = strFileName;
+                                treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, "Local Account", 18, 18 });
+                                tnLastAdded.Tag = strFileName;
                             }
                             else if (blOnlyDisplayMailAndPersonalNSFs == true)
                             {
-                                treeView1.Invoke(new Add(Add1), new object[] { parentNode, "Local Account", 13, 13 });
-                                ImageBuffer.Tag = strFileName;
+                                treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, "Local Account", 13, 13 });
+                                tnLastAdded.Tag = strFileName;
                             }
                         }
                         intFile = intFile + 1;
@@ -213,10 +213,10 @@ namespace PSTConverterWizard
 
                     strSubFolder = subdirectoryEntries[intFolder];
                     string strFolder = string.Empty;
-                    int intSlash1 = strSubFolder.ToString().LastIndexOf('\\');
+                    int intSlash1 = strSubFolder.LastIndexOf('\\');
                     if (intSlash1 != -1)
                     {
-                        strFolder = strSubFolder.ToString().Substring(intSlash1 + 1);
+                        strFolder = strSubFolder.Substring(intSlash1 + 1);
                     }
 
                     // This searches the whole subtree, so one .ntf file at any depth is enough to
@@ -295,19 +295,19 @@ namespace PSTConverterWizard
                                 strFolder = strFolder.Replace(".ntf!", "");
                         }
 
-                        TreeNode aNode2 = parentNode;
+                        TreeNode tnFolder = parentNode;
                         // A folder named "Users" (in any case) gets no node of its own. Its
                         // contents are attached straight to the current parent, which flattens
                         // that level.
                         if (String.Equals(strFolder, @"Users", StringComparison.OrdinalIgnoreCase) == false)
                         {
-                            treeView1.Invoke(new Add(Add1), new object[] { parentNode, strFolder, iImage, iImage });
-                            aNode2 = ImageBuffer;
-                            aNode2.Tag = strFolder;
+                            treeView1.Invoke(new Add(AddTreeNode), new object[] { parentNode, strFolder, iImage, iImage });
+                            tnFolder = tnLastAdded;
+                            tnFolder.Tag = strFolder;
                         }
 
                         if (blFoundNTFs == true)
-                            IterateThroughTreeForNSFS(strSubFolder, aNode2);
+                            IterateThroughTreeForNSFS(strSubFolder, tnFolder);
                     }
 
                     intFolder = intFolder + 1;
@@ -324,21 +324,21 @@ namespace PSTConverterWizard
             {
 
             // The tree always gets a machine node at the root with the source directory below it.
-            // Each Add1 call replaces ImageBuffer, so it is copied out right away before the next
-            // call changes it.
-            TreeNode ImageBufferOld;
+            // Each AddTreeNode call replaces tnLastAdded, so it is copied out right away before the
+            // next call changes it.
+            TreeNode tnParent;
 
             if (blProcessTextBoxStringOfProfiles == false)
             {
-                treeView1.Invoke(new Add(Add1), new object[] { null, Environment.MachineName, 21, 21 });
-                ImageBufferOld = ImageBuffer;
-                ImageBufferOld.Tag = Environment.MachineName;
-                treeView1.Invoke(new Add(Add1), new object[] { ImageBufferOld, strSourceDirectory, 0, 0 });
-                ImageBufferOld = ImageBuffer;
-                ImageBufferOld.Tag = strSourceDirectory;
+                treeView1.Invoke(new Add(AddTreeNode), new object[] { null, Environment.MachineName, 21, 21 });
+                tnParent = tnLastAdded;
+                tnParent.Tag = Environment.MachineName;
+                treeView1.Invoke(new Add(AddTreeNode), new object[] { tnParent, strSourceDirectory, 0, 0 });
+                tnParent = tnLastAdded;
+                tnParent.Tag = strSourceDirectory;
 
                 // The log files are created only after the recursive walk has returned.
-                IterateThroughTreeForNSFS(strSourceDirectory, ImageBufferOld);
+                IterateThroughTreeForNSFS(strSourceDirectory, tnParent);
                 CreateLogFiles();
             }
             else
@@ -356,30 +356,30 @@ namespace PSTConverterWizard
                     int intFileNames = FileNames.Length;
                     // The directory of the first selected file is used as the source for all of
                     // them. For "C:\a\b.ntf", strPath is "C:\a\" and strSourceDirectory is "C:\a".
-                    intSlash1 = FileNames[0].ToString().LastIndexOf('\\');
+                    intSlash1 = FileNames[0].LastIndexOf('\\');
                     // If the first name has no backslash, no nodes are added, but the dialog name
                     // and the log files are still set below.
                     if (intSlash1 != -1)
                     {
-                        strPath = FileNames[0].ToString().Substring(0, intSlash1 + 1);
-                        strSourceDirectory = FileNames[0].ToString().Substring(0, intSlash1);
+                        strPath = FileNames[0].Substring(0, intSlash1 + 1);
+                        strSourceDirectory = FileNames[0].Substring(0, intSlash1);
 
-                        treeView1.Invoke(new Add(Add1), new object[] { null, Environment.MachineName, 21, 21 });
-                        ImageBufferOld = ImageBuffer;
-                        ImageBufferOld.Tag = Environment.MachineName;
+                        treeView1.Invoke(new Add(AddTreeNode), new object[] { null, Environment.MachineName, 21, 21 });
+                        tnParent = tnLastAdded;
+                        tnParent.Tag = Environment.MachineName;
 
-                        treeView1.Invoke(new Add(Add1), new object[] { ImageBufferOld, strSourceDirectory, 0, 0 });
-                        ImageBufferOld = ImageBuffer;
-                        ImageBufferOld.Tag = strSourceDirectory;
+                        treeView1.Invoke(new Add(AddTreeNode), new object[] { tnParent, strSourceDirectory, 0, 0 });
+                        tnParent = tnLastAdded;
+                        tnParent.Tag = strSourceDirectory;
 
                         while (intFileName < intFileNames)
                         {
                             strFileName = FileNames[intFileName];
                             strFolder = "";
-                            intSlash1 = strFileName.ToString().LastIndexOf('\\');
+                            intSlash1 = strFileName.LastIndexOf('\\');
                             if (intSlash1 != -1)
                             {
-                                strFolder = strFileName.ToString().Substring(intSlash1 + 1);
+                                strFolder = strFileName.Substring(intSlash1 + 1);
                             }
                             if (strFolder.Length > 5)
                             {
@@ -388,8 +388,8 @@ namespace PSTConverterWizard
                                     strFolder = strFolder.Replace(".ntf!", "");
                             }
 
-                            treeView1.Invoke(new Add(Add1), new object[] { ImageBufferOld, strFolder, 19, 20 });
-                            ImageBuffer.Tag = strFolder;
+                            treeView1.Invoke(new Add(AddTreeNode), new object[] { tnParent, strFolder, 19, 20 });
+                            tnLastAdded.Tag = strFolder;
 
                             intFileName = intFileName + 1;
                         }
@@ -471,11 +471,9 @@ namespace PSTConverterWizard
 
                     // Every folder with a non-empty name is recorded with its full PST path as
                     // Parent, even when none of the icon rules matched.
-                    FolderInfoClass aNewRecord;
-                    FolderInfoClass aNewRecord1 = new FolderInfoClass();
-                    aNewRecord1.FolderName = value;
-                    aNewRecord1.Parent = folderInfo.RetrieveFullPath();
-                    aNewRecord = aNewRecord1;
+                    FolderInfoClass aNewRecord = new FolderInfoClass();
+                    aNewRecord.FolderName = value;
+                    aNewRecord.Parent = folderInfo.RetrieveFullPath();
                     lstFolderInfo.Add(aNewRecord);
                 }
             }

@@ -748,7 +748,7 @@ namespace PSTConverterWizard
 
                                             try
                                             {
-                                                c268e27032fec047188f2ba7c4e4ba70c(ref strFinalData);
+                                                UnfoldLines(ref strFinalData);
                                             }
                                             catch
                                             {

@@ -32,7 +32,7 @@ namespace PSTConverterWizard
                     if (thdProcess.IsAlive) thdProcess.Suspend();
                 }
                 string strMsg = strMessages[3640];
-                DialogResult result = MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(strMsg, strTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                 if (thdProcess != null)
                 {
@@ -66,11 +66,11 @@ namespace PSTConverterWizard
             tmpNode.Tag = cmbAccount.Text;
             tmpNode.Text = cmbAccount.Text;
 
-            TreeNode tmpNode2 = tmpNode.Nodes.Add(strMessages[3150]);
+            tmpNode.Nodes.Add(strMessages[3150]);
 
             tvNewTreeView.Nodes.Add(tmpNode); // Add this one to main node
 
-            object objInvoke = this.Invoke(new MethodInvoker(() => treeView1.Nodes.Add(tvNewTreeView)));
+            this.Invoke(new MethodInvoker(() => treeView1.Nodes.Add(tvNewTreeView)));
         }
 
         private List<string> CheckNodeStructure(TreeNodeCollection Nodes)
@@ -213,7 +213,7 @@ namespace PSTConverterWizard
 
         private void MainWindow_Load(object sender, EventArgs e)
         {
-            bool boolResult = CheckPrerequisites();
+            CheckPrerequisites();
             InitializeInterface();
             BypassCertificateError();
         }
