@@ -39,8 +39,8 @@ namespace PSTConverterWizard
 
                     bool blInBodyTag = false;
 
-                    int iCount = -1;
-                    int iCount4 = -1;
+                    int iPos = -1;
+                    int iKeyPos = -1;
 
                     // Every per-entry variable is declared outside this loop, so its value carries
                     // across lines until the next BEGIN:VN line resets it.
@@ -87,23 +87,23 @@ namespace PSTConverterWizard
 
                                     strItemKey = strVobjectData;
 
-                                    iCount4 = strItemKey.IndexOf("UID:", 0);
+                                    iKeyPos = strItemKey.IndexOf("UID:", 0);
 
-                                    if (iCount4 != -1)
+                                    if (iKeyPos != -1)
                                     {
                                         // Skips "UID:" plus six more characters. For example, with
                                         // "UID:" at index 0, the text from index 10 is kept.
-                                        strItemKey = strItemKey.Remove(0, iCount4 + 10);
+                                        strItemKey = strItemKey.Remove(0, iKeyPos + 10);
 
-                                        iCount4 = strItemKey.IndexOf("END:VNOTE", 0);
+                                        iKeyPos = strItemKey.IndexOf("END:VNOTE", 0);
 
-                                        if (iCount4 != -1)
+                                        if (iKeyPos != -1)
                                         {
                                             // Takes everything up to the character just before
                                             // END:VNOTE. If END:VNOTE sits at index 0 of what
                                             // remains, the length is -1 and the inner catch drops
                                             // the ID silently.
-                                            strItemKey = strItemKey.Substring(0, iCount4 - 1);
+                                            strItemKey = strItemKey.Substring(0, iKeyPos - 1);
 
                                             strItemKey = strItemKey.Replace('\"', '\0');
 
@@ -133,11 +133,11 @@ namespace PSTConverterWizard
                                     // body gives an empty title.
                                     if (strVNoteNAME.Length == 0)
                                     {
-                                        iCount = strVNoteBody.IndexOf("\n");
+                                        iPos = strVNoteBody.IndexOf("\n");
 
-                                        if (iCount != -1)
+                                        if (iPos != -1)
                                         {
-                                            strVNoteNAME = strVNoteBody.Substring(0, iCount);
+                                            strVNoteNAME = strVNoteBody.Substring(0, iPos);
                                         }
                                         else
                                         {
@@ -170,12 +170,12 @@ namespace PSTConverterWizard
                                 if (strVobjectData.IndexOf("END:VNOTE", 0) != -1)
                                 {
                                     blInBodyTag = false;
-                                    iCount = strVobjectData.IndexOf("END:VNOTE", 0);
+                                    iPos = strVobjectData.IndexOf("END:VNOTE", 0);
                                     // For example, "last lineEND:VNOTE" has the marker at index 9,
                                     // so the first six characters, "last l", are kept. A marker
                                     // closer than three characters to the start throws here and
                                     // the whole line is lost.
-                                    string strBodyPart = strVobjectData.Substring(0, iCount - 3);
+                                    string strBodyPart = strVobjectData.Substring(0, iPos - 3);
                                     strVNoteBody += strBodyPart;
                                 }
                                 else
@@ -246,45 +246,45 @@ namespace PSTConverterWizard
                                                     // after trimming the seconds to two characters.
                                                     string strDate = strVobjectData;
 
-                                                    iCount = strDate.IndexOf('-', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf('-', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strYear = strDate.Substring(0, iCount);
+                                                        strYear = strDate.Substring(0, iPos);
 
                                                         // Keeps the last four characters of a longer year.
                                                         // For example, "X2010" becomes "2010".
                                                         if (strYear.Length > 4)
                                                             strYear = strYear.Substring(strYear.Length - 4, 4);
 
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf('-', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf('-', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strMonth = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strMonth = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(' ', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(' ', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strDay = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strDay = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(':', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(':', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strHour = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strHour = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(':', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(':', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strMinute = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strMinute = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                         strSecond = strDate;
                                                         if (strSecond.Length > 2)
                                                             strSecond = strSecond.Substring(0, 2);
@@ -314,17 +314,14 @@ namespace PSTConverterWizard
                                                     if (strSecond.Length <= 0)
                                                         strSecond = "00";
 
-                                                    // iDy receives the month and iMn the day. They are
-                                                    // passed in that order to DateTime(year, month, day,
-                                                    // ...).
                                                     int iYr = Convert.ToInt32(strYear);
-                                                    int iDy = Convert.ToInt32(strMonth);
-                                                    int iMn = Convert.ToInt32(strDay);
+                                                    int iMon = Convert.ToInt32(strMonth);
+                                                    int iDay = Convert.ToInt32(strDay);
                                                     int iHr = Convert.ToInt32(strHour);
                                                     int iMin = Convert.ToInt32(strMinute);
                                                     int iSec = Convert.ToInt32(strSecond);
 
-                                                    DateTime objCurDate = new DateTime(iYr, iDy, iMn, iHr, iMin, iSec);
+                                                    DateTime objCurDate = new DateTime(iYr, iMon, iDay, iHr, iMin, iSec);
 
                                                     string strFormattedDate = objCurDate.ToString("MM/dd/yyyy hh:mm:ss");
                                                     string strDateText = strVobjectData;
@@ -400,8 +397,8 @@ namespace PSTConverterWizard
                     String strVCalSummary = String.Empty;
                     String strVCalAgent = String.Empty;
 
-                    int iCount = -1;
-                    int iCount4 = -1;
+                    int iPos = -1;
+                    int iKeyPos = -1;
 
                     while ((strVobjectData = fpRead.ReadLine()) != null)
                     {
@@ -436,19 +433,19 @@ namespace PSTConverterWizard
 
                                     strItemKey = strVobjectData;
 
-                                    iCount4 = strItemKey.IndexOf("UID:", 0);
+                                    iKeyPos = strItemKey.IndexOf("UID:", 0);
 
-                                    if (iCount4 != -1)
+                                    if (iKeyPos != -1)
                                     {
                                         // Same UID cut as for notes: the text from ten characters
                                         // after "UID:" up to one character before "END:VC".
-                                        strItemKey = strItemKey.Remove(0, iCount4 + 10);
+                                        strItemKey = strItemKey.Remove(0, iKeyPos + 10);
 
-                                        iCount4 = strItemKey.IndexOf("END:VC", 0);
+                                        iKeyPos = strItemKey.IndexOf("END:VC", 0);
 
-                                        if (iCount4 != -1)
+                                        if (iKeyPos != -1)
                                         {
-                                            strItemKey = strItemKey.Substring(0, iCount4 - 1);
+                                            strItemKey = strItemKey.Substring(0, iKeyPos - 1);
 
                                             strItemKey = strItemKey.Replace('\"', '\0');
 
@@ -537,43 +534,43 @@ namespace PSTConverterWizard
                                                     string strSecond = string.Empty;
                                                     string strDate = strVobjectData;
 
-                                                    iCount = strDate.IndexOf('-', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf('-', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strYear = strDate.Substring(0, iCount);
+                                                        strYear = strDate.Substring(0, iPos);
 
                                                         if (strYear.Length > 4)
                                                             strYear = strYear.Substring(strYear.Length - 4, 4);
 
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf('-', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf('-', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strMonth = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strMonth = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(' ', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(' ', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strDay = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strDay = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(':', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(':', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strHour = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strHour = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                     }
 
-                                                    iCount = strDate.IndexOf(':', 0);
-                                                    if (iCount != -1)
+                                                    iPos = strDate.IndexOf(':', 0);
+                                                    if (iPos != -1)
                                                     {
-                                                        strMinute = strDate.Substring(0, iCount);
-                                                        strDate = strDate.Remove(0, iCount + 1);
+                                                        strMinute = strDate.Substring(0, iPos);
+                                                        strDate = strDate.Remove(0, iPos + 1);
                                                         strSecond = strDate;
                                                         if (strSecond.Length > 2)
                                                             strSecond = strSecond.Substring(0, 2);
@@ -600,13 +597,13 @@ namespace PSTConverterWizard
                                                         strSecond = "00";
 
                                                     int iYr = Convert.ToInt32(strYear);
-                                                    int iDy = Convert.ToInt32(strMonth);
-                                                    int iMn = Convert.ToInt32(strDay);
+                                                    int iMon = Convert.ToInt32(strMonth);
+                                                    int iDay = Convert.ToInt32(strDay);
                                                     int iHr = Convert.ToInt32(strHour);
                                                     int iMin = Convert.ToInt32(strMinute);
                                                     int iSec = Convert.ToInt32(strSecond);
 
-                                                    DateTime objCurDate = new DateTime(iYr, iDy, iMn, iHr, iMin, iSec);
+                                                    DateTime objCurDate = new DateTime(iYr, iMon, iDay, iHr, iMin, iSec);
 
                                                     string strFormattedDate = objCurDate.ToString("MM/dd/yyyy hh:mm:ss");
                                                     string strDateText = strVobjectData;
@@ -802,8 +799,8 @@ namespace PSTConverterWizard
                                                     // cast to MapiCalendar, and a failed cast lands in
                                                     // the catch.
                                                     oMailMessage.AddAlternateView(oAppointment.RequestApointment());
-                                                    MapiMessage mdfile = MapiMessage.FromMailMessage(oMailMessage);
-                                                    objMapiCalendar = (MapiCalendar)mdfile.ToMapiMessageItem();
+                                                    MapiMessage objMapiMessage = MapiMessage.FromMailMessage(oMailMessage);
+                                                    objMapiCalendar = (MapiCalendar)objMapiMessage.ToMapiMessageItem();
                                                 }
                                                 catch
                                                 {
