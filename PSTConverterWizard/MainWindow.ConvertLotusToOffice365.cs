@@ -18,20 +18,20 @@ namespace PSTConverterWizard
         {
             try
             {
-                string strTopFolderFullNameWithFolders = cbxMain.Text.ToString();
+                string strTopFolderFullNameWithFolders = cbxMain.Text;
                 
-                string rr = string.Empty;
+                string strSourceFolderName = string.Empty;
                 // The top-level folder name is the combo text, an underscore and the last segment
                 // of the source directory. For example, "Archive" and "C:\data\Mail" give
                 // "Archive_Mail". With no backslash in the source directory the name ends in a
                 // bare underscore.
-                int nupo = strSourceDirectory.ToString().LastIndexOf('\\');
-                if (nupo != -1)
+                int iLastSlash = strSourceDirectory.LastIndexOf('\\');
+                if (iLastSlash != -1)
                 {
-                    rr = strSourceDirectory.ToString().Substring(nupo + 1);
+                    strSourceFolderName = strSourceDirectory.Substring(iLastSlash + 1);
                 }
                 
-                strTopFolderFullNameWithFolders = strTopFolderFullNameWithFolders + ""+"_" + rr;
+                strTopFolderFullNameWithFolders = strTopFolderFullNameWithFolders + "_" + strSourceFolderName;
 
                 m_strRequestedExportFolder = strTopFolderFullNameWithFolders;
 
@@ -42,18 +42,17 @@ namespace PSTConverterWizard
                 // used and no new folder is created.
                 if (!chkMailbox.Checked)
                 {
-                    IEWSClient ewsClient = Client;
                     string strRootDirectoryUri = objMailboxInfo.RootUri;
 
                     if (chkMigrateAccounts.Checked)
                     {
-                        sourceFolderItem = ewsClient.GetFolderInfo(strRootDirectoryUri);
+                        sourceFolderItem = Client.GetFolderInfo(strRootDirectoryUri);
                     }
                     else
                     {
-                        ewsClient.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
+                        Client.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
                         if (sourceFolderItem == null)
-                            sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
+                            sourceFolderItem = Client.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
                     }
                 }
 
@@ -70,21 +69,21 @@ namespace PSTConverterWizard
                         {
                             try
                             {
-                                string slocNamess = string.Empty;
-                                string sscnO = srcMboxFiles[nFileIndex].ToString();
+                                string strMailboxAddress = string.Empty;
+                                string strUserFolder = srcMboxFiles[nFileIndex];
                                 // The first path segment after the source directory names the user
                                 // folder. For example, source "C:\src" and file
                                 // "C:\src\alice\mail.nsf" give "alice".
-                                sscnO = sscnO.Substring((strSourceDirectory.Length) + 1);
-                                int opn = sscnO.IndexOf('\\');
-                                if (opn != -1)
+                                strUserFolder = strUserFolder.Substring((strSourceDirectory.Length) + 1);
+                                int iSlash = strUserFolder.IndexOf('\\');
+                                if (iSlash != -1)
                                 {
-                                    sscnO = sscnO.Substring(0, opn);
+                                    strUserFolder = strUserFolder.Substring(0, iSlash);
                                 }
 
                                 // A file with an empty first segment cannot be matched to a user
                                 // and is skipped.
-                                if (sscnO == "")
+                                if (strUserFolder == "")
                                 {
                                     continue;
                                 }
@@ -96,11 +95,11 @@ namespace PSTConverterWizard
                                 {
                                     try
                                     {
-                                        string stcnN = lstSourceFolders[lp];
+                                        string strSourceFolder = lstSourceFolders[lp];
 
-                                        if (sscnO.ToLower().Equals(stcnN.ToLower()))
+                                        if (strUserFolder.ToLower().Equals(strSourceFolder.ToLower()))
                                         {
-                                            slocNamess = lstDestinationMailboxes[lp];
+                                            strMailboxAddress = lstDestinationMailboxes[lp];
                                             break;
                                         }
                                     }
@@ -108,7 +107,7 @@ namespace PSTConverterWizard
                                 }
 
                                 // Only the explicit sNoUserFound marker skips the file here.
-                                if (slocNamess == sNoUserFound)
+                                if (strMailboxAddress == sNoUserFound)
                                 {
                                     continue;
                                 }
@@ -119,37 +118,35 @@ namespace PSTConverterWizard
                                     // GetMailboxInfo then throws, the outer catch skips this file.
                                     try
                                     {
-                                        Client.ImpersonateUser(ItemChoice.SmtpAddress, slocNamess);
-                                        strEWSCurrentUserToResolve = slocNamess;
+                                        Client.ImpersonateUser(ItemChoice.SmtpAddress, strMailboxAddress);
+                                        strEWSCurrentUserToResolve = strMailboxAddress;
                                     }
                                     catch (Exception)
                                     {
 
                                     }
-                                    objMailboxInfo = Client.GetMailboxInfo(slocNamess);
-
-                                    string locUserSMTPid = slocNamess;
+                                    objMailboxInfo = Client.GetMailboxInfo(strMailboxAddress);
 
                                     // The user change is logged only when the user differs from
                                     // the previous file. Files of one user therefore log once,
                                     // provided they follow each other in srcMboxFiles.
-                                    if (locUserSMTPid != sLocCurrentUserToresolve)
+                                    if (strMailboxAddress != sLocCurrentUserToresolve)
                                     {
-                                        if (locUserSMTPid.Length > 0)
+                                        if (strMailboxAddress.Length > 0)
                                         {
                                             try
                                             {
                                                 string StrLog = string.Empty;
-                                                StrLog = mig072 + m4165 + sscnO;
+                                                StrLog = mig072 + m4165 + strUserFolder;
                                                 WriteToLog(StrLog);
 
-                                                StrLog = mig073 + m4165 + locUserSMTPid;
+                                                StrLog = mig073 + m4165 + strMailboxAddress;
                                                 WriteToLog(StrLog);
                                             }
                                             catch { }
                                         }
-                                        sLocCurrentUserToresolve = locUserSMTPid;
-                                        sLocCurrentsourceUserFolder = sscnO;
+                                        sLocCurrentUserToresolve = strMailboxAddress;
+                                        sLocCurrentsourceUserFolder = strUserFolder;
                                     }
                                 }
                                 catch
@@ -157,22 +154,21 @@ namespace PSTConverterWizard
                                     continue;
                                 }
 
-                                IEWSClient ewsClient = Client;
                                 string strRootDirectoryUri = objMailboxInfo.RootUri;
 
                                 if (chkMigrateAccounts.Checked)
                                 {
-                                    sourceFolderItem = ewsClient.GetFolderInfo(strRootDirectoryUri);
+                                    sourceFolderItem = Client.GetFolderInfo(strRootDirectoryUri);
                                 }
                                 else
                                 {
                                     // This runs for every file of a user. Looking the folder up
                                     // first keeps the top-level folder from being created again;
                                     // it is created only when the out value comes back null.
-                                    bool blFolderStat = ewsClient.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
+                                    Client.FolderExists(strRootDirectoryUri, strTopFolderFullNameWithFolders, out sourceFolderItem);
                                     if (sourceFolderItem == null)
                                     {                                              
-                                        sourceFolderItem = ewsClient.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
+                                        sourceFolderItem = Client.CreateFolder(strRootDirectoryUri, strTopFolderFullNameWithFolders);
                                     }
                                 }
                             }
@@ -202,9 +198,9 @@ namespace PSTConverterWizard
                             // This is the path relative to the source directory, without the
                             // leading separator. Later steps strip the user folder and split it
                             // into parent segments.
-                            locFolderName=srcMboxFiles[nFileIndex].ToString().Substring((nSourceLen+1));
+                            locFolderName=srcMboxFiles[nFileIndex].Substring((nSourceLen+1));
 
-                            string strCheck=srcMboxFiles[nFileIndex].ToString();
+                            string strCheck=srcMboxFiles[nFileIndex];
 
                             if (strCheck.ToLower().EndsWith("personal.nsf"))
                                 blFolderIsEmail = true;
@@ -212,13 +208,12 @@ namespace PSTConverterWizard
                                 blFolderIsDate = true;
                             else if (strCheck.ToLower().EndsWith(".nsf", StringComparison.CurrentCulture))
                             {
-                                string stfset=strCheck;
-                                CheckFileRawLevel("", stfset, ref blFolderIsEmail, ref blFolderIsDate, ref blFolderIsEvent, ref blFolderIsContact);
+                                CheckFileRawLevel("", strCheck, ref blFolderIsEmail, ref blFolderIsDate, ref blFolderIsEvent, ref blFolderIsContact);
 
-                                int oppLock = locFolderName.LastIndexOf('\\');
-                                if (oppLock != -1)
+                                int iLeafSlash = locFolderName.LastIndexOf('\\');
+                                if (iLeafSlash != -1)
                                 {
-                                    locFolderName = locFolderName.Substring(0, oppLock);
+                                    locFolderName = locFolderName.Substring(0, iLeafSlash);
 
                                     if (blFolderIsEmail)
                                         locFolderName = locFolderName + "\\" + sMailFolderName;
@@ -254,20 +249,20 @@ namespace PSTConverterWizard
                             locFolderName = string.Empty;
                         }
                         
-                        int nodCount = 0;
+                        int nSegmentIndex = 0;
                         // The segment walk runs only when the source directory contains a
                         // backslash. Otherwise strWholeStartingParentPath stays empty.
-                        int lk = strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (lk != -1)
+                        int iSourceSlash = strSourceDirectory.LastIndexOf('\\');
+                        if (iSourceSlash != -1)
                         {
                             while (true)
                             {
                                 // Every segment before the last backslash is a parent folder. The
                                 // last segment is handled in the else branch, which ends the walk.
-                                int optind = locFolderName.IndexOf('\\');
-                                if (optind != -1)
+                                int iSegmentEnd = locFolderName.IndexOf('\\');
+                                if (iSegmentEnd != -1)
                                 {    
-                                    string strSegment = locFolderName.Substring(0, optind);
+                                    string strSegment = locFolderName.Substring(0, iSegmentEnd);
 
                                     // m58 is stripped only when it is exactly the five-character
                                     // tail of the segment.
@@ -293,11 +288,11 @@ namespace PSTConverterWizard
                                     // Because the joined path is still empty at that point, no
                                     // leading separator appears. For example, "alice\Inbox\x"
                                     // builds "Inbox".
-                                    if (nodCount == 0 && chkMigrateAccounts.Checked)
+                                    if (nSegmentIndex == 0 && chkMigrateAccounts.Checked)
                                     {
                                         strSegment = string.Empty;
                                     }
-                                    else if (nodCount == 1 && chkMigrateAccounts.Checked)
+                                    else if (nSegmentIndex == 1 && chkMigrateAccounts.Checked)
                                     {
                                         if (strSegment == m822)
                                         {
@@ -316,7 +311,7 @@ namespace PSTConverterWizard
                                         strWholeStartingParentPath = strWholeStartingParentPath + '\\' + strSegment;
                                     }
 
-                                    locFolderName = locFolderName.Remove(0, optind + 1);
+                                    locFolderName = locFolderName.Remove(0, iSegmentEnd + 1);
                                 }
                                 else
                                 {
@@ -351,7 +346,7 @@ namespace PSTConverterWizard
                                     }
                                     break;
                                 }
-                                nodCount++;
+                                nSegmentIndex++;
                             }
                         }
 
@@ -371,7 +366,7 @@ namespace PSTConverterWizard
 
                         try
                         {
-                            string strUserInformationBoxx = strWholeStartingParentPath;
+                            string strTargetFolderPath = strWholeStartingParentPath;
 
                             // With delegate access, items go into the mailbox's own well-known
                             // folders instead of under a new top-level folder.
@@ -419,203 +414,203 @@ namespace PSTConverterWizard
                                         objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.CalendarUri);
                                     else if (blFolderIsEmail)
                                         objTargetFolderInfo = Client.GetFolderInfo(objMailboxInfo.ContactsUri);
-                                    else if (strUserInformationBoxx.IndexOf(m5620, StringComparison.OrdinalIgnoreCase) != -1)
+                                    else if (strTargetFolderPath.IndexOf(m5620, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
                                         // The marker text and the fixed count of characters
                                         // removed must agree. Changing one without the other
                                         // leaves stray characters in the folder name.
-                                        int nyodTay = strUserInformationBoxx.IndexOf(m5621, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodTay != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(m5621, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodTay, 6);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 6);
                                         }
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5621, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5621, String.Empty);
 
                                         // Folder paths passed to EWS use forward slashes as
                                         // separators.
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
                                         // Each standard-folder branch finds or creates the
                                         // subfolder under that standard folder. A path that
                                         // already exists is reused rather than duplicated.
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.NotesUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.NotesUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.NotesUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.NotesUri, strEwsPath);
                                     }
-                                    else if (strUserInformationBoxx.IndexOf(sTasksFolderMarker, StringComparison.OrdinalIgnoreCase) != -1)
+                                    else if (strTargetFolderPath.IndexOf(sTasksFolderMarker, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int nyodTay = strUserInformationBoxx.IndexOf(sTasksFolderPrefix, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodTay != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(sTasksFolderPrefix, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodTay, 6);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 6);
                                         }
 
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(sTasksFolderPrefix, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(sTasksFolderPrefix, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.TasksUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.TasksUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.TasksUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.TasksUri, strEwsPath);
                                     }
-                                    else if ((strUserInformationBoxx.IndexOf(m5622, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocInboxName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
+                                    else if ((strTargetFolderPath.IndexOf(m5622, StringComparison.OrdinalIgnoreCase) != -1) || (strTargetFolderPath.IndexOf(sLocInboxName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
                                         // "<inbox name>\" is removed before the marker, so a
                                         // nested path keeps only the part below the inbox.
-                                        int nyodpor = strUserInformationBoxx.IndexOf(sLocInboxName + "\\", StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(sLocInboxName + "\\", StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, sLocInboxName.Length + 1);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, sLocInboxName.Length + 1);
                                         }
 
-                                        nyodpor = strUserInformationBoxx.IndexOf(m5622, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        iIndex = strTargetFolderPath.IndexOf(m5622, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 6);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 6);
                                         }
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(sInboxFolderPrefix, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(sInboxFolderPrefix, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.InboxUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.InboxUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.InboxUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.InboxUri, strEwsPath);
                                     }
-                                    else if ((strUserInformationBoxx.IndexOf(sDeletedFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocDeletedItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
+                                    else if ((strTargetFolderPath.IndexOf(sDeletedFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strTargetFolderPath.IndexOf(sLocDeletedItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(sLocDeletedItemsName + "\\", StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(sLocDeletedItemsName + "\\", StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, sLocDeletedItemsName.Length + 1);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, sLocDeletedItemsName.Length + 1);
                                         }
 
-                                        nyodpor = strUserInformationBoxx.IndexOf(sDeletedFolderMarker, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        iIndex = strTargetFolderPath.IndexOf(sDeletedFolderMarker, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 14);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 14);
                                         }
 
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5625, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5625, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.DeletedItemsUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.DeletedItemsUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DeletedItemsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DeletedItemsUri, strEwsPath);
                                     }
-                                    else if ((strUserInformationBoxx.IndexOf(m5627, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocDraftsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
+                                    else if ((strTargetFolderPath.IndexOf(m5627, StringComparison.OrdinalIgnoreCase) != -1) || (strTargetFolderPath.IndexOf(sLocDraftsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(sLocDraftsName + "\\", StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(sLocDraftsName + "\\", StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, sLocDraftsName.Length + 1);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, sLocDraftsName.Length + 1);
                                         }
 
-                                        nyodpor = strUserInformationBoxx.IndexOf(m5627, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        iIndex = strTargetFolderPath.IndexOf(m5627, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 7);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 7);
                                         }
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5628, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5628, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.DraftsUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.DraftsUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DraftsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.DraftsUri, strEwsPath);
                                     }
-                                    else if ((strUserInformationBoxx.IndexOf(m5629, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sSentFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strUserInformationBoxx.IndexOf(sLocSentItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
+                                    else if ((strTargetFolderPath.IndexOf(m5629, StringComparison.OrdinalIgnoreCase) != -1) || (strTargetFolderPath.IndexOf(sSentFolderMarker, StringComparison.OrdinalIgnoreCase) != -1) || (strTargetFolderPath.IndexOf(sLocSentItemsName + "\\", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(sLocSentItemsName + "\\", StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(sLocSentItemsName + "\\", StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, sLocSentItemsName.Length + 1);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, sLocSentItemsName.Length + 1);
                                         }
 
-                                        nyodpor = strUserInformationBoxx.IndexOf(m5629, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        iIndex = strTargetFolderPath.IndexOf(m5629, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 11);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 11);
                                         }
 
-                                        nyodpor = strUserInformationBoxx.IndexOf(sSentFolderMarker, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        iIndex = strTargetFolderPath.IndexOf(sSentFolderMarker, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 5);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 5);
                                         }
 
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5630, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5630, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
                                         // The return value is not needed; a null out value alone
                                         // decides whether the folder is created.
-                                        Client.FolderExists(objMailboxInfo.SentItemsUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.SentItemsUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.SentItemsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.SentItemsUri, strEwsPath);
                                     }
-                                    else if (strUserInformationBoxx.IndexOf(m5631, StringComparison.OrdinalIgnoreCase) != -1)
+                                    else if (strTargetFolderPath.IndexOf(m5631, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(m5631, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(m5631, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 7);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 7);
                                         }
 
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5632, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5632, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.OutboxUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.OutboxUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.OutboxUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.OutboxUri, strEwsPath);
                                     }
-                                    else if (strUserInformationBoxx.IndexOf(m5633, StringComparison.OrdinalIgnoreCase) != -1)
+                                    else if (strTargetFolderPath.IndexOf(m5633, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(m5633, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(m5633, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 8);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 8);
                                         }
 
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5634, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5634, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.JournalUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.JournalUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JournalUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JournalUri, strEwsPath);
                                     }
-                                    else if (strUserInformationBoxx.IndexOf(m5635, StringComparison.OrdinalIgnoreCase) != -1)
+                                    else if (strTargetFolderPath.IndexOf(m5635, StringComparison.OrdinalIgnoreCase) != -1)
                                     {
-                                        int nyodpor = strUserInformationBoxx.IndexOf(m5635, StringComparison.OrdinalIgnoreCase);
-                                        if (nyodpor != -1)
+                                        int iIndex = strTargetFolderPath.IndexOf(m5635, StringComparison.OrdinalIgnoreCase);
+                                        if (iIndex != -1)
                                         {
-                                            strUserInformationBoxx = strUserInformationBoxx.Remove(nyodpor, 12);
+                                            strTargetFolderPath = strTargetFolderPath.Remove(iIndex, 12);
                                         }
-                                        strUserInformationBoxx = strUserInformationBoxx.Replace(m5636, String.Empty);
+                                        strTargetFolderPath = strTargetFolderPath.Replace(m5636, String.Empty);
 
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
 
-                                        bool blFolderStat = Client.FolderExists(objMailboxInfo.JunkeMailsUri, slknamkd, out objTargetFolderInfo);
+                                        Client.FolderExists(objMailboxInfo.JunkeMailsUri, strEwsPath, out objTargetFolderInfo);
                                         if (objTargetFolderInfo == null)
-                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JunkeMailsUri, slknamkd);
+                                            objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.JunkeMailsUri, strEwsPath);
                                     }
                                     else
                                     {
                                         // Unrecognised paths go under the mailbox root. If the
                                         // lookup or creation throws, everything falls back to the
                                         // single folder m5637.
-                                        string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
+                                        string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
                                         try
                                         {
-                                            Client.FolderExists(objMailboxInfo.RootUri, slknamkd, out objTargetFolderInfo);
+                                            Client.FolderExists(objMailboxInfo.RootUri, strEwsPath, out objTargetFolderInfo);
                                             if (objTargetFolderInfo == null)
-                                                objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, slknamkd);
+                                                objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strEwsPath);
                                         }
                                         catch (Exception)
                                         {
-                                            bool blFolderStat = Client.FolderExists(objMailboxInfo.RootUri, m5637, out objTargetFolderInfo);
+                                            Client.FolderExists(objMailboxInfo.RootUri, m5637, out objTargetFolderInfo);
                                             if (objTargetFolderInfo == null)
                                                 objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, m5637);
                                         }
@@ -630,9 +625,9 @@ namespace PSTConverterWizard
                                 // standard folders with the matching folder class.
                                 if (blFolderIsEmail)
                                 {
-                                    string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
-                                    strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
+                                    string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
+                                    string strPathWithEmailHierarchy = m_strRequestedExportFolder + "/" + strEwsPath;
+                                    strPathWithEmailHierarchy = strPathWithEmailHierarchy.Replace(m5638, String.Empty);
 
                                     // With slash separation off, the whole path including its
                                     // slashes is passed as one folder name. The flag is switched
@@ -640,37 +635,37 @@ namespace PSTConverterWizard
                                     // separation.
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    Client.FolderExists(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    Client.FolderExists(objMailboxInfo.ContactsUri, strPathWithEmailHierarchy, out objTargetFolderInfo);
                                     if (objTargetFolderInfo == null)
-                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.ContactsUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFContact);
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.ContactsUri, strPathWithEmailHierarchy, ExchangeFolderType.IPFContact);
                                     
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else if (blFolderIsDate)
                                 {
-                                    string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
-                                    strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
+                                    string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
+                                    string strPathWithEmailHierarchy = m_strRequestedExportFolder + "/" + strEwsPath;
+                                    strPathWithEmailHierarchy = strPathWithEmailHierarchy.Replace(m5638, String.Empty);
 
                                     Client.UseSlashAsFolderSeparator = false;
 
-                                    Client.FolderExists(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    Client.FolderExists(objMailboxInfo.CalendarUri, strPathWithEmailHierarchy, out objTargetFolderInfo);
                                     if (objTargetFolderInfo == null)
-                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.CalendarUri, strPathWithEmailHIerarchy, ExchangeFolderType.IPFAppointment);
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.CalendarUri, strPathWithEmailHierarchy, ExchangeFolderType.IPFAppointment);
 
                                     Client.UseSlashAsFolderSeparator = true;
                                 }
                                 else
                                 {
-                                    string slknamkd = strUserInformationBoxx.Replace(@"\", "/");
-                                    string strPathWithEmailHIerarchy = m_strRequestedExportFolder + "/" + slknamkd;
-                                    strPathWithEmailHIerarchy = strPathWithEmailHIerarchy.Replace(m5638, String.Empty);
+                                    string strEwsPath = strTargetFolderPath.Replace(@"\", "/");
+                                    string strPathWithEmailHierarchy = m_strRequestedExportFolder + "/" + strEwsPath;
+                                    strPathWithEmailHierarchy = strPathWithEmailHierarchy.Replace(m5638, String.Empty);
 
                                     // Here slash separation stays on, so the path creates nested
                                     // folders under the root.
-                                    Client.FolderExists(objMailboxInfo.RootUri, strPathWithEmailHIerarchy, out objTargetFolderInfo);
+                                    Client.FolderExists(objMailboxInfo.RootUri, strPathWithEmailHierarchy, out objTargetFolderInfo);
                                     if (objTargetFolderInfo == null)
-                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strPathWithEmailHIerarchy);
+                                        objTargetFolderInfo = Client.CreateFolder(objMailboxInfo.RootUri, strPathWithEmailHierarchy);
                                 }
                             }
                         }
@@ -685,7 +680,7 @@ namespace PSTConverterWizard
                         // receives the empty default folder object, logs the file as skipped and
                         // counts it as failed.
                         ReadFolderStructure(nFileIndex, 11, null, null, null, strWholeStartingParentPath,
-                                srcMboxFiles[nFileIndex].ToString(), string.Empty, null, null, null, objTargetFolderInfo);
+                                srcMboxFiles[nFileIndex], string.Empty, null, null, null, objTargetFolderInfo);
                     }
                     catch (Exception ex)
                     {
@@ -693,29 +688,29 @@ namespace PSTConverterWizard
                     }
                 }
 
-                string prgsOText;
+                string strSummary;
 
                 if (blStopJob)
-                    prgsOText = m678;
+                    strSummary = m678;
                 else
-                    prgsOText = m677;
+                    strSummary = m677;
 
-                string txtDestFolderPath = cbxMain.Text.Trim();
+                string strDestFolderPath = cbxMain.Text.Trim();
 
                 // With delegate access no destination folder name is reported, because items went
                 // into the mailbox's own folders.
                 if (chkMigrateAccounts.Checked)
-                    txtDestFolderPath = string.Empty;
+                    strDestFolderPath = string.Empty;
 
                 // The message shown to the user ends with the same destination line that is
                 // written to the log.
-                prgsOText = prgsOText + System.Environment.NewLine + mig076 + m4186 + txtDestFolderPath;
-                prgsOText += FailedFilesNotice();
+                strSummary = strSummary + System.Environment.NewLine + mig076 + m4186 + strDestFolderPath;
+                strSummary += FailedFilesNotice();
 
                 try
                 {        
-                    string str333 = mig076 + m4186 + txtDestFolderPath;
-                    WriteToLog(str333);
+                    string strDestinationLine = mig076 + m4186 + strDestFolderPath;
+                    WriteToLog(strDestinationLine);
 
                     if (blStopJob)
                     {
@@ -734,7 +729,7 @@ namespace PSTConverterWizard
 
                 System.Windows.Forms.DialogResult result;
 
-                result = TopMostMessageBox.Show(prgsOText, strTitle);
+                result = TopMostMessageBox.Show(strSummary, strTitle);
 
                 // The report message depends on whether the run was a full or a trial save.
                 if (blnTrialMode)
@@ -748,19 +743,19 @@ namespace PSTConverterWizard
                     result = TopMostMessageBox.Show(mulippm, strTitle);
                 }
 
-                string e = strInstallationPath + mig080;
+                string strLogFile = strInstallationPath + mig080;
 
                 // The log is opened only if the file exists at the installation path.
-                if (File.Exists(e))
+                if (File.Exists(strLogFile))
                 {
-                    System.Diagnostics.Process.Start("notepad.exe", e);
+                    System.Diagnostics.Process.Start("notepad.exe", strLogFile);
                 }
             }
             catch (Exception e)
             {
                 // Any failure outside the per-file handlers ends the run. The exception message is
                 // shown and cleanup still runs.
-                DialogResult resultt = MessageBox.Show(e.Message);
+                MessageBox.Show(e.Message);
                 OnConversionCompleted();
             }
         }
