@@ -18,15 +18,15 @@ namespace PSTConverterWizard
         {
             try
             {
-                String strFolderName = cbxMain.Text.ToString();
+                String strFolderName = cbxMain.Text;
                 String strDomainName = String.Empty;
                 // The wrapper folder name is the typed folder plus the last segment of the source
                 // directory. If the source directory has no backslash, the domain part stays empty
                 // and only the separator is appended.
-                int lastIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                int lastIndex = strSourceDirectory.LastIndexOf('\\');
                 if (lastIndex != -1)
                 {
-                    strDomainName = strSourceDirectory.ToString().Substring(lastIndex + 1);
+                    strDomainName = strSourceDirectory.Substring(lastIndex + 1);
                 }
 
                 strFolderName = strFolderName + UmtKit.m_Unicode.GetStr(20644) + strDomainName;
@@ -60,8 +60,8 @@ namespace PSTConverterWizard
                 // currentMailBox carries over between iterations so that the console lines for a
                 // mailbox are written only when the target mailbox changes. Consecutive files for
                 // the same mailbox log once.
-                string curCmprsMboxFilePath = string.Empty;
-                string path = string.Empty;
+                string userFolder = string.Empty;
+                string mailboxAddress = string.Empty;
 
                 // The loop body is wrapped in a catch-all, so a failure on one file skips that
                 // file and the loop moves on to the next.
@@ -77,34 +77,34 @@ namespace PSTConverterWizard
                         {
                             try
                             {
-                                path = string.Empty;
-                                curCmprsMboxFilePath = srcMboxFiles[i].ToString();
+                                mailboxAddress = string.Empty;
+                                userFolder = srcMboxFiles[i];
                                 // The +1 skips the backslash after the source directory. A file
                                 // lying directly in the source directory keeps its file name as
                                 // the segment, because no later backslash is found.
-                                curCmprsMboxFilePath = curCmprsMboxFilePath.Substring(strSourceDirectory.Length + 1);
-                                int index = curCmprsMboxFilePath.IndexOf('\\');
+                                userFolder = userFolder.Substring(strSourceDirectory.Length + 1);
+                                int index = userFolder.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    curCmprsMboxFilePath = curCmprsMboxFilePath.Substring(0, index);
+                                    userFolder = userFolder.Substring(0, index);
                                 }
 
                                 // An empty segment has no mailbox to map to, so the file is
                                 // skipped entirely, including the copy below.
-                                if (curCmprsMboxFilePath == "")
+                                if (userFolder == "")
                                     continue;
 
                                 // Names are matched case-insensitively, and the first match wins.
-                                // If nothing matches, path stays empty and the comparison below
-                                // decides whether the file is processed.
+                                // If nothing matches, mailboxAddress stays empty and the comparison
+                                // below decides whether the file is processed.
                                 for (int j = 0; j < lstSourceFolders.Count; j++)
                                 {
                                     try
                                     {
-                                        string objSourceFolder = lstSourceFolders[j];
-                                        if (curCmprsMboxFilePath.ToLower().Equals(objSourceFolder.ToLower()))
+                                        string sourceFolder = lstSourceFolders[j];
+                                        if (userFolder.ToLower().Equals(sourceFolder.ToLower()))
                                         {
-                                            path = lstDestinationMailboxes[j];
+                                            mailboxAddress = lstDestinationMailboxes[j];
                                             break;
                                         }
                                     }
@@ -114,7 +114,7 @@ namespace PSTConverterWizard
                                 // Files mapped to this marker value are skipped. Any other value,
                                 // including an empty path from an unmatched segment, goes on to
                                 // impersonation.
-                                if (path != UmtKit.m_Unicode.GetStr(7479))
+                                if (mailboxAddress != UmtKit.m_Unicode.GetStr(7479))
                                 {
                                     try
                                     {
@@ -123,35 +123,33 @@ namespace PSTConverterWizard
                                             // Impersonation failure is ignored on purpose, so
                                             // GetMailboxInfo then runs under whatever identity the
                                             // client already has.
-                                            Client.ImpersonateUser(ItemChoice.SmtpAddress, path);
+                                            Client.ImpersonateUser(ItemChoice.SmtpAddress, mailboxAddress);
                                         }
                                         catch (Exception ex)
                                         {
 
                                         }
 
-                                        ExchangeMailboxInfo account = Client.GetMailboxInfo(path);
                                         // objMailboxInfo is replaced here, and every later URI
                                         // lookup in this iteration uses the mapped mailbox, not
                                         // the one chosen before the loop.
-                                        objMailboxInfo = account;
-                                        string newMailBox = path;
+                                        objMailboxInfo = Client.GetMailboxInfo(mailboxAddress);
 
-                                        if (newMailBox != currentMailBox)
+                                        if (mailboxAddress != currentMailBox)
                                         {
-                                            if (newMailBox.Length > 0)
+                                            if (mailboxAddress.Length > 0)
                                             {
                                                 try
                                                 {
-                                                    string ss = string.Empty;
-                                                    ss = UmtKit.m_Unicode.GetStr(24477) + UmtKit.m_Unicode.GetStr(17146) + curCmprsMboxFilePath;
-                                                    WriteToLog(ss);
-                                                    ss = UmtKit.m_Unicode.GetStr(26533) + UmtKit.m_Unicode.GetStr(17146) + newMailBox;
-                                                    WriteToLog(ss);
+                                                    string strLog = string.Empty;
+                                                    strLog = UmtKit.m_Unicode.GetStr(24477) + UmtKit.m_Unicode.GetStr(17146) + userFolder;
+                                                    WriteToLog(strLog);
+                                                    strLog = UmtKit.m_Unicode.GetStr(26533) + UmtKit.m_Unicode.GetStr(17146) + mailboxAddress;
+                                                    WriteToLog(strLog);
                                                 }
                                                 catch { }
                                             }
-                                            currentMailBox = newMailBox;
+                                            currentMailBox = mailboxAddress;
                                         }
                                     }
                                     catch (Exception ex)
@@ -195,8 +193,8 @@ namespace PSTConverterWizard
                         }
 
                         string folderName = string.Empty;
-                        string fFolderName = string.Empty;
-                        string sFolderName = string.Empty;
+                        string targetPath = string.Empty;
+                        string relativePath = string.Empty;
 
                         bool isContactRecord = false;
                         bool isCalendarRecord = false;
@@ -205,165 +203,164 @@ namespace PSTConverterWizard
 
                         try
                         {
-                            // sFolderName becomes the path relative to the source directory. It is
+                            // relativePath becomes the path relative to the source directory. It is
                             // then rewritten into a backslash-separated destination path.
-                            sFolderName = srcMboxFiles[i].ToString().Substring(nCommonLength + 1);
-                            string fileFolderPathToCheck = srcMboxFiles[i].ToString();
+                            relativePath = srcMboxFiles[i].Substring(nCommonLength + 1);
+                            string fileFolderPathToCheck = srcMboxFiles[i];
                             if (fileFolderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7608)))
                                 isContactRecord = true;
                             else if (fileFolderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(7639)))
                                 isCalendarRecord = true;
                             else if (fileFolderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23315), StringComparison.CurrentCulture) == true)
                             {
-                                string mmfFileToCheck = fileFolderPathToCheck;
                                 // For files with this extension the type is not known from the
                                 // name, so the content is inspected. The last path segment, the
                                 // file name, is then replaced by a fixed folder name for the
                                 // detected type.
-                                CheckFileRawLevel("", mmfFileToCheck, ref isContactRecord, ref isCalendarRecord, ref isNotesRecord, ref isMailRecord);
-                                int isIndexToRemove = sFolderName.LastIndexOf('\\');
-                                if (isIndexToRemove != -1)
+                                CheckFileRawLevel("", fileFolderPathToCheck, ref isContactRecord, ref isCalendarRecord, ref isNotesRecord, ref isMailRecord);
+                                int leafIndex = relativePath.LastIndexOf('\\');
+                                if (leafIndex != -1)
                                 {
-                                    sFolderName = sFolderName.Substring(0, isIndexToRemove);
+                                    relativePath = relativePath.Substring(0, leafIndex);
                                     if (isContactRecord == true)
-                                        sFolderName = sFolderName + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7486);
+                                        relativePath = relativePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7486);
                                     else if (isCalendarRecord == true)
-                                        sFolderName = sFolderName + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7503);
+                                        relativePath = relativePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7503);
                                     else if (isNotesRecord == true)
-                                        sFolderName = sFolderName + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7531);
+                                        relativePath = relativePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7531);
                                     else if (isMailRecord == true)
-                                        sFolderName = sFolderName + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7520);
+                                        relativePath = relativePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7520);
                                 }
                                 else
                                 {
                                     if (isContactRecord == true)
-                                        sFolderName = UmtKit.m_Unicode.GetStr(7486);
+                                        relativePath = UmtKit.m_Unicode.GetStr(7486);
                                     else if (isCalendarRecord == true)
-                                        sFolderName = UmtKit.m_Unicode.GetStr(7503);
+                                        relativePath = UmtKit.m_Unicode.GetStr(7503);
                                     else if (isNotesRecord == true)
-                                        sFolderName = UmtKit.m_Unicode.GetStr(7531);
+                                        relativePath = UmtKit.m_Unicode.GetStr(7531);
                                     else if (isMailRecord == true)
-                                        sFolderName = UmtKit.m_Unicode.GetStr(7520);
+                                        relativePath = UmtKit.m_Unicode.GetStr(7520);
                                 }
                             }
                             // The length guard keeps very short names from being emptied by
                             // removing the suffix.
-                            if (sFolderName.Length > 5) //--- To check if it is even big enough to cut
+                            if (relativePath.Length > 5) //--- To check if it is even big enough to cut
                             {
-                                sFolderName = sFolderName.Replace(UmtKit.m_Unicode.GetStr(23304), "");
+                                relativePath = relativePath.Replace(UmtKit.m_Unicode.GetStr(23304), "");
                             }
                         }
                         catch
                         {
-                            sFolderName = string.Empty;
+                            relativePath = string.Empty;
                         }
 
-                        // sFolderwas counts path segments consumed so far. Segment 0 and, when it
+                        // segmentIndex counts path segments consumed so far. Segment 0 and, when it
                         // matches a fixed name, segment 1 are dropped when migrating accounts, so
                         // the mailbox and account level do not reappear as folders.
-                        int sFolderwas = 0;
+                        int segmentIndex = 0;
                         // This tests the source directory only to decide whether to split at all.
-                        // Inside the loop the same variable tracks backslashes in sFolderName, and
+                        // Inside the loop the same variable tracks backslashes in relativePath, and
                         // the loop ends on the last segment via break.
-                        int lastindex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        int lastindex = strSourceDirectory.LastIndexOf('\\');
                         if (lastindex != -1)
                         {
                             while (lastindex != -1)
                             {
-                                lastindex = sFolderName.IndexOf('\\');
+                                lastindex = relativePath.IndexOf('\\');
                                 if (lastindex != -1)
                                 {
-                                    string folderNameN = sFolderName.Substring(0, lastindex);
+                                    string segmentName = relativePath.Substring(0, lastindex);
                                     // The suffix is stripped only when it ends the segment.
                                     // Segments of five characters or fewer are left untouched.
-                                    if (folderNameN.Length > 5)
+                                    if (segmentName.Length > 5)
                                     {
-                                        string lastfivechars = folderNameN.Substring((folderNameN.Length - 5), 5);
+                                        string lastfivechars = segmentName.Substring((segmentName.Length - 5), 5);
                                         if (lastfivechars == UmtKit.m_Unicode.GetStr(23304))
-                                            folderNameN = folderNameN.Replace(UmtKit.m_Unicode.GetStr(23304), "");
+                                            segmentName = segmentName.Replace(UmtKit.m_Unicode.GetStr(23304), "");
                                     }
 
 
-                                    string bailoutFunctionName = string.Empty;
+                                    string translatedName = string.Empty;
                                     if (chkFixSplFolders.Checked == true)
                                     {
                                         // A non-empty result replaces the segment. An empty result
                                         // keeps the segment as it is.
-                                        bailoutFunctionName = TranslateFolderName(ref folderNameN);
+                                        translatedName = TranslateFolderName(ref segmentName);
                                     }
-                                    if (bailoutFunctionName.Length > 0)
-                                        folderNameN = bailoutFunctionName;
+                                    if (translatedName.Length > 0)
+                                        segmentName = translatedName;
 
-                                    if (sFolderwas == 0 && chkMigrateAccounts.Checked == true)
+                                    if (segmentIndex == 0 && chkMigrateAccounts.Checked == true)
                                     {
-                                        folderNameN = string.Empty;
+                                        segmentName = string.Empty;
                                     }
-                                    else if (sFolderwas == 1 && chkMigrateAccounts.Checked == true)
+                                    else if (segmentIndex == 1 && chkMigrateAccounts.Checked == true)
                                     {
-                                        if (folderNameN == UmtKit.m_Unicode.GetStr(7599))
+                                        if (segmentName == UmtKit.m_Unicode.GetStr(7599))
                                         {
-                                            folderNameN = string.Empty;
+                                            segmentName = string.Empty;
                                         }
                                     }
                                     // Dropped segments add an empty entry. After the first segment
                                     // that entry is joined with a backslash, so the path can
                                     // contain empty parts, for example "\\Inbox".
-                                    if (fFolderName.Length == 0)
+                                    if (targetPath.Length == 0)
                                     {
-                                        fFolderName = fFolderName + folderNameN;
+                                        targetPath = targetPath + segmentName;
                                     }
                                     else
                                     {
-                                        fFolderName = fFolderName + '\\' + folderNameN;
+                                        targetPath = targetPath + '\\' + segmentName;
                                     }
 
-                                    sFolderName = sFolderName.Remove(0, (lastindex + 1));
+                                    relativePath = relativePath.Remove(0, (lastindex + 1));
                                 }
                                 else
                                 {
                                     // The last segment is appended only if it ends in a known
                                     // item-type suffix or a type was detected. Otherwise
-                                    // fFolderName holds the parent path alone.
+                                    // targetPath holds the parent path alone.
                                     if (
-                                        sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550))
-                                        || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561))
+                                        relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550))
+                                        || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561))
                                         || isContactRecord == true
                                         || isCalendarRecord == true
                                         || isMailRecord == true)
                                     {
-                                        folderName = sFolderName;
-                                        if (fFolderName.Length == 0)
+                                        folderName = relativePath;
+                                        if (targetPath.Length == 0)
                                         {
-                                            fFolderName = fFolderName + folderName;
+                                            targetPath = targetPath + folderName;
                                         }
                                         else
                                         {
-                                            fFolderName = fFolderName + '\\' + folderName;
+                                            targetPath = targetPath + '\\' + folderName;
                                         }
 
                                         // The type can also be inferred from the folder suffix
                                         // here, which feeds the choice of special folder below.
-                                        if (sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
+                                        if (relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
                                         {
                                             isContactRecord = true;
                                         }
-                                        else if (sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508))
-                                            || sFolderName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
+                                        else if (relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508))
+                                            || relativePath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
                                         {
                                             isCalendarRecord = true;
                                         }
@@ -371,19 +368,19 @@ namespace PSTConverterWizard
 
                                     break;
                                 }
-                                sFolderwas++;
+                                segmentIndex++;
                             }
                         }
                         // The field is set before folder creation so that later code sees this
                         // file's destination path even if creation fails.
-                        curCmprsMboxFileName = fFolderName;
+                        curCmprsMboxFileName = targetPath;
 
                         // It starts as an empty info object, not null. If every lookup below
                         // throws, ReadFolderStructure still gets this placeholder.
                         ExchangeFolderInfo parentFolder = new ExchangeFolderInfo();
                         try
                         {
-                            string folderNameToReplace = fFolderName;
+                            string folderNameToReplace = targetPath;
                             if (chkMigrateAccounts.Checked == true)
                             {
                                 string deletedItemsName = UmtKit.m_Unicode.GetStr(25895);
@@ -403,26 +400,25 @@ namespace PSTConverterWizard
 
                                 try
                                 {
-                                    string folderPathToCheck = fFolderName;
                                     // The order matters. Exact endings map straight to a special
                                     // folder, then detected types, then prefix matches that create
                                     // subfolders. A path can match several, and only the first
                                     // branch applies.
-                                    if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561)))
+                                    if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23561)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.NotesUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23550)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.TasksUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(22961)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(22961)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.InboxUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25895)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25895)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.DeletedItemsUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25935)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25935)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.DraftsUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25948)) || folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25969)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25948)) || targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25969)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.SentItemsUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25922)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25922)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.OutboxUri);
-                                    else if (folderPathToCheck.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25978)))
+                                    else if (targetPath.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(25978)))
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.JournalUri);
                                     else if (isCalendarRecord == true)
                                         parentFolder = Client.GetFolderInfo(objMailboxInfo.CalendarUri);
@@ -666,7 +662,7 @@ namespace PSTConverterWizard
                         // The copy runs even when folder creation failed, with parentFolder still
                         // holding the empty placeholder or a null from FolderExists. It then logs
                         // the file as skipped and counts it as failed.
-                        ReadFolderStructure(i, 23, null, null, null, fFolderName, srcMboxFiles[i].ToString(), "", null, null, null, parentFolder);
+                        ReadFolderStructure(i, 23, null, null, null, targetPath, srcMboxFiles[i], "", null, null, null, parentFolder);
                     }
 
                     catch (Exception ex)
@@ -696,8 +692,8 @@ namespace PSTConverterWizard
                 strSummary += FailedFilesNotice();
                 try
                 {
-                    string strSuccessLogDate = UmtKit.m_Unicode.GetStr(26720) + strSelectedFolder;
-                    WriteToLog(strSuccessLogDate);
+                    string strDestinationLine = UmtKit.m_Unicode.GetStr(26720) + strSelectedFolder;
+                    WriteToLog(strDestinationLine);
                     if (blStopJob == true)
                     {
                         WriteToLog(UmtKit.m_Unicode.GetStr(23786));
@@ -715,7 +711,7 @@ namespace PSTConverterWizard
                 // Controls are enabled before the modal summary, so the form can be used again
                 // once it closes.
                 OnConversionCompleted();
-                DialogResult dlgRes = TopMostMessageBox.Show(strSummary, strTitle);
+                TopMostMessageBox.Show(strSummary, strTitle);
 
                 if (blnTrialMode == true)
                 {
@@ -736,7 +732,7 @@ namespace PSTConverterWizard
             }
             catch (Exception ex)
             {
-                DialogResult res = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 OnConversionCompleted();
             }
         }
