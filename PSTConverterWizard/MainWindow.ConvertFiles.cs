@@ -52,46 +52,46 @@ namespace PSTConverterWizard
                         // strMboxFinalDest is the file name without its folder and its last
                         // extension, so "C:\Mail\A\b.pst" gives "b". It is not used further in
                         // this method.
-                        int cstRememberIndex = this.srcMboxFiles[index].ToString().LastIndexOf('\\');
+                        int iPos = this.srcMboxFiles[index].LastIndexOf('\\');
 
-                        if (cstRememberIndex != -1)
+                        if (iPos != -1)
                         {
-                            strMboxFinalDest = this.srcMboxFiles[index].ToString().Substring(cstRememberIndex + 1);
-                            cstRememberIndex = strMboxFinalDest.ToString().LastIndexOf('.');
-                            if (cstRememberIndex != -1)
-                                strMboxFinalDest = strMboxFinalDest.ToString().Substring(0, cstRememberIndex);
+                            strMboxFinalDest = this.srcMboxFiles[index].Substring(iPos + 1);
+                            iPos = strMboxFinalDest.LastIndexOf('.');
+                            if (iPos != -1)
+                                strMboxFinalDest = strMboxFinalDest.Substring(0, iPos);
                         }
 
-                        string strImediateDest = string.Empty;
+                        string strImmediateDest = string.Empty;
                         string strWholeSourceDest = string.Empty;
 
                         // The output root is the output path plus the last segment of the source
                         // folder, so "C:\Mail" written to "D:\Out" gives "D:\Out\Mail". If the
                         // source has no backslash, files go straight into the output path.
-                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (cstRememberIndex != -1)
+                        iPos = strSourceDirectory.LastIndexOf('\\');
+                        if (iPos != -1)
                         {
-                            strWholeSourceDest = strSourceDirectory.ToString().Substring(cstRememberIndex + 1);
-                            strImediateDest = strWholeSourceDest;
+                            strWholeSourceDest = strSourceDirectory.Substring(iPos + 1);
+                            strImmediateDest = strWholeSourceDest;
 
                             try
                             {
-                                strImediateDest = txtOutputFolder.Text + "\\" + strImediateDest;
+                                strImmediateDest = txtOutputFolder.Text + "\\" + strImmediateDest;
 
                                 // The literal here is two backslashes and "aur", five characters
                                 // in all. When the joined path ends with it, every occurrence is
                                 // removed from the path, not just the final one.
-                                if (strImediateDest.Length > 5)
+                                if (strImmediateDest.Length > 5)
                                 {
-                                    string strLast = strImediateDest.Substring(strImediateDest.Length - 5, 5);
+                                    string strLast = strImmediateDest.Substring(strImmediateDest.Length - 5, 5);
                                     if (strLast == "\\\\aur")
-                                        strImediateDest = strImediateDest.Replace("\\\\aur", "");
+                                        strImmediateDest = strImmediateDest.Replace("\\\\aur", "");
 
                                 }
 
-                                if (!Directory.Exists(strImediateDest))
+                                if (!Directory.Exists(strImmediateDest))
                                 {
-                                    DirectoryInfo terEnter = Directory.CreateDirectory(strImediateDest);
+                                    Directory.CreateDirectory(strImmediateDest);
                                 }
 
                             }
@@ -99,7 +99,7 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            strImediateDest = txtOutputFolder.Text;
+                            strImmediateDest = txtOutputFolder.Text;
                         }
 
                         string strFileStructure = string.Empty;
@@ -114,9 +114,9 @@ namespace PSTConverterWizard
                             // Throws when a file path is not longer than the source folder plus
                             // one character. The catch then leaves strFileStructure empty, so no
                             // subfolders are made and the file is written into the root folder.
-                            strFileStructure = this.srcMboxFiles[index].ToString().Substring(lenSource + 1);
+                            strFileStructure = this.srcMboxFiles[index].Substring(lenSource + 1);
 
-                            string strValidationMbox = this.srcMboxFiles[index].ToString();
+                            string strValidationMbox = this.srcMboxFiles[index];
 
                             // These extension checks lower-case the whole path first, so ".OST"
                             // and ".ost" are treated alike.
@@ -126,11 +126,10 @@ namespace PSTConverterWizard
                                 blNSF = true;
                             else if (strValidationMbox.ToLower().EndsWith(".dbx", StringComparison.CurrentCulture))
                             {
-                                string strMailPath = strValidationMbox;
                                 // CheckFileRawLevel receives the four flags by ref and may change
                                 // any of them. Only the first one set, in the order OST, NSF, PRC,
                                 // DBX, decides the name chosen below.
-                                CheckFileRawLevel("", strMailPath, ref blOST, ref blNSF, ref blPRC, ref blDBX);
+                                CheckFileRawLevel("", strValidationMbox, ref blOST, ref blNSF, ref blPRC, ref blDBX);
 
 
 
@@ -138,10 +137,10 @@ namespace PSTConverterWizard
                                 // for a fixed oP name that depends on the detected flag, and the
                                 // subfolders are kept. "A\x.dbx" becomes "A\" plus that name. If
                                 // no flag is set, only "A" is kept.
-                                cstRememberIndex = strFileStructure.LastIndexOf('\\');
-                                if (cstRememberIndex != -1)
+                                iPos = strFileStructure.LastIndexOf('\\');
+                                if (iPos != -1)
                                 {
-                                    strFileStructure = strFileStructure.Substring(0, cstRememberIndex);
+                                    strFileStructure = strFileStructure.Substring(0, iPos);
 
 
                                     if (blOST)
@@ -191,32 +190,32 @@ namespace PSTConverterWizard
                         }
 
                         // This peels the relative path one backslash at a time. Each leading
-                        // segment becomes a subfolder under strImediateDest, which grows as it
+                        // segment becomes a subfolder under strImmediateDest, which grows as it
                         // goes. "A\B\c.eml" creates "A", then "A\B", and then "A\B\c.eml" as a
                         // folder.
-                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (cstRememberIndex != -1)
+                        iPos = strSourceDirectory.LastIndexOf('\\');
+                        if (iPos != -1)
                         {
                             do
                             {
-                                cstRememberIndex = strFileStructure.IndexOf('\\');
-                                if (cstRememberIndex != -1)
+                                iPos = strFileStructure.IndexOf('\\');
+                                if (iPos != -1)
                                 {
-                                    string cstFinalMail = strFileStructure.Substring(0, cstRememberIndex);
+                                    string strSegment = strFileStructure.Substring(0, iPos);
 
                                     // CreateDirectory also accepts existing folders, so both
                                     // branches leave the path extended by one segment. Only the
                                     // first creates the folder.
-                                    if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                    if (!Directory.Exists(strImmediateDest + '\\' + strSegment))
                                     {
-                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                        strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                        DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                        Directory.CreateDirectory(strImmediateDest); //createFolder
                                     }
                                     else
-                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                        strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                    strFileStructure = strFileStructure.Remove(0, cstRememberIndex + 1);
+                                    strFileStructure = strFileStructure.Remove(0, iPos + 1);
                                 }
                                 else
                                 {
@@ -237,26 +236,26 @@ namespace PSTConverterWizard
                                         || strFileStructure.ToLower().EndsWith(".oft")
                                         || blOST || blNSF || blDBX)
                                     {
-                                        string cstFinalMail = strFileStructure;
+                                        string strSegment = strFileStructure;
 
-                                        if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                        if (!Directory.Exists(strImmediateDest + '\\' + strSegment))
                                         {
-                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                            strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                            DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                            Directory.CreateDirectory(strImmediateDest); //createFolder
                                         }
                                         else
-                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                            strImmediateDest = strImmediateDest + '\\' + strSegment;
                                     }
                                 }
                             }
-                            while (cstRememberIndex != -1);
+                            while (iPos != -1);
                         }
 
                         // The target folder must exist before this call. Each step above that
                         // creates it sits in its own try, so a failure there still reaches this
                         // call with whatever path was built.
-                        ReadFolderStructure(index, 16, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
+                        ReadFolderStructure(index, 16, null, null, null, strImmediateDest, this.srcMboxFiles[index], "", null, null, null, null);
                     }
                     catch (Exception ex)
                     {
@@ -293,7 +292,7 @@ namespace PSTConverterWizard
 
                 }
 
-                string temp = txtOutputFolder.Text;
+                string strOutDir = txtOutputFolder.Text;
                 OnConversionCompleted();
 
                 DialogResult result = TopMostMessageBox.Show(msgDone, strTitle);
@@ -312,24 +311,24 @@ namespace PSTConverterWizard
 
                 // This path is joined with a forward slash. It is opened through explorer only if
                 // that file exists.
-                string individualSS = strInstallationPath + @"/SSInstall.exe";
+                string strInstallerPath = strInstallationPath + @"/SSInstall.exe";
 
-                if (File.Exists(individualSS))
+                if (File.Exists(strInstallerPath))
                 {
-                    Process.Start("explorer.exe", individualSS);
+                    Process.Start("explorer.exe", strInstallerPath);
                 }
                 // The output folder is opened only if it exists, and the value is read before the
                 // dialogs are shown.
-                if (Directory.Exists(temp))
+                if (Directory.Exists(strOutDir))
                 {
-                    Process explorerProcess = Process.Start("explorer.exe", temp);
+                    Process.Start("explorer.exe", strOutDir);
                 }
 
                 try
                 {
                     // Opening the result file uses the shell's default handler. Any failure, such
                     // as the file being absent, is ignored.
-                    Process css = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
+                    Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 
                 }
                 catch
@@ -340,7 +339,7 @@ namespace PSTConverterWizard
             }
             catch (Exception e)
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(e.Message);
+                MessageBox.Show(e.Message);
             }
         }
 
@@ -367,40 +366,40 @@ namespace PSTConverterWizard
 
                         string strMboxFinalDest = string.Empty;
 
-                        int cstRememberIndex = this.srcMboxFiles[index].ToString().LastIndexOf('\\');
+                        int iPos = this.srcMboxFiles[index].LastIndexOf('\\');
 
-                        if (cstRememberIndex != -1)
+                        if (iPos != -1)
                         {
-                            strMboxFinalDest = this.srcMboxFiles[index].ToString().Substring(cstRememberIndex + 1);
-                            cstRememberIndex = strMboxFinalDest.ToString().LastIndexOf('.');
-                            if (cstRememberIndex != -1)
-                                strMboxFinalDest = strMboxFinalDest.ToString().Substring(0, cstRememberIndex);
+                            strMboxFinalDest = this.srcMboxFiles[index].Substring(iPos + 1);
+                            iPos = strMboxFinalDest.LastIndexOf('.');
+                            if (iPos != -1)
+                                strMboxFinalDest = strMboxFinalDest.Substring(0, iPos);
                         }
 
-                        string strImediateDest = string.Empty;
+                        string strImmediateDest = string.Empty;
                         string strWholeSourceDest = string.Empty;
 
-                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (cstRememberIndex != -1)
+                        iPos = strSourceDirectory.LastIndexOf('\\');
+                        if (iPos != -1)
                         {
-                            strWholeSourceDest = strSourceDirectory.ToString().Substring(cstRememberIndex + 1);
-                            strImediateDest = strWholeSourceDest;
+                            strWholeSourceDest = strSourceDirectory.Substring(iPos + 1);
+                            strImmediateDest = strWholeSourceDest;
 
                             try
                             {
-                                strImediateDest = txtOutputFolder.Text + "\\" + strImediateDest;
+                                strImmediateDest = txtOutputFolder.Text + "\\" + strImmediateDest;
 
-                                if (strImediateDest.Length > 5)
+                                if (strImmediateDest.Length > 5)
                                 {
-                                    string strLast = strImediateDest.Substring(strImediateDest.Length - 5, 5);
+                                    string strLast = strImmediateDest.Substring(strImmediateDest.Length - 5, 5);
                                     if (strLast == "\\\\aur")
-                                        strImediateDest = strImediateDest.Replace("\\\\aur", "");
+                                        strImmediateDest = strImmediateDest.Replace("\\\\aur", "");
 
                                 }
 
-                                if (!Directory.Exists(strImediateDest))
+                                if (!Directory.Exists(strImmediateDest))
                                 {
-                                    DirectoryInfo terEnter = Directory.CreateDirectory(strImediateDest);
+                                    Directory.CreateDirectory(strImmediateDest);
                                 }
 
                             }
@@ -408,7 +407,7 @@ namespace PSTConverterWizard
                         }
                         else
                         {
-                            strImediateDest = txtOutputFolder.Text;
+                            strImmediateDest = txtOutputFolder.Text;
                         }
 
                         string strFileStructure = string.Empty;
@@ -422,9 +421,9 @@ namespace PSTConverterWizard
                         {
                             // Throws when a file path is not longer than the source folder plus
                             // one character. The file then lands in the root folder.
-                            strFileStructure = this.srcMboxFiles[index].ToString().Substring(lenSource + 1);
+                            strFileStructure = this.srcMboxFiles[index].Substring(lenSource + 1);
 
-                            string strValidationMbox = this.srcMboxFiles[index].ToString();
+                            string strValidationMbox = this.srcMboxFiles[index];
 
                             if (strValidationMbox.ToLower().EndsWith(".ost"))
                                 blOST = true;
@@ -432,15 +431,14 @@ namespace PSTConverterWizard
                                 blNSF = true;
                             else if (strValidationMbox.ToLower().EndsWith(".dbx", StringComparison.CurrentCulture))
                             {
-                                string strMailPath = strValidationMbox;
                                 // The flags may be changed by ref here. OST wins over NSF, NSF
                                 // over PRC, and PRC over DBX.
-                                CheckFileRawLevel("", strMailPath, ref blOST, ref blNSF, ref blPRC, ref blDBX);
+                                CheckFileRawLevel("", strValidationMbox, ref blOST, ref blNSF, ref blPRC, ref blDBX);
 
-                                cstRememberIndex = strFileStructure.LastIndexOf('\\');
-                                if (cstRememberIndex != -1)
+                                iPos = strFileStructure.LastIndexOf('\\');
+                                if (iPos != -1)
                                 {
-                                    strFileStructure = strFileStructure.Substring(0, cstRememberIndex);
+                                    strFileStructure = strFileStructure.Substring(0, iPos);
 
 
                                     if (blOST)
@@ -487,28 +485,28 @@ namespace PSTConverterWizard
                             strFileStructure = string.Empty;
                         }
 
-                        cstRememberIndex = strSourceDirectory.ToString().LastIndexOf('\\');
-                        if (cstRememberIndex != -1)
+                        iPos = strSourceDirectory.LastIndexOf('\\');
+                        if (iPos != -1)
                         {
                             do
                             {
                                 // Each leading segment becomes a nested output subfolder, and a
                                 // last segment with a mailbox extension becomes a folder too.
-                                cstRememberIndex = strFileStructure.IndexOf('\\');
-                                if (cstRememberIndex != -1)
+                                iPos = strFileStructure.IndexOf('\\');
+                                if (iPos != -1)
                                 {
-                                    string cstFinalMail = strFileStructure.Substring(0, cstRememberIndex);
+                                    string strSegment = strFileStructure.Substring(0, iPos);
 
-                                    if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                    if (!Directory.Exists(strImmediateDest + '\\' + strSegment))
                                     {
-                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                        strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                        DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                        Directory.CreateDirectory(strImmediateDest); //createFolder
                                     }
                                     else
-                                        strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                        strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                    strFileStructure = strFileStructure.Remove(0, cstRememberIndex + 1);
+                                    strFileStructure = strFileStructure.Remove(0, iPos + 1);
                                 }
                                 else
                                 {
@@ -525,27 +523,27 @@ namespace PSTConverterWizard
                                         || strFileStructure.ToLower().EndsWith(".oft")
                                         || blOST || blNSF || blDBX)
                                     {
-                                        string cstFinalMail = strFileStructure;
+                                        string strSegment = strFileStructure;
 
-                                        if (!Directory.Exists(strImediateDest + '\\' + cstFinalMail))
+                                        if (!Directory.Exists(strImmediateDest + '\\' + strSegment))
                                         {
-                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                            strImmediateDest = strImmediateDest + '\\' + strSegment;
 
-                                            DirectoryInfo ter = Directory.CreateDirectory(strImediateDest); //createFolder
+                                            Directory.CreateDirectory(strImmediateDest); //createFolder
                                         }
                                         else
-                                            strImediateDest = strImediateDest + '\\' + cstFinalMail;
+                                            strImmediateDest = strImmediateDest + '\\' + strSegment;
                                     }
                                 }
                             }
-                            while (cstRememberIndex != -1);
+                            while (iPos != -1);
                         }
 
                         try
                         {
                             // A failure for one file is caught here, so the loop moves on to the
                             // next file.
-                            ReadFolderStructure(index, 17, null, null, null, strImediateDest, this.srcMboxFiles[index].ToString(), "", null, null, null, null);
+                            ReadFolderStructure(index, 17, null, null, null, strImmediateDest, this.srcMboxFiles[index], "", null, null, null, null);
 
                         }
                         catch (Exception ex)
@@ -585,7 +583,7 @@ namespace PSTConverterWizard
                 {
 
                 }
-                string temp = txtOutputFolder.Text;
+                string strOutDir = txtOutputFolder.Text;
                 OnConversionCompleted();
 
                 DialogResult result = TopMostMessageBox.Show(msgDone, strTitle);
@@ -601,21 +599,21 @@ namespace PSTConverterWizard
                     result = TopMostMessageBox.Show(msgDone, strTitle);
                 }
 
-                string individualSS = strInstallationPath + @"/SSInstall.exe";
+                string strInstallerPath = strInstallationPath + @"/SSInstall.exe";
 
-                if (File.Exists(individualSS))
+                if (File.Exists(strInstallerPath))
                 {
-                    Process explorerProcess = Process.Start("explorer.exe", individualSS);
+                    Process.Start("explorer.exe", strInstallerPath);
                 }
                 // The output folder opens only if it exists.
-                if (Directory.Exists(temp))
+                if (Directory.Exists(strOutDir))
                 {
-                    Process explorerProcess = Process.Start("explorer.exe", temp);
+                    Process.Start("explorer.exe", strOutDir);
                 }
 
                 try
                 {
-                    Process css = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
+                    Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 
                 }
                 catch
@@ -626,7 +624,7 @@ namespace PSTConverterWizard
             }
             catch (Exception e)
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(e.Message);
+                MessageBox.Show(e.Message);
             }
         }
     }
