@@ -31,13 +31,13 @@ namespace PSTConverterWizard
                             break;
 
                         string strFolderName = "";
-                        int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        int iPos = srcMboxFiles[i].LastIndexOf('\\');
                         if (iPos != -1)
                         {
-                            strFolderName = srcMboxFiles[i].ToString().Substring(iPos + 1);
-                            iPos = strFolderName.ToString().LastIndexOf('.');
+                            strFolderName = srcMboxFiles[i].Substring(iPos + 1);
+                            iPos = strFolderName.LastIndexOf('.');
                             if (iPos != -1)
-                                strFolderName = strFolderName.ToString().Substring(0, iPos);
+                                strFolderName = strFolderName.Substring(0, iPos);
                         }
 
                         //Selected Directory and Selected Parent SubFolders of Source Directory
@@ -47,11 +47,11 @@ namespace PSTConverterWizard
                         // source directory. For example, output C:\Out and source C:\Mail give
                         // C:\Out\Mail. When the source path has no backslash, the output folder
                         // itself is used.
-                        iPos = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        iPos = this.strSourceDirectory.LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             //Adding selected parent name to Destination Path.
-                            strChildDestinationFolder = this.strSourceDirectory.ToString().Substring(iPos + 1);
+                            strChildDestinationFolder = this.strSourceDirectory.Substring(iPos + 1);
                             strDestinationFolder = strChildDestinationFolder;
 
                             try
@@ -68,7 +68,7 @@ namespace PSTConverterWizard
                                 // loop still continues and passes the uncreated path on.
                                 if (Directory.Exists(strDestinationFolder) == false)
                                 {
-                                    System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                    Directory.CreateDirectory(strDestinationFolder);
                                 }
                             }
                             catch
@@ -90,20 +90,19 @@ namespace PSTConverterWizard
                             // C:\Mail\aaa\Calendar.mbox give "aaa\Calendar.mbox". A shorter path
                             // throws here, the catch below swallows it, and strSubFolder stays
                             // empty.
-                            strSubFolder = srcMboxFiles[i].ToString().Substring(len + 1);//xx..xx\FolderName.mbox
+                            strSubFolder = srcMboxFiles[i].Substring(len + 1);//xx..xx\FolderName.mbox
 
-                            string extension = srcMboxFiles[i].ToString();
+                            string strSourceFile = srcMboxFiles[i];
                             // .eml files are treated as inbox and .msg files as deleted items from
                             // their extension alone. Only .mbox files are inspected by
                             // CheckFileRawLevel to set the special-folder flags.
-                            if (extension.ToLower().EndsWith(".eml") == true)
+                            if (strSourceFile.ToLower().EndsWith(".eml") == true)
                                 blIsInbox = true;
-                            else if (extension.ToLower().EndsWith(".msg") == true)
+                            else if (strSourceFile.ToLower().EndsWith(".msg") == true)
                                 blIsDeleteditems = true;
-                            else if (extension.ToLower().EndsWith(".mbox", StringComparison.CurrentCulture) == true)
+                            else if (strSourceFile.ToLower().EndsWith(".mbox", StringComparison.CurrentCulture) == true)
                             {
-                                string physicalPath = extension;
-                                CheckFileRawLevel("", physicalPath, ref blIsInbox, ref blIsDeleteditems, ref blIsDrafts, ref blIsSent);
+                                CheckFileRawLevel("", strSourceFile, ref blIsInbox, ref blIsDeleteditems, ref blIsDrafts, ref blIsSent);
                                 // The leaf name is replaced by a fixed special-folder name while
                                 // its parent path is kept, so "aaa\Posteingang.mbox" flagged as
                                 // inbox becomes "aaa\Inbox.mbox". Inbox wins over trash, drafts
@@ -162,7 +161,7 @@ namespace PSTConverterWizard
                         // The folder walk runs only when the source directory contains a
                         // backslash. This is the same condition that added the source folder name
                         // to the root.
-                        iPos = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        iPos = this.strSourceDirectory.LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             // Each pass takes the first path segment, appends it to the
@@ -184,7 +183,7 @@ namespace PSTConverterWizard
                                     if (Directory.Exists(strDestinationFolder + '\\' + childSubFolder) == false)
                                     {
                                         strDestinationFolder = strDestinationFolder + '\\' + childSubFolder;
-                                        System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                        Directory.CreateDirectory(strDestinationFolder);
                                     }
                                     else
                                         strDestinationFolder = strDestinationFolder + '\\' + childSubFolder;
@@ -214,7 +213,7 @@ namespace PSTConverterWizard
                                         if (Directory.Exists(strDestinationFolder + '\\' + strChildDestinationFolder) == false)
                                         {
                                             strDestinationFolder = strDestinationFolder + '\\' + strChildDestinationFolder;
-                                            System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                            Directory.CreateDirectory(strDestinationFolder);
                                         }
                                         else
                                             strDestinationFolder = strDestinationFolder + '\\' + strChildDestinationFolder;
@@ -226,7 +225,7 @@ namespace PSTConverterWizard
 
                         // The second argument selects the conversion mode. Here 18 is used, while
                         // the mbox variant passes 19.
-                        ReadFolderStructure(i, 18, null, null, null, strDestinationFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
+                        ReadFolderStructure(i, 18, null, null, null, strDestinationFolder, srcMboxFiles[i], "", null, null, null, null);
                     }
                     catch (Exception ex)
                     {
@@ -252,13 +251,11 @@ namespace PSTConverterWizard
                     WriteToLog(strSourceParentFile);
                     if (this.blStopJob == true)
                     {
-                        string[] apprs = { ".exe" };
-                        WriteToLog(string.Concat(apprs));
+                        WriteToLog(".exe");
                     }
                     else
                     {
-                        string[] apprs = { ".pst", ".ost" };
-                        WriteToLog(string.Concat(apprs));
+                        WriteToLog(".pst.ost");
                     }
                 }
                 catch
@@ -285,10 +282,10 @@ namespace PSTConverterWizard
 
                 // This runs only if the file exists in the installation folder, and it is opened
                 // through explorer.exe rather than started directly.
-                string alaunchPath = this.strInstallationPath + @"\PDFPatch.exe";
-                if (File.Exists(alaunchPath))
+                string strLaunchPath = this.strInstallationPath + @"\PDFPatch.exe";
+                if (File.Exists(strLaunchPath))
                 {
-                    Process pp1 = Process.Start("explorer.exe", alaunchPath);
+                    Process.Start("explorer.exe", strLaunchPath);
                 }
 
                 // Explorer opens the output folder only if it exists. The following block also
@@ -311,7 +308,7 @@ namespace PSTConverterWizard
             {
                 // Only failures outside the per-file loop and outside the guarded blocks reach
                 // this handler, which shows the exception text.
-                DialogResult result = System.Windows.Forms.MessageBox.Show(oe.Message);
+                MessageBox.Show(oe.Message);
             }
         }
 
@@ -334,24 +331,24 @@ namespace PSTConverterWizard
                             break;
 
                         string strFolderName = "";
-                        int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        int iPos = srcMboxFiles[i].LastIndexOf('\\');
                         if (iPos != -1)
                         {
-                            strFolderName = srcMboxFiles[i].ToString().Substring(iPos + 1);
-                            iPos = strFolderName.ToString().LastIndexOf('.');
+                            strFolderName = srcMboxFiles[i].Substring(iPos + 1);
+                            iPos = strFolderName.LastIndexOf('.');
                             if (iPos != -1)
-                                strFolderName = strFolderName.ToString().Substring(0, iPos);
+                                strFolderName = strFolderName.Substring(0, iPos);
                         }
 
                         //Selected Directory and Selected Parent SubFolders of Source Directory
                         string strDestinationFolder = "";
                         string strChildDestinationFolder = "";
                         // Output C:\Out with source C:\Mail gives the root C:\Out\Mail.
-                        iPos = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        iPos = this.strSourceDirectory.LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             //Adding selected parent name to Destination Path.
-                            strChildDestinationFolder = this.strSourceDirectory.ToString().Substring(iPos + 1);
+                            strChildDestinationFolder = this.strSourceDirectory.Substring(iPos + 1);
                             strDestinationFolder = strChildDestinationFolder;
 
                             try
@@ -366,7 +363,7 @@ namespace PSTConverterWizard
                                 }
                                 if (Directory.Exists(strDestinationFolder) == false)
                                 {
-                                    System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                    Directory.CreateDirectory(strDestinationFolder);
                                 }
                             }
                             catch
@@ -386,19 +383,18 @@ namespace PSTConverterWizard
                             // This assumes the file lies under strSourceDirectory. Source C:\Mail
                             // with file C:\Mail\aaa\Calendar.mbox gives "aaa\Calendar.mbox". A
                             // shorter path throws, and strSubFolder stays empty.
-                            strSubFolder = srcMboxFiles[i].ToString().Substring(len + 1);//xx..xx\FolderName.mbox
+                            strSubFolder = srcMboxFiles[i].Substring(len + 1);//xx..xx\FolderName.mbox
 
-                            string extension = srcMboxFiles[i].ToString();
+                            string strSourceFile = srcMboxFiles[i];
                             // .eml files map to inbox and .msg files to deleted items by extension
                             // only. .mbox files are inspected by CheckFileRawLevel.
-                            if (extension.ToLower().EndsWith(".eml") == true)
+                            if (strSourceFile.ToLower().EndsWith(".eml") == true)
                                 blIsInbox = true;
-                            else if (extension.ToLower().EndsWith(".msg") == true)
+                            else if (strSourceFile.ToLower().EndsWith(".msg") == true)
                                 blIsDeleteditems = true;
-                            else if (extension.ToLower().EndsWith(".mbox", StringComparison.CurrentCulture) == true)
+                            else if (strSourceFile.ToLower().EndsWith(".mbox", StringComparison.CurrentCulture) == true)
                             {
-                                string physicalPath = extension;
-                                CheckFileRawLevel("", physicalPath, ref blIsInbox, ref blIsDeleteditems, ref blIsDrafts, ref blIsSent);
+                                CheckFileRawLevel("", strSourceFile, ref blIsInbox, ref blIsDeleteditems, ref blIsDrafts, ref blIsSent);
                                 // The parent path is kept and the leaf is replaced by the
                                 // special-folder name of the first flag set, checked in the order
                                 // inbox, trash, drafts, sent.
@@ -450,7 +446,7 @@ namespace PSTConverterWizard
                             strSubFolder = string.Empty;
                         }
 
-                        iPos = this.strSourceDirectory.ToString().LastIndexOf('\\');
+                        iPos = this.strSourceDirectory.LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             // Each pass appends and creates one path segment, then drops it with
@@ -467,7 +463,7 @@ namespace PSTConverterWizard
                                     if (Directory.Exists(strDestinationFolder + '\\' + childSubFolder) == false)
                                     {
                                         strDestinationFolder = strDestinationFolder + '\\' + childSubFolder;
-                                        System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                        Directory.CreateDirectory(strDestinationFolder);
                                     }
                                     else
                                         strDestinationFolder = strDestinationFolder + '\\' + childSubFolder;
@@ -494,7 +490,7 @@ namespace PSTConverterWizard
                                         if (Directory.Exists(strDestinationFolder + '\\' + strChildDestinationFolder) == false)
                                         {
                                             strDestinationFolder = strDestinationFolder + '\\' + strChildDestinationFolder;
-                                            System.IO.DirectoryInfo di = Directory.CreateDirectory(strDestinationFolder);
+                                            Directory.CreateDirectory(strDestinationFolder);
                                         }
                                         else
                                             strDestinationFolder = strDestinationFolder + '\\' + strChildDestinationFolder;
@@ -505,7 +501,7 @@ namespace PSTConverterWizard
                         }
 
                         // Mode 19 is passed here, while the file-system variant passes 18.
-                        ReadFolderStructure(i, 19, null, null, null, strDestinationFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
+                        ReadFolderStructure(i, 19, null, null, null, strDestinationFolder, srcMboxFiles[i], "", null, null, null, null);
                     }
                     catch (Exception ex)
                     {
@@ -530,13 +526,11 @@ namespace PSTConverterWizard
                     WriteToLog(strSourceParentFile);
                     if (this.blStopJob == true)
                     {
-                        string[] apprs = { ".exe" };
-                        WriteToLog(string.Concat(apprs));
+                        WriteToLog(".exe");
                     }
                     else
                     {
-                        string[] apprs = { ".pst", ".ost" };
-                        WriteToLog(string.Concat(apprs));
+                        WriteToLog(".pst.ost");
                     }
                 }
                 catch
@@ -559,10 +553,10 @@ namespace PSTConverterWizard
                     DialogResult dia1 = PSTConverterWizard.MainWindow.TopMostMessageBox.Show(strSrcMsg, this.strTitle);
                 }
 
-                string alaunchPath = this.strInstallationPath + @"\PDFPatch.exe";
-                if (File.Exists(alaunchPath))
+                string strLaunchPath = this.strInstallationPath + @"\PDFPatch.exe";
+                if (File.Exists(strLaunchPath))
                 {
-                    Process pp1 = Process.Start("explorer.exe", alaunchPath);
+                    Process.Start("explorer.exe", strLaunchPath);
                 }
 
                 // The output folder is opened only if it exists, and its parent folder is opened
@@ -581,7 +575,7 @@ namespace PSTConverterWizard
             }
             catch (Exception oe)
             {
-                DialogResult result = System.Windows.Forms.MessageBox.Show(oe.Message);
+                MessageBox.Show(oe.Message);
             }
         }
     }
