@@ -20,7 +20,6 @@ namespace PSTConverterWizard
         {
             try
             {
-				string applicationFilesCount = string.Empty;
 				// Everything below cuts each file path at this length plus one to get its path
 				// relative to the source folder. A file not under the source folder makes that
 				// Substring throw; the nearby catch then leaves the relative path empty.
@@ -44,15 +43,15 @@ namespace PSTConverterWizard
 							// "C:\in\a\box.pst" becomes "box". It stays empty when the path has no
 							// backslash. Only the last dot is cut, so "box.old.pst" becomes
 							// "box.old".
-							int intLastBackslash = srcMboxFiles[i].ToString().LastIndexOf('\\');
+							int intLastBackslash = srcMboxFiles[i].LastIndexOf('\\');
 
 							if (intLastBackslash != -1)
 							{
 								//Get the File Name without the extension
-								srcMboxFileName = srcMboxFiles[i].ToString().Substring(intLastBackslash + 1);
-								intLastBackslash = srcMboxFileName.ToString().LastIndexOf('.');
+								srcMboxFileName = srcMboxFiles[i].Substring(intLastBackslash + 1);
+								intLastBackslash = srcMboxFileName.LastIndexOf('.');
 								if (intLastBackslash != -1)
-									srcMboxFileName = srcMboxFileName.ToString().Substring(0, intLastBackslash);
+									srcMboxFileName = srcMboxFileName.Substring(0, intLastBackslash);
 							}
 
 							bool blPST = false;
@@ -63,7 +62,7 @@ namespace PSTConverterWizard
 							//set the status info flag accordingly
 							try
 							{
-								string strSrcFileName = srcMboxFiles[i].ToString();
+								string strSrcFileName = srcMboxFiles[i];
 
 								// The first suffix that matches wins. For the third suffix the
 								// extension alone is not enough, so CheckFileRawLevel sets the
@@ -74,10 +73,9 @@ namespace PSTConverterWizard
 									blMbox = true;
 								else if (strSrcFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23315), System.StringComparison.CurrentCulture))
 								{
-									string dominoFilePath = strSrcFileName;
 									// The ref flags are filled by position. Here they go in the
 									// order PST, Mbox, Zip, EML.
-									CheckFileRawLevel("", dominoFilePath, ref blPST, ref blMbox, ref blZip, ref blEML);
+									CheckFileRawLevel("", strSrcFileName, ref blPST, ref blMbox, ref blZip, ref blEML);
 								}
 							}
 							catch { }
@@ -88,10 +86,9 @@ namespace PSTConverterWizard
 								// This second check runs on the name without its extension and can
 								// set a flag even after the check above has set another. If both
 								// blPST and blMbox end up true, blPST wins at the branch below.
-								string Esrc = srcMboxFileName;
-								if (Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
+								if (srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23491)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23508)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23529)))
 									blMbox = true;
-								else if (Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453)) || Esrc.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
+								else if (srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23337)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23354)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23373)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23412)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23453)) || srcMboxFileName.ToLower().EndsWith(UmtKit.m_Unicode.GetStr(23472)))
 									blPST = true;
 							}
 							catch { }
@@ -102,15 +99,15 @@ namespace PSTConverterWizard
 							//we will check were last '\' lies to check for the folder name
 
 							string TargetFolder = string.Empty;
-							string satTargetFolder = string.Empty;
-							int temp_position = strSourceDirectory.ToString().LastIndexOf('\\');
+							string strSourceFolderName = string.Empty;
+							int intSlashPosition = strSourceDirectory.LastIndexOf('\\');
 
 							// When the source path has no backslash, the output folder itself is
 							// the target and no subfolder is made for the type.
-							if (temp_position != -1)
+							if (intSlashPosition != -1)
 							{
-								satTargetFolder = strSourceDirectory.ToString().Substring(temp_position + 1);
-								TargetFolder = satTargetFolder;
+								strSourceFolderName = strSourceDirectory.Substring(intSlashPosition + 1);
+								TargetFolder = strSourceFolderName;
 
                                 try
                                 {
@@ -123,7 +120,7 @@ namespace PSTConverterWizard
 
 										if (!System.IO.Directory.Exists(TargetFolder))
 										{
-											System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(TargetFolder);
+											System.IO.Directory.CreateDirectory(TargetFolder);
 										}
                                     }
                                     else if (blMbox)
@@ -136,7 +133,7 @@ namespace PSTConverterWizard
                                             // "sub\x\box.mbox" gives "sub\x". A file lying
                                             // directly in the source folder gives an empty part,
                                             // so it lands in the fixed folder itself.
-                                            strLastFolder = srcMboxFiles[i].ToString().Substring(intsourceDirectoryLen + 1);
+                                            strLastFolder = srcMboxFiles[i].Substring(intsourceDirectoryLen + 1);
                                             // The length guard keeps Substring(Length - 4, 4) in
                                             // range. Replace then removes every occurrence of the
                                             // text, not just the trailing one.
@@ -154,7 +151,7 @@ namespace PSTConverterWizard
                                             strLastFolder = string.Empty;
                                         }
 
-                                        temp_position = strSourceDirectory.ToString().LastIndexOf('\\');
+                                        intSlashPosition = strSourceDirectory.LastIndexOf('\\');
 
                                         try
                                         {
@@ -168,16 +165,15 @@ namespace PSTConverterWizard
                                         }
                                         catch { }
 
-                                        string strLastFolderName = strLastFolder;
 
 										TargetFolder = txtOutputFolder.Text + UmtKit.m_Unicode.GetStr(49366);
 										// CreateDirectory builds any missing levels of the nested
 										// relative part in one call.
-										TargetFolder = TargetFolder + UmtKit.m_Unicode.GetStr(7075) + strLastFolderName;
+										TargetFolder = TargetFolder + UmtKit.m_Unicode.GetStr(7075) + strLastFolder;
 
 										if (!System.IO.Directory.Exists(TargetFolder))
                                         {
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(TargetFolder);
+                                            System.IO.Directory.CreateDirectory(TargetFolder);
                                         }
                                     }
                                     else
@@ -205,7 +201,7 @@ namespace PSTConverterWizard
                                 string completePath = string.Empty;
                                 try
                                 {
-                                    completePath = srcMboxFiles[i].ToString().Substring(intsourceDirectoryLen + 1);
+                                    completePath = srcMboxFiles[i].Substring(intsourceDirectoryLen + 1);
                                     if (completePath.Length > 4)
                                     {
                                         string ext = completePath.Substring(completePath.Length - 4, 4);
@@ -219,21 +215,21 @@ namespace PSTConverterWizard
                                     completePath = string.Empty;
                                 }
 
-                                temp_position = strSourceDirectory.ToString().LastIndexOf('\\');
+                                intSlashPosition = strSourceDirectory.LastIndexOf('\\');
 
-                                if (temp_position != -1)
+                                if (intSlashPosition != -1)
                                 {
-                                    // temp_position never changes inside this loop, so the loop
+                                    // intSlashPosition never changes inside this loop, so the loop
                                     // ends only through the break in the else branch. Each pass
                                     // turns the text before the next backslash into a folder and
                                     // removes it, e.g. "a\b\c.ext" creates "a", then "a\b", then
                                     // handles "c.ext".
-                                    while (temp_position != -1)
+                                    while (intSlashPosition != -1)
                                     {
-                                        int intSlashSeperater = completePath.IndexOf('\\');
-                                        if (intSlashSeperater != -1)
+                                        int intSlashSeparator = completePath.IndexOf('\\');
+                                        if (intSlashSeparator != -1)
                                         {
-                                            string strFolderName = completePath.Substring(0, intSlashSeperater);
+                                            string strFolderName = completePath.Substring(0, intSlashSeparator);
                                             if (!System.IO.Directory.Exists(TargetFolder + '\\' + strFolderName))
                                             {
                                                 TargetFolder = TargetFolder + '\\' + strFolderName;
@@ -242,7 +238,7 @@ namespace PSTConverterWizard
                                             else
                                                 TargetFolder = TargetFolder + '\\' + strFolderName;
                                             //move comple path value by strFoldername + '\\';
-                                            completePath = completePath.Remove(0, (intSlashSeperater + 1));
+                                            completePath = completePath.Remove(0, (intSlashSeparator + 1));
                                         }
                                         else
                                         {
@@ -291,7 +287,7 @@ namespace PSTConverterWizard
 
 							// Mode 22 is used on this path; MigrateSourceFiles passes 2 for the
 							// same call.
-							ReadFolderStructure(i, 22, null, null, null, TargetFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
+							ReadFolderStructure(i, 22, null, null, null, TargetFolder, srcMboxFiles[i], "", null, null, null, null);
 						}
 					}
 					catch (Exception ex)
@@ -320,8 +316,8 @@ namespace PSTConverterWizard
 					// log matching today's name is moved.
 					string strToday = dt.ToString(UmtKit.m_Unicode.GetStr(5669));
 					string completelogfile = UmtKit.m_Unicode.GetStr(49580) + strToday + UmtKit.m_Unicode.GetStr(49629);
-					string destinationlogfile = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + completelogfile;
-					CopyLogFile(txtOutputFolder.Text.ToString(), destinationlogfile);
+					string destinationlogfile = txtOutputFolder.Text + UmtKit.m_Unicode.GetStr(7075) + completelogfile;
+					CopyLogFile(txtOutputFolder.Text, destinationlogfile);
 				}
 				catch
 				{ }
@@ -329,7 +325,7 @@ namespace PSTConverterWizard
 				//removed temp folder copies
 				try
 				{
-					string tempsourcefolder = txtOutputFolder.Text.ToString() + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(49638);
+					string tempsourcefolder = txtOutputFolder.Text + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(49638);
 					ShowJobStep(-2);
 					// This is a recursive delete of the temporary copies. A failure is ignored and
 					// leaves the copies in place.
@@ -358,22 +354,18 @@ namespace PSTConverterWizard
 
 					if (blStopJob)
 					{
-						string[] ne = new string[1];
-						ne[0] = UmtKit.m_Unicode.GetStr(23786);
-						WriteToLog(string.Concat(ne));
+						WriteToLog(UmtKit.m_Unicode.GetStr(23786));
 					}
 					else
 					{
-						string[] strAppending = new string[1];
-						strAppending[0] = UmtKit.m_Unicode.GetStr(23841);
-						WriteToLog(string.Concat(strAppending));
+						WriteToLog(UmtKit.m_Unicode.GetStr(23841));
 					}
 				}
 				catch { }
 
 				// The output path is read before the call below and used afterwards to open the
 				// folder.
-				string tsstSourceFolder = txtOutputFolder.Text;
+				string strOutDir = txtOutputFolder.Text;
 				OnConversionCompleted();
 
 				MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
@@ -390,16 +382,16 @@ namespace PSTConverterWizard
 					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 				}
 
-				string strFileNameForExecutableExcel = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
+				string strInstallationFileName = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
 				// The installed file is opened only if it exists, so a missing file is skipped
 				// without error. This start is not inside a try, so a failure here goes to the
 				// outer handler.
-				if (File.Exists(strFileNameForExecutableExcel))
-					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strFileNameForExecutableExcel);
+				if (File.Exists(strInstallationFileName))
+					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strInstallationFileName);
 
-				if (Directory.Exists(tsstSourceFolder))
+				if (Directory.Exists(strOutDir))
 				{
-					Process process = System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), tsstSourceFolder);
+					Process.Start(UmtKit.m_Unicode.GetStr(24452), strOutDir);
 				}
 
 				//Start Opening folders
@@ -407,7 +399,7 @@ namespace PSTConverterWizard
 				{
 					// The argument for this start is derived from the output path. Any failure is
 					// ignored.
-					Process process = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
+					Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{ }
@@ -416,7 +408,7 @@ namespace PSTConverterWizard
 			{
 				// Only errors outside the per-file loop and its guarded steps reach here, and they
 				// are shown as a plain message.
-				DialogResult dr = MessageBox.Show(ex.Message);
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -429,7 +421,6 @@ namespace PSTConverterWizard
         {
             try
             {
-				string applicationFilesCount = string.Empty;
 
 				int intsourceDirectoryLen = strSourceDirectory.Length;
 
@@ -445,15 +436,15 @@ namespace PSTConverterWizard
 						{
 
 							string srcMboxFileName = string.Empty;
-							int intLastBackslash = srcMboxFiles[i].ToString().LastIndexOf('\\');
+							int intLastBackslash = srcMboxFiles[i].LastIndexOf('\\');
 
 							if (intLastBackslash != -1)
 							{
 								//Get the File Name without the extension
-								srcMboxFileName = srcMboxFiles[i].ToString().Substring(intLastBackslash + 1);
-								intLastBackslash = srcMboxFileName.ToString().LastIndexOf('.');
+								srcMboxFileName = srcMboxFiles[i].Substring(intLastBackslash + 1);
+								intLastBackslash = srcMboxFileName.LastIndexOf('.');
 								if (intLastBackslash != -1)
-									srcMboxFileName = srcMboxFileName.ToString().Substring(0, intLastBackslash);
+									srcMboxFileName = srcMboxFileName.Substring(0, intLastBackslash);
 							}
 
 							//now create directory Structure
@@ -462,13 +453,13 @@ namespace PSTConverterWizard
 							//we will check were last '\' lies to check for the folder name
 
 							string TargetFolder = string.Empty;
-							string satTargetFolder = string.Empty;
-							int temp_position = strSourceDirectory.ToString().LastIndexOf('\\');
+							string strSourceFolderName = string.Empty;
+							int intSlashPosition = strSourceDirectory.LastIndexOf('\\');
 
-							if (temp_position != -1)
+							if (intSlashPosition != -1)
 							{
-								satTargetFolder = strSourceDirectory.ToString().Substring(temp_position + 1);
-								TargetFolder = satTargetFolder;
+								strSourceFolderName = strSourceDirectory.Substring(intSlashPosition + 1);
+								TargetFolder = strSourceFolderName;
 								try
 								{
 									TargetFolder = txtOutputFolder.Text + '\\' + TargetFolder;
@@ -485,7 +476,7 @@ namespace PSTConverterWizard
 									}
 									if (!System.IO.Directory.Exists(TargetFolder))
 									{
-										System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(TargetFolder);
+										System.IO.Directory.CreateDirectory(TargetFolder);
 									}
 								}
 								catch { }
@@ -506,8 +497,8 @@ namespace PSTConverterWizard
 							{
 								// The relative path is taken before the type checks, because the
 								// content-checked branch rewrites its last segment.
-								completePath = srcMboxFiles[i].ToString().Substring(intsourceDirectoryLen + 1);
-								string srcFileExtensionCheck = srcMboxFiles[i].ToString();
+								completePath = srcMboxFiles[i].Substring(intsourceDirectoryLen + 1);
+								string srcFileExtensionCheck = srcMboxFiles[i];
 
 								// The flags are set by suffix in this order: the first suffix sets
 								// blMbx and the second sets blPst.
@@ -524,10 +515,10 @@ namespace PSTConverterWizard
 									// by a fixed name for the detected kind, e.g. "d\file" becomes
 									// "d\" plus that name. When no flag is set, the relative path
 									// is left unchanged.
-									temp_position = completePath.LastIndexOf('\\');
-									if (temp_position != -1)
+									intSlashPosition = completePath.LastIndexOf('\\');
+									if (intSlashPosition != -1)
 									{
-										completePath = completePath.Substring(0, temp_position);
+										completePath = completePath.Substring(0, intSlashPosition);
 										if (blMbx == true)
 											completePath = completePath + UmtKit.m_Unicode.GetStr(7075) + UmtKit.m_Unicode.GetStr(7486);
 										else if (blPst == true)
@@ -572,28 +563,28 @@ namespace PSTConverterWizard
 								completePath = string.Empty;
 							}
 
-							temp_position = strSourceDirectory.ToString().LastIndexOf('\\');
+							intSlashPosition = strSourceDirectory.LastIndexOf('\\');
 
-							if (temp_position != -1)
+							if (intSlashPosition != -1)
 							{
-								// temp_position stays constant inside this loop, so only the break
+								// intSlashPosition stays constant inside this loop, so only the break
 								// exits it. Each segment before a backslash is created or reused
 								// as a folder.
-								while (temp_position != -1)
+								while (intSlashPosition != -1)
 								{
-									int intSlashSeperater = completePath.IndexOf('\\');
-									if (intSlashSeperater != -1)
+									int intSlashSeparator = completePath.IndexOf('\\');
+									if (intSlashSeparator != -1)
 									{
-										string strFolderName = completePath.Substring(0, intSlashSeperater);
+										string strFolderName = completePath.Substring(0, intSlashSeparator);
 										if (!System.IO.Directory.Exists(TargetFolder + '\\' + strFolderName))
 										{
 											TargetFolder = TargetFolder + '\\' + strFolderName;
-											System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(TargetFolder);
+											System.IO.Directory.CreateDirectory(TargetFolder);
 										}
 										else
 											TargetFolder = TargetFolder + '\\' + strFolderName;
 										//move comple path value by strFoldername + '\\';
-										completePath = completePath.Remove(0, (intSlashSeperater + 1));
+										completePath = completePath.Remove(0, (intSlashSeparator + 1));
 									}
 									else
 									{
@@ -636,7 +627,7 @@ namespace PSTConverterWizard
 											if (!System.IO.Directory.Exists(TargetFolder + '\\' + strFolderName))
 											{
 												TargetFolder = TargetFolder + '\\' + strFolderName;
-												System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(TargetFolder);
+												System.IO.Directory.CreateDirectory(TargetFolder);
 											}
 											else
 												TargetFolder = TargetFolder + '\\' + strFolderName;
@@ -648,7 +639,7 @@ namespace PSTConverterWizard
 							}
 
 							// Mode 2 is used on this path.
-							ReadFolderStructure(i, 2, null, null, null, TargetFolder, srcMboxFiles[i].ToString(), "", null, null, null, null);
+							ReadFolderStructure(i, 2, null, null, null, TargetFolder, srcMboxFiles[i], "", null, null, null, null);
 						}
 					}
 					catch (Exception ex)
@@ -685,7 +676,7 @@ namespace PSTConverterWizard
 				}
 				catch { }
 
-				string tsstSourceFolder = txtOutputFolder.Text;
+				string strOutDir = txtOutputFolder.Text;
 
 				OnConversionCompleted();
 
@@ -702,26 +693,26 @@ namespace PSTConverterWizard
 					DialogResult dr = MainWindow.TopMostMessageBox.Show(tempMessageString, this.strTitle);
 				}
 
-				string strFileNameForExecutableExcel = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
-				if (File.Exists(strFileNameForExecutableExcel))
-					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strFileNameForExecutableExcel);
+				string strInstallationFileName = strInstallationPath + UmtKit.m_Unicode.GetStr(4823);
+				if (File.Exists(strInstallationFileName))
+					System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), strInstallationFileName);
 
-				if (Directory.Exists(tsstSourceFolder))
+				if (Directory.Exists(strOutDir))
 				{
-					Process process = System.Diagnostics.Process.Start(UmtKit.m_Unicode.GetStr(24452), tsstSourceFolder);
+					Process.Start(UmtKit.m_Unicode.GetStr(24452), strOutDir);
 				}
 
 				//Start Opening folders
 				try
 				{
-					Process process = System.Diagnostics.Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
+					Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{ }
 			}
 			catch (Exception ex)
 			{
-				DialogResult dr = System.Windows.Forms.MessageBox.Show(ex.Message);
+				MessageBox.Show(ex.Message);
 			}
 		}
 
