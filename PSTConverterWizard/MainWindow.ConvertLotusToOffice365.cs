@@ -734,13 +734,13 @@ namespace PSTConverterWizard
                 // The report message depends on whether the run was a full or a trial save.
                 if (blnTrialMode)
                 {
-                    string mulippm;
+                    string strTrialNotice;
                     if (blFullTrialSaving)
-                        mulippm = sFullReportMessage;
+                        strTrialNotice = sFullReportMessage;
                     else
-                        mulippm = sTrialReportMessage;
+                        strTrialNotice = sTrialReportMessage;
 
-                    result = TopMostMessageBox.Show(mulippm, strTitle);
+                    result = TopMostMessageBox.Show(strTrialNotice, strTitle);
                 }
 
                 string strLogFile = strInstallationPath + mig080;
