@@ -47,8 +47,7 @@ namespace PSTConverterWizard
 					if (iResult == 4)
 					{
 						strTemp = SmarterMailMigrator_64.strTEXT_1;
-						DialogResult result;
-						result = TopMostMessageBox.Show(strTemp, strTitle);
+						TopMostMessageBox.Show(strTemp, strTitle);
 						return;
 					}
 				}
@@ -56,20 +55,18 @@ namespace PSTConverterWizard
 				{
 				}
 		
-				DirectoryInfo objDirInfo;
 			
 				string strOutputDirectory=String.Empty;
 				// Source paths are assumed to start with strSourceDirectory plus one separator;
 				// the relative part is taken by length alone, so a file outside that folder gives
 				// a wrong or throwing Substring.
-				int tempSCDirectoryLen = this.strSourceDirectory.Length;
+				int nSourceLen = this.strSourceDirectory.Length;
 				for (int i = 0; i < srcMboxFiles.Count; i++)
 				{
 					try
 					{
-						// With the public folder option set, the loop exits on the first pass and
-						// no file is converted, yet the completion message and cleanup below still
-						// run.
+						// With the stop flag set, the loop exits on the first pass and no file is
+						// converted, yet the completion message and cleanup below still run.
 						if (blStopJob==true)
 						{
 							break;
@@ -78,23 +75,23 @@ namespace PSTConverterWizard
 						// strArchFileName is the file name without its last extension, e.g.
 						// "C:\a\b\Inbox.mbox" gives "Inbox"; it is not used further in this
 						// method.
-						int ichar=srcMboxFiles[i].ToString().LastIndexOf('\\');
+						int ichar=srcMboxFiles[i].LastIndexOf('\\');
 						if (ichar!=-1)
 						{
-							strArchFileName = srcMboxFiles[i].ToString().Substring(ichar + 1);
-							ichar=strArchFileName.ToString().LastIndexOf('.');
+							strArchFileName = srcMboxFiles[i].Substring(ichar + 1);
+							ichar=strArchFileName.LastIndexOf('.');
 							if (ichar!=-1)
-								strArchFileName=strArchFileName.ToString().Substring(0, ichar);
+								strArchFileName=strArchFileName.Substring(0, ichar);
 						}
 
 						//Create folder structure if it's not one file
 						string safeOutputDir = string.Empty;
 						string strInputDirectoryName=string.Empty;
-						ichar=strSourceDirectory.ToString().LastIndexOf('\\');
+						ichar=strSourceDirectory.LastIndexOf('\\');
 						if (ichar!=-1)
 						{
 						
-							strInputDirectoryName = strSourceDirectory.ToString().Substring(ichar + 1);
+							strInputDirectoryName = strSourceDirectory.Substring(ichar + 1);
 							safeOutputDir = strInputDirectoryName;
 							try
 							{
@@ -108,7 +105,7 @@ namespace PSTConverterWizard
 										safeOutputDir = safeOutputDir.Substring(0, safeOutputDir.Length - 5);
 								}
 								if (!Directory.Exists(safeOutputDir))
-									objDirInfo = Directory.CreateDirectory(safeOutputDir);
+									Directory.CreateDirectory(safeOutputDir);
 
 							}
 							catch 
@@ -131,26 +128,25 @@ namespace PSTConverterWizard
 						{
 							// safePath is the path relative to the source folder, e.g. source
 							// "C:\mail" and file "C:\mail\x\y.pst" give "x\y.pst".
-							safePath = srcMboxFiles[i].ToString().Substring(tempSCDirectoryLen + 1);
-							string tempdstmboxFile=srcMboxFiles[i].ToString();
-							if ((tempdstmboxFile.ToLower().EndsWith(".mbox")))
+							safePath = srcMboxFiles[i].Substring(nSourceLen + 1);
+							string strSourceFile=srcMboxFiles[i];
+							if ((strSourceFile.ToLower().EndsWith(".mbox")))
 							{
 								blMbox=true;
 							}
-							else if ((tempdstmboxFile.ToLower().EndsWith(".eml")))
+							else if ((strSourceFile.ToLower().EndsWith(".eml")))
 							{
 								blEml=true;
 							}
 							else
-								if ((tempdstmboxFile.ToLower().EndsWith(".pst", StringComparison.CurrentCulture)))
+								if ((strSourceFile.ToLower().EndsWith(".pst", StringComparison.CurrentCulture)))
 							{
 								//check raw level
-								string	filename = tempdstmboxFile;
 								// A .pst name does not prove the format; the content check sets
 								// one of the four flags, and the file name part is then swapped
 								// for a format folder, so "x\y.pst" detected as mbox becomes
 								// "x\Mbox".
-								CheckFileRawLevel("", filename, ref blMbox, ref blEml, ref blOst, ref blNsf);
+								CheckFileRawLevel("", strSourceFile, ref blMbox, ref blEml, ref blOst, ref blNsf);
 							
 								ichar=safePath.LastIndexOf('\\');
 								if (ichar!=-1)
@@ -211,7 +207,7 @@ namespace PSTConverterWizard
 						}
 
 						// Create local direcories corresponding to Documents hierarchy
-						ichar=strSourceDirectory.ToString().LastIndexOf('\\');
+						ichar=strSourceDirectory.LastIndexOf('\\');
 						if (ichar!=-1)
 						{
 							// ichar is not -1 on entry, so the loop runs at least once; each pass
@@ -223,14 +219,14 @@ namespace PSTConverterWizard
 								ichar = safePath.IndexOf('\\');
 								if(ichar != -1) // ok, found double slash klsss\\dlaslda
 								{
-									string sfd = safePath.Substring(0, ichar);
-									if(!Directory.Exists(safeOutputDir + "\\" + sfd))
+									string strSegment = safePath.Substring(0, ichar);
+									if(!Directory.Exists(safeOutputDir + "\\" + strSegment))
 									{
-										safeOutputDir = safeOutputDir + "\\" + sfd;
-										objDirInfo = Directory.CreateDirectory(safeOutputDir);
+										safeOutputDir = safeOutputDir + "\\" + strSegment;
+										Directory.CreateDirectory(safeOutputDir);
 									}
 									else
-										safeOutputDir = safeOutputDir + "\\" + sfd;
+										safeOutputDir = safeOutputDir + "\\" + strSegment;
 									safePath = safePath.Remove(0, ichar+1);
 								}
 								else 
@@ -251,14 +247,14 @@ namespace PSTConverterWizard
 										&& !(blEml))
 										&& !(blNsf)))
 									{
-										string sfd = safePath;
-										if(!Directory.Exists(safeOutputDir + "\\" + sfd))
+										string strSegment = safePath;
+										if(!Directory.Exists(safeOutputDir + "\\" + strSegment))
 										{
-											safeOutputDir = safeOutputDir + "\\" + sfd;
-											objDirInfo = Directory.CreateDirectory(safeOutputDir);
+											safeOutputDir = safeOutputDir + "\\" + strSegment;
+											Directory.CreateDirectory(safeOutputDir);
 										}
 										else
-											safeOutputDir = safeOutputDir + "\\" + sfd;
+											safeOutputDir = safeOutputDir + "\\" + strSegment;
 									}
 									// Ends the loop after the last segment whether or not a folder
 									// was made for it.
@@ -270,7 +266,7 @@ namespace PSTConverterWizard
 
 						// safeOutputDir here is the deepest folder built above; the target must
 						// exist before ReadFolderStructure writes into it.
-						ReadFolderStructure(i, 8, null, null, null, safeOutputDir, srcMboxFiles[i].ToString(), "", null, null, null, null);
+						ReadFolderStructure(i, 8, null, null, null, safeOutputDir, srcMboxFiles[i], "", null, null, null, null);
 					}
 					catch (Exception ex)
 					{
@@ -298,26 +294,24 @@ namespace PSTConverterWizard
             
 				try
 				{
-					string safePath = SmarterMailMigrator_64.strTEXT_7 + txtOutputFolder.Text.Trim();
+					string strTempFolder = SmarterMailMigrator_64.strTEXT_7 + txtOutputFolder.Text.Trim();
 					// Temporary folders are removed only after Word is closed, so no open file
 					// holds them.
-					DeleteFolder(safePath);
+					DeleteFolder(strTempFolder);
 					if(blStopJob==true)
 					{
-						string[] logfilename = { SmarterMailMigrator_64.strTEXT_8 };
-						DeleteFolder(string.Concat(logfilename));
+						DeleteFolder(SmarterMailMigrator_64.strTEXT_8);
 					}
 					else
 					{
-						string[] x1 = { SmarterMailMigrator_64.strTEXT_9 };
-						DeleteFolder(string.Concat(x1));
+						DeleteFolder(SmarterMailMigrator_64.strTEXT_9);
 					}
 				}
 				catch
 				{
 				}
 
-				string outpath = txtOutputFolder.Text;
+				string strOutDir = txtOutputFolder.Text;
 				OnConversionCompleted();
 				// The summary is shown after the progress display is turned off; the extra notice
 				// follows only when blnTrialMode is set.
@@ -336,18 +330,18 @@ namespace PSTConverterWizard
 				string progname = strInstallationPath + SmarterMailMigrator_64.strTEXT_27;
 				if (File.Exists(progname))
 				{
-					Process process1 = Process.Start(SmarterMailMigrator_64.strTEXT_26, progname);
+					Process.Start(SmarterMailMigrator_64.strTEXT_26, progname);
 				}
 
 				// The output folder is opened only if it exists; the later Process.Start on
-				// FindProperArchiveDirectory may open a second window, and its failure is ignored.
-				if (Directory.Exists(outpath))
-					Process.Start(SmarterMailMigrator_64.strTEXT_26, outpath);
+				// GetParentFolder may open a second window, and its failure is ignored.
+				if (Directory.Exists(strOutDir))
+					Process.Start(SmarterMailMigrator_64.strTEXT_26, strOutDir);
 
 				//open output direcory after operation
 				try
 				{
-					Process proc = Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
+					Process.Start(GetParentFolder(txtOutputFolder.Text.Trim()));
 				}
 				catch
 				{
@@ -384,8 +378,7 @@ namespace PSTConverterWizard
 					if (iResult == 4)
 					{
 						strTemp = SmarterMailMigrator_64.strTEXT_1;
-						DialogResult result;
-						result = TopMostMessageBox.Show(strTemp, strTitle);
+						TopMostMessageBox.Show(strTemp, strTitle);
 						return;
 					}
 				}
@@ -394,10 +387,9 @@ namespace PSTConverterWizard
 				}
 
 				string strArchFileName=string.Empty;
-				DirectoryInfo objDirInfo;
 			
 				string strOutputDirectory=String.Empty;
-				int tempSCDirectoryLen = this.strSourceDirectory.Length;
+				int nSourceLen = this.strSourceDirectory.Length;
 				for (int i = 0; i < srcMboxFiles.Count; i++)
 				{
 					try
@@ -408,23 +400,23 @@ namespace PSTConverterWizard
 						}
 					
 						strArchFileName=string.Empty;
-						int ichar=srcMboxFiles[i].ToString().LastIndexOf('\\');
+						int ichar=srcMboxFiles[i].LastIndexOf('\\');
 						if (ichar!=-1)
 						{
-							strArchFileName = srcMboxFiles[i].ToString().Substring(ichar + 1);
-							ichar=strArchFileName.ToString().LastIndexOf('.');
+							strArchFileName = srcMboxFiles[i].Substring(ichar + 1);
+							ichar=strArchFileName.LastIndexOf('.');
 							if (ichar!=-1)
-								strArchFileName=strArchFileName.ToString().Substring(0, ichar);
+								strArchFileName=strArchFileName.Substring(0, ichar);
 						}
 
 						//Create folder structure if it's not single file
 						string safeOutputDir = string.Empty;
 						string strInputDirectoryName=string.Empty;
-						ichar=strSourceDirectory.ToString().LastIndexOf('\\');
+						ichar=strSourceDirectory.LastIndexOf('\\');
 						if (ichar!=-1)
 						{
 						
-							strInputDirectoryName = strSourceDirectory.ToString().Substring(ichar + 1);
+							strInputDirectoryName = strSourceDirectory.Substring(ichar + 1);
 							safeOutputDir =strInputDirectoryName;
 							try
 							{
@@ -436,7 +428,7 @@ namespace PSTConverterWizard
 										safeOutputDir = safeOutputDir.Substring(0, safeOutputDir.Length - 5);
 								}
 								if (!Directory.Exists(safeOutputDir))
-									objDirInfo = Directory.CreateDirectory(safeOutputDir);
+									Directory.CreateDirectory(safeOutputDir);
 
 							}
 							catch 
@@ -457,22 +449,22 @@ namespace PSTConverterWizard
 						try
 						{
 
-							safePath = srcMboxFiles[i].ToString().Substring(tempSCDirectoryLen + 1);
-							string tempdstmboxFile=srcMboxFiles[i].ToString();
+							safePath = srcMboxFiles[i].Substring(nSourceLen + 1);
+							string strSourceFile=srcMboxFiles[i];
 						
-							if ((tempdstmboxFile.ToLower().EndsWith(".mbox")))
+							if ((strSourceFile.ToLower().EndsWith(".mbox")))
 							{
 								blMbox=true;
 							}
-							else if ((tempdstmboxFile.ToLower().EndsWith(".eml")))
+							else if ((strSourceFile.ToLower().EndsWith(".eml")))
 							{
 								blEml=true;
 							}
-							else if ((tempdstmboxFile.ToLower().EndsWith(".pst", StringComparison.CurrentCulture)))
+							else if ((strSourceFile.ToLower().EndsWith(".pst", StringComparison.CurrentCulture)))
 							{
 								//check raw level
 							
-								CheckFileRawLevel("", tempdstmboxFile, ref blMbox, ref blEml, ref blOst, ref blNsf);
+								CheckFileRawLevel("", strSourceFile, ref blMbox, ref blEml, ref blOst, ref blNsf);
 
 					
 								ichar=safePath.LastIndexOf('\\');
@@ -525,7 +517,7 @@ namespace PSTConverterWizard
 						}
 
 						// Create local direcories corresponding to Documents hierarchy
-						ichar=strSourceDirectory.ToString().LastIndexOf('\\');
+						ichar=strSourceDirectory.LastIndexOf('\\');
 						if (ichar!=-1)
 						{
 							while(ichar != -1) // double level and more
@@ -534,14 +526,14 @@ namespace PSTConverterWizard
 								ichar = safePath.IndexOf('\\');
 								if(ichar != -1) // ok, found double slash kl\\sss\\dlaslda
 								{
-									string sfd = safePath.Substring(0, ichar);
-									if(!Directory.Exists(safeOutputDir + "\\" + sfd))
+									string strSegment = safePath.Substring(0, ichar);
+									if(!Directory.Exists(safeOutputDir + "\\" + strSegment))
 									{
-										safeOutputDir = safeOutputDir + "\\" + sfd;
-										objDirInfo = Directory.CreateDirectory(safeOutputDir);
+										safeOutputDir = safeOutputDir + "\\" + strSegment;
+										Directory.CreateDirectory(safeOutputDir);
 									}
 									else
-										safeOutputDir = safeOutputDir + "\\" + sfd;
+										safeOutputDir = safeOutputDir + "\\" + strSegment;
 									safePath = safePath.Remove(0, ichar+1);
 								}
 								else 
@@ -562,21 +554,21 @@ namespace PSTConverterWizard
 										&& !blEml
 										&& !blNsf))
 									{
-										string sfd = safePath;
+										string strSegment = safePath;
 									
-										if(!Directory.Exists(safeOutputDir + "\\" + sfd))
+										if(!Directory.Exists(safeOutputDir + "\\" + strSegment))
 										{
-											safeOutputDir = safeOutputDir + "\\" + sfd;
-											objDirInfo = Directory.CreateDirectory(safeOutputDir);
+											safeOutputDir = safeOutputDir + "\\" + strSegment;
+											Directory.CreateDirectory(safeOutputDir);
 										}
 										else
-											safeOutputDir = safeOutputDir + "\\" + sfd;
+											safeOutputDir = safeOutputDir + "\\" + strSegment;
 									}
 									break;
 								}
 							}	
 						}
-						ReadFolderStructure(i, 20, null, null, null, safeOutputDir, srcMboxFiles[i].ToString(), "", null, null, null, null);
+						ReadFolderStructure(i, 20, null, null, null, safeOutputDir, srcMboxFiles[i], "", null, null, null, null);
 	
 					}
 					catch (Exception ex)
@@ -603,24 +595,22 @@ namespace PSTConverterWizard
 
 				try
 				{
-					string safePath = SmarterMailMigrator_64.strTEXT_7 + txtOutputFolder.Text.Trim();
-					DeleteFolder(safePath);
+					string strTempFolder = SmarterMailMigrator_64.strTEXT_7 + txtOutputFolder.Text.Trim();
+					DeleteFolder(strTempFolder);
 					if(blStopJob==true)
 					{
-						string[] x = { SmarterMailMigrator_64.strTEXT_8 };
-						DeleteFolder(string.Concat(x));
+						DeleteFolder(SmarterMailMigrator_64.strTEXT_8);
 					}
 					else
 					{
-						string[] x1 = { SmarterMailMigrator_64.strTEXT_9 };
-						DeleteFolder(string.Concat(x1));
+						DeleteFolder(SmarterMailMigrator_64.strTEXT_9);
 					}
 				}
 				catch
 				{
 				}
 
-				string outpath = txtOutputFolder.Text;
+				string strOutDir = txtOutputFolder.Text;
 				OnConversionCompleted();
 				TopMostMessageBox.Show(strTemp, strTitle);
 				if (blnTrialMode == true)
@@ -636,11 +626,11 @@ namespace PSTConverterWizard
 				string progname = strInstallationPath + SmarterMailMigrator_64.strTEXT_27;
 				if (File.Exists(progname))
 				{
-					Process process1 = Process.Start(SmarterMailMigrator_64.strTEXT_26, progname);
+					Process.Start(SmarterMailMigrator_64.strTEXT_26, progname);
 				}
 
-				if (Directory.Exists(outpath))
-					Process.Start(SmarterMailMigrator_64.strTEXT_26, outpath);
+				if (Directory.Exists(strOutDir))
+					Process.Start(SmarterMailMigrator_64.strTEXT_26, strOutDir);
 
 				//open output direcory after operation
 				try
