@@ -313,7 +313,7 @@ namespace PSTConverterWizard
 
 				string strOutDir = txtOutputFolder.Text;
 				OnConversionCompleted();
-				// The summary is shown after the progress display is turned off; the extra notice
+				// The summary is shown after the controls are enabled again; the extra notice
 				// follows only when blnTrialMode is set.
 				TopMostMessageBox.Show(strTemp, strTitle);
 				if (blnTrialMode == true)

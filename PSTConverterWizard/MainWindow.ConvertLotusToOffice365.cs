@@ -37,9 +37,9 @@ namespace PSTConverterWizard
 
                 int nSourceLen = strSourceDirectory.Length;
 
-                // Without the hierarchy option, one root folder is prepared once for the whole run
-                // in the mailbox already resolved. With delegate access the mailbox root itself is
-                // used and no new folder is created.
+                // Without the folder-per-mailbox option, one root folder is prepared once for the
+                // whole run in the mailbox already resolved. With delegate access the mailbox root
+                // itself is used and no new folder is created.
                 if (!chkMailbox.Checked)
                 {
                     string strRootDirectoryUri = objMailboxInfo.RootUri;
