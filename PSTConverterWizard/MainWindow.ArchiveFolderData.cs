@@ -56,7 +56,6 @@ namespace PSTConverterWizard
 				}
 		
 			
-				string strOutputDirectory=String.Empty;
 				// Source paths are assumed to start with strSourceDirectory plus one separator;
 				// the relative part is taken by length alone, so a file outside that folder gives
 				// a wrong or throwing Substring.
@@ -388,7 +387,6 @@ namespace PSTConverterWizard
 
 				string strArchFileName=string.Empty;
 			
-				string strOutputDirectory=String.Empty;
 				int nSourceLen = this.strSourceDirectory.Length;
 				for (int i = 0; i < srcMboxFiles.Count; i++)
 				{

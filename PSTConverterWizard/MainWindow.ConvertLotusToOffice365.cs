@@ -136,12 +136,12 @@ namespace PSTConverterWizard
                                         {
                                             try
                                             {
-                                                string StrLog = string.Empty;
-                                                StrLog = mig072 + m4165 + strUserFolder;
-                                                WriteToLog(StrLog);
+                                                string strLog = string.Empty;
+                                                strLog = mig072 + m4165 + strUserFolder;
+                                                WriteToLog(strLog);
 
-                                                StrLog = mig073 + m4165 + strMailboxAddress;
-                                                WriteToLog(StrLog);
+                                                strLog = mig073 + m4165 + strMailboxAddress;
+                                                WriteToLog(strLog);
                                             }
                                             catch { }
                                         }

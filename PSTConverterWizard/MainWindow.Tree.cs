@@ -48,10 +48,10 @@ namespace PSTConverterWizard
                 }
                 else
                 {
-                    DateTime d1 = System.DateTime.Now;
+                    DateTime dtNow = System.DateTime.Now;
                     // Sortable timestamp with no colons, since colons are not allowed in Windows
                     // file names. Each click therefore gets its own Desktop folder.
-                    string strDate = d1.ToString("yyyy-MM-dd_HH-mm-ss");
+                    string strDate = dtNow.ToString("yyyy-MM-dd_HH-mm-ss");
                     string strDestPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                     strDestPath = strDestPath + @"\LotusNotes_PST_" + strDate;
                     txtPSTFileName.Text = strDestPath;

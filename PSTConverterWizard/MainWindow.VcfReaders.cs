@@ -32,7 +32,7 @@ namespace PSTConverterWizard
                     DateTime objDate = DateTime.Today;
                     DateTime objRevDate = DateTime.Today;
 
-                    string strVNoteEmployeeID = String.Empty;
+                    string strVNoteUID = String.Empty;
                     string strVNoteNAME = String.Empty;
                     string strVNoteRole = String.Empty;
                     string strVNoteBody = String.Empty;
@@ -107,7 +107,7 @@ namespace PSTConverterWizard
 
                                             strItemKey = strItemKey.Replace('\"', '\0');
 
-                                            strVNoteEmployeeID = strItemKey; /* Unique ID for Note item */
+                                            strVNoteUID = strItemKey; /* Unique ID for Note item */
                                         }
                                     }
 
@@ -322,12 +322,6 @@ namespace PSTConverterWizard
                                                     int iSec = Convert.ToInt32(strSecond);
 
                                                     DateTime objCurDate = new DateTime(iYr, iMon, iDay, iHr, iMin, iSec);
-
-                                                    string strFormattedDate = objCurDate.ToString("MM/dd/yyyy hh:mm:ss");
-                                                    string strDateText = strVobjectData;
-                                                    strDateText = strDateText.Replace("T", "");
-                                                    strDateText = strDateText.Replace("Z", "");
-                                                    strDateText = strDateText.Replace(";", " ");
 
                                                     // Row 0 sets the creation date applied to the note.
                                                     // Row 1 is stored in objRevDate, which the note
@@ -605,7 +599,6 @@ namespace PSTConverterWizard
 
                                                     DateTime objCurDate = new DateTime(iYr, iMon, iDay, iHr, iMin, iSec);
 
-                                                    string strFormattedDate = objCurDate.ToString("MM/dd/yyyy hh:mm:ss");
                                                     string strDateText = strVobjectData;
                                                     strDateText = strDateText.Replace("T", "");
                                                     strDateText = strDateText.Replace("Z", "");
